@@ -868,7 +868,7 @@ namespace Org.Melrotor.MisaTo.Firma
             //Seleccionar el certificado a elegir.
             if (manageCert != null)
             {
-                X509Certificate2UI.DisplayCertificate(manageCert.GetCertificateMS());
+                NortaRio.X509Certificate2UIAlt.DisplayCertificate(manageCert.GetCertificateMS());
             }
 
         }
@@ -1120,7 +1120,7 @@ namespace Org.Melrotor.MisaTo.Firma
             {
                 // The path is quoted so that a path containing spaces reaches explorer as one
                 // argument.
-                Process.Start("explorer.exe", "\"" + textCarp.Text + "\"");
+                Process.Start(Environment.OSVersion.Platform == PlatformID.Unix ? "xdg-open" : "explorer.exe", "\"" + textCarp.Text + "\"");
             }
             
         }

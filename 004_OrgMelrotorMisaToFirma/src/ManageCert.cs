@@ -717,7 +717,7 @@ namespace Org.Melrotor.MisaTo.Firma
                 X509CertificateStructure[] certs = new X509CertificateStructure[chain.Length];
                 for (int i = 0; i < chain.Length; i++)
                 {
-                    certs[i] = chain[i].certificate.c;
+                    certs[i] = chain[i].certificate.CertificateStructure;
                 }
                 Org.BouncyCastle.Asn1.Esf.CertificateValues valoresDeCertificado = new Org.BouncyCastle.Asn1.Esf.CertificateValues(certs);
                 return new Attribute(CryptoUtils.OID.getDOI("certificateValues"), new DerSet(valoresDeCertificado.ToAsn1Object()));
@@ -755,12 +755,12 @@ namespace Org.Melrotor.MisaTo.Firma
 					        case RevocationInfo.RevocationType.OCSP:
 						        OcspResp ocspResp = (OcspResp)resp;
 						        BasicOcspResp basicOcspResp = (BasicOcspResp)ocspResp.GetResponseObject();
-						        ocspVals.Add(basicOcspResp.resp);
+						        ocspVals.Add(Org.BouncyCastle.Asn1.Ocsp.BasicOcspResponse.GetInstance(Asn1Object.FromByteArray(basicOcspResp.GetEncoded())));
 						        break;
 
 					        case RevocationInfo.RevocationType.CRL:
 						        X509Crl crlVal = (X509Crl)resp;
-						        crlVals.Add(crlVal.c);
+						        crlVals.Add(crlVal.CertificateList);
 						        break;
 				        }
 			        }

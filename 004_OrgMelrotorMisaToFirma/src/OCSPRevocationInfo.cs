@@ -16,7 +16,7 @@ namespace Org.Melrotor.MisaTo.Firma
         public DateTime producedTime;
         public DateTime thisUpdate;
         public DateTime nextUpdate;
-        public Org.BouncyCastle.Ocsp.OcspResp data;
+        public new Org.BouncyCastle.Ocsp.OcspResp data { get { return (Org.BouncyCastle.Ocsp.OcspResp)base.data; } set { base.data = value; } }
 
         public OCSPRevocationInfo(string URL)
         {            

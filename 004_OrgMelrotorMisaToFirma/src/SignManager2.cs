@@ -1,4 +1,4 @@
-using System;
+extern alias BC2; using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -129,7 +129,7 @@ namespace Org.Melrotor.MisaTo.Firma
                     reader = new PdfReader(dataOrig);
                     stp = PdfStamper.CreateSignature(reader, dataDest, '\0', null, true);
                 }
-                catch (ArgumentException)
+                catch (Exception pe) when (pe is ArgumentException || pe is BadPasswordException)
                 {
                     if (!Utils.isEmpty(pdfconfig.prevpass4PDF))
                     {
@@ -181,10 +181,10 @@ namespace Org.Melrotor.MisaTo.Firma
                 if (a == PdfSignatureAppearance.CERTIFIED_FORM_FILLING || a == PdfSignatureAppearance.CERTIFIED_FORM_FILLING_AND_ANNOTATIONS ||
                     a == PdfSignatureAppearance.CERTIFIED_NO_CHANGES_ALLOWED)
                     return new ResultDetailed(Result.FAIL, Principal.resmgr.GetString("certifiedPDF")); //Certified Doc
-                PdfDictionary perms = (PdfDictionary)PdfReader.GetPdfObject(reader.Catalog.Get(PdfName.PERMS));
+                PdfDictionary perms = (PdfDictionary)PdfReader.GetPdfObject(reader.Catalog.Get(PdfName.Perms));
                 if(perms != null)
                 {
-                    if(perms.Get(PdfName.UR3)!=null||perms.Get(PdfName.UR)!=null)
+                    if(perms.Get(PdfName.Ur3)!=null||perms.Get(PdfName.Ur)!=null)
                         return new ResultDetailed(Result.FAIL, Principal.resmgr.GetString("userRightsPDF"));
                 }
 
@@ -336,7 +336,7 @@ namespace Org.Melrotor.MisaTo.Firma
                         sap.Layer2Text = "";
                 }
 
-                sap.SetCrypto(null, chainBC, null, null);
+                sap.SetCrypto(null, Array.ConvertAll(chainBC, c => new BC2::Org.BouncyCastle.X509.X509CertificateParser().ReadCertificate(c.GetEncoded())), null, null);
 
                 if (pdfconfig.reason != null)
                     sap.Reason = pdfconfig.reason;
@@ -346,9 +346,9 @@ namespace Org.Melrotor.MisaTo.Firma
                 sap.Acro6Layers = true;
                 sap.Render = PdfSignatureAppearance.SignatureRender.Description;
 
-                dic = new PdfSignature(PdfName.ADOBE_PPKMS, PdfName.ADBE_PKCS7_SHA1);
+                dic = new PdfSignature(PdfName.AdobePpkms, PdfName.AdbePkcs7Sha1);
                 dic.Date = new PdfDate(sap.SignDate);
-                dic.Name = PdfPKCS7.GetSubjectFields(config.signerBC).GetField("CN");
+                dic.Name = config.signerBC.SubjectDN.GetValueList(X509Name.CN)[0].ToString();
                 if (sap.Reason != null)
                     dic.Reason = sap.Reason;
                 if (sap.Location != null)
@@ -365,7 +365,7 @@ namespace Org.Melrotor.MisaTo.Firma
                 if (appconfig.addTS)
                     csize *= 2;
                 
-                Hashtable exc = new Hashtable();
+                var exc = new System.util.NullValueDictionary<PdfName, int>();
                                 
                 if (appconfig.extendedSign || appconfig.onlyRefSign)
                 {
@@ -381,7 +381,7 @@ namespace Org.Melrotor.MisaTo.Firma
                 if(appconfig.onlyRefSign)
                 	csize += 2000;
                 
-                exc[PdfName.CONTENTS] = csize * 2 + 2;
+                exc[PdfName.Contents] = csize * 2 + 2;
                 sap.PreClose(exc);
                 Stream s = sap.RangeStream;
                 
@@ -416,7 +416,7 @@ namespace Org.Melrotor.MisaTo.Firma
 
                 Array.Copy(signedContent, 0, sigbuff, 0, signedContent.Length);
 
-                dic2.Put(PdfName.CONTENTS, new PdfString(sigbuff).SetHexWriting(true));
+                dic2.Put(PdfName.Contents, new PdfString(sigbuff).SetHexWriting(true));
                 sap.Close(dic2);
 
                 return Result.OK;
@@ -426,7 +426,7 @@ namespace Org.Melrotor.MisaTo.Firma
                 PluginConnect.Log(se.Message.ToString());
                 return new ResultDetailed(Result.FAIL, se.Message);
             }
-            catch (ArgumentException te)
+            catch (Exception te) when (te is ArgumentException || te.Message.Equals("PdfReader not opened with owner password"))
             {
                 PluginConnect.Log(te);
                 if (te.Message.Equals("PdfReader not opened with owner password"))
@@ -440,7 +440,7 @@ namespace Org.Melrotor.MisaTo.Firma
             catch (Exception e)
             {
                 PluginConnect.Log(e);
-                if (e.Message.Equals("Bad user Password"))
+                if (e.Message.Equals("Bad user Password", StringComparison.OrdinalIgnoreCase))
                     return new ResultDetailed(Result.FAIL, Principal.resmgr.GetString("invalidPDFPass"));
 
             }

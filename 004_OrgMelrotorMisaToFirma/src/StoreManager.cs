@@ -341,7 +341,7 @@ namespace Org.Melrotor.MisaTo.Firma
                         _handle = f.Handle;
                     }
 
-                    mySel = X509Certificate2UI.SelectFromCollection(certs4Collection, Principal.resmgr.GetString("ListText"),
+                    mySel = NortaRio.X509Certificate2UIAlt.SelectFromCollection(certs4Collection, Principal.resmgr.GetString("ListText"),
                                                                     Principal.resmgr.GetString("SelText"),
                                                                     X509SelectionFlag.SingleSelection,
                                                                      _handle);
