@@ -16,7 +16,6 @@ namespace Org.Melrotor.MisaTo.Firma
         public DateTime producedTime;
         public DateTime thisUpdate;
         public DateTime nextUpdate;
-        public Org.BouncyCastle.Ocsp.OcspResp data;
 
         public OCSPRevocationInfo(string URL)
         {            

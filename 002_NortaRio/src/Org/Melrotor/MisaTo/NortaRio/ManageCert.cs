@@ -57,7 +57,28 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 			CERT_TEMP_FAIL = 0x4000000,
 			CERT_PERM_FAIL = 0x8000000,
 
-			ALL = 0x3fffffff
+			ALL = 0x3fffffff,
+
+			//Names the verifier uses for the same flags
+			ERROR_VALID_MASK = ALL_OFFLINE,
+			VALIDITY_PERIOD_NESTING_FAILED = CERT_EXPIRED,
+			VERIFY_ROOT_CA_SIGNATURE_FAILED = CERT_NOT_YET_VALID,
+			ERROR_UNKNOWN_CA = UNTRUSTED_ROOT,
+			ERROR_SELF_SIGNED = CERT_SELF_SIGNED,
+			VALIDITY_OTHER_PERIOD_FAILED = NOT_TIME_VALID,
+			VALIDITY_WEAK_CHAIN = PARTIAL_CHAIN,
+			ERROR_VERIFY_SIGNATURE = NOT_SIGNATURE_VALID,
+			ERROR_PURPOSE_INVALID = CERT_PURPOSE_INVALID,
+			REV_ALL = ALL,
+			REV_CERT_CERTIFICATE_REVOKED = CERT_REVOKED,
+			REV_CERT_SOURCE_NO_USED = CERT_REV_NO_INFO,
+			REV_CERT_DATABASE_INCOMPLETE_OR_NOT_CHECKED = CERT_REV_INCOMPLETE_INFO,
+			REV_CERT_CERTIFICATE_ON_HOLD = CERT_TEMP_FAIL,
+			REV_CERT_CERTIFICATE_ON_ESCROW = CERT_PERM_FAIL,
+			REV_OTHERS_REVOCATION_ELEMENT_PERMANENT = OTHER_PERM_FAIL,
+			REV_OTHERS_REVOCATION_ELEMENT_ON_HOLD = OTHER_TEMP_FAIL,
+			REV_OTHERS_REVOCATION_ELEMENT_INCOMPLETE = OTHER_INCOMPLETE_REV_INFO,
+			REV_OTHERS_REVOCATION_ELEMENT_NO_USED = OTHER_NO_REV_INFO
 		}
 		private X509Certificate certificate=null;
 		private System.Security.Cryptography.X509Certificates.X509Certificate2 certificateMS=null; //Interfaz .NET
@@ -845,7 +866,7 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 				// Certificate values are written in chain order, with the end certificate first.
 				X509CertificateStructure[] x509Values = new X509CertificateStructure[chain.Length];
 				for (int i = 0; i < chain.Length; i++) {
-					x509Values[i] = chain[i].certificate.c;
+					x509Values[i] = chain[i].certificate.CertificateStructure;
 				}
 				CertificateValues certValues = new CertificateValues(x509Values);
 				return new Org.BouncyCastle.Asn1.Cms.Attribute(CryptoUtils.OID.getDOI("certificateValues"), (Asn1Set)new DerSet((Asn1Encodable)((Asn1Encodable)certValues).ToAsn1Object()));
@@ -868,10 +889,10 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 						switch (rev.type) {
 							case RevocationInfo.RevocationType.OCSP:
 								BasicOcspResp ocsp = ((OcspResp)o).GetResponseObject() as BasicOcspResp;
-								ocspList.Add(ocsp.resp);
+								ocspList.Add(BasicOcspResponse.GetInstance(Asn1Object.FromByteArray(ocsp.GetEncoded())));
 								break;
 							case RevocationInfo.RevocationType.CRL:
-								crlList.Add(((X509Crl)o).c);
+								crlList.Add(((X509Crl)o).CertificateList);
 								break;
 						}
 					} else {

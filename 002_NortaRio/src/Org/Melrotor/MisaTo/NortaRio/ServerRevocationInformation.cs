@@ -1,4 +1,8 @@
+#if FIRMA
+namespace Org.Melrotor.MisaTo.Firma
+#else
 namespace Org.Melrotor.MisaTo.NortaRio
+#endif
 {
     public enum ServerRevocationInformation
     {

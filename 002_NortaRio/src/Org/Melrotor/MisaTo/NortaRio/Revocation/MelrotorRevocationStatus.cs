@@ -1,4 +1,8 @@
+#if FIRMA
+namespace Org.Melrotor.MisaTo.Firma.Revocation
+#else
 namespace Org.Melrotor.MisaTo.NortaRio.Revocation
+#endif
 {
     /// <summary>
     /// The default value of this enum is exists, because it is the zero member.
