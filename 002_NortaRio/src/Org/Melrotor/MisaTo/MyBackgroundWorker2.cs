@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Threading;
 using Org.Melrotor.MisaTo.NortaRio;
 
-namespace Org.Melrotor.MisaTo.ACenter {
+namespace Org.Melrotor.MisaTo {
     // runs work on a background worker and calls back into the main
     // thread. any UI calls should go in the "finished" handler
     public class MyBackgroundWorker2 {
