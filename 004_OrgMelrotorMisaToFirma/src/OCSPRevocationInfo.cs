@@ -16,7 +16,6 @@ namespace Org.Melrotor.MisaTo.Firma
         public DateTime producedTime;
         public DateTime thisUpdate;
         public DateTime nextUpdate;
-        public new Org.BouncyCastle.Ocsp.OcspResp data { get { return (Org.BouncyCastle.Ocsp.OcspResp)base.data; } set { base.data = value; } }
 
         public OCSPRevocationInfo(string URL)
         {            
