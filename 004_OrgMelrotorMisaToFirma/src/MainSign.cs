@@ -20,7 +20,7 @@ namespace Org.Melrotor.MisaTo.Firma
         private TextBox textOut = new TextBox();
         private Button butSign, butTS;
         private ArrayList files = new ArrayList();
-        private ManageCert cert;
+        internal ManageCert cert;
         private FileDataIO.SignType? forcedType;
         private bool allOK;
 

@@ -1,0 +1,160 @@
+extern alias BC2;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Windows.Forms;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
+using Org.BouncyCastle.Cms;
+using Org.BouncyCastle.Tsp;
+using Org.Melrotor.MisaTo.Firma;
+using Org.Melrotor.MisaTo.Firma.Properties;
+using Org.Melrotor.MisaTo.PluginBase;
+using Xunit;
+
+namespace Security.Tests.Firma
+{
+    [Collection("Firma")]
+    public class FirmaTests
+    {
+        private readonly FirmaFixture fx;
+        public FirmaTests(FirmaFixture fx) { this.fx = fx; }
+
+        private string outPath(string name) { return Path.Combine(fx.work, "out", name); }
+
+        private byte[] pdf(string userPass)
+        {
+            MemoryStream ms = new MemoryStream();
+            Document doc = new Document();
+            PdfWriter w = PdfWriter.GetInstance(doc, ms);
+            if (userPass != null) w.SetEncryption(Encoding.ASCII.GetBytes(userPass), Encoding.ASCII.GetBytes("owner"), PdfWriter.AllowPrinting, PdfWriter.STANDARD_ENCRYPTION_128);
+            doc.Open();
+            doc.Add(new Paragraph("Hello"));
+            doc.Close();
+            return ms.ToArray();
+        }
+
+        [Fact]
+        public void LoaderJoinsSignPluginWithPanelMenuAndV1Settings()
+        {
+            string dir = Path.Combine(fx.work, "basedll");
+            Directory.CreateDirectory(dir);
+            File.Copy(typeof(Org.Melrotor.MisaTo.Firma.PluginConnect).Assembly.Location, Path.Combine(dir, "Org.Melrotor.MisaTo.Firma.dll"), true);
+            Form host = new Form();
+            Loader.LoadPlugins(new List<string> { dir }, host);
+            Org.Melrotor.MisaTo.PluginBase.PluginConnect p = Loader.getPluginsInfo()["sign"].plugin;
+            Assert.Equal("Sign", p.getTitle());
+            Assert.IsType<Panel>(p.getMainForm(host));
+            Assert.Equal(3, ((MenuStrip)p.getMenu()).Items.Count);
+            Delegate v1 = (Delegate)p.getProperty("migrateV1");
+            v1.DynamicInvoke("locatPDF", "Madrid");
+            v1.DynamicInvoke("onLog", true);
+            v1.DynamicInvoke(null, null);
+            Assert.Equal("Madrid", Settings.Default.locatPDF);
+        }
+
+        [Fact]
+        public void ConfiguratorShowsAndAcceptSavesSettings()
+        {
+            Settings.Default.motivPDF = "Review";
+            Configurator c = new Configurator();
+            c.Show();
+            TextBox reason = (TextBox)c.Controls.Find("mPDF", true)[0];
+            Assert.Equal("Review", reason.Text);
+            reason.Text = "Approval";
+            ((Button)c.Controls.Find("aceptaBut", true)[0]).PerformClick();
+            Assert.Equal("Approval", Settings.Default.motivPDF);
+        }
+
+        [Fact]
+        public void SignsTextAsDetachedCadesTWithLogLine()
+        {
+            Settings.Default.useTimeStamp = true;
+            try
+            {
+                string f = fx.file("doc.txt", Encoding.ASCII.GetBytes("text to sign"));
+                SignManager.ResultDetailed r = fx.sign(f, FileDataIO.SignType.PKCS7, "signer");
+                Assert.True(r == SignManager.Result.OK, r.info);
+                CmsSignedData sd = new CmsSignedData(new CmsProcessableByteArray(File.ReadAllBytes(f)), File.ReadAllBytes(outPath("doc_signed.txt.p7b")));
+                foreach (SignerInformation si in sd.GetSignerInfos().GetSigners())
+                {
+                    Assert.True(si.Verify(new List<Org.BouncyCastle.X509.X509Certificate>(fx.cert("signer").GetSimpleChain())[0]));
+                    Assert.NotNull(si.UnsignedAttributes[Org.BouncyCastle.Asn1.Pkcs.PkcsObjectIdentifiers.IdAASignatureTimeStampToken]);
+                }
+                Assert.Contains("doc.txt", File.ReadAllText(Path.Combine(fx.work, "log.csv")));
+            }
+            finally { Settings.Default.useTimeStamp = false; }
+        }
+
+        [Fact]
+        public void ExtendedSignatureEmbedsRevocationValues()
+        {
+            Settings.Default.extendedSignature = true;
+            try
+            {
+                string f = fx.file("ext.txt", Encoding.ASCII.GetBytes("extended"));
+                Assert.True(fx.sign(f, FileDataIO.SignType.PKCS7, "signer") == SignManager.Result.OK);
+                CmsSignedData sd = new CmsSignedData(File.ReadAllBytes(outPath("ext_signed.txt.p7b")));
+                foreach (SignerInformation si in sd.GetSignerInfos().GetSigners())
+                {
+                    Org.BouncyCastle.Asn1.Cms.Attribute a = si.UnsignedAttributes[Org.BouncyCastle.Asn1.Pkcs.PkcsObjectIdentifiers.IdAAEtsRevocationValues];
+                    Org.BouncyCastle.Asn1.Esf.RevocationValues rv = Org.BouncyCastle.Asn1.Esf.RevocationValues.GetInstance(a.AttrValues[0]);
+                    Assert.NotEmpty(rv.GetOcspVals());
+                }
+            }
+            finally { Settings.Default.extendedSignature = false; }
+        }
+
+        [Fact]
+        public void RevokedCertificateIsRefused()
+        {
+            string f = fx.file("rev.txt", Encoding.ASCII.GetBytes("revoked"));
+            SignManager.ResultDetailed r = fx.sign(f, FileDataIO.SignType.PKCS7, "revoked");
+            Assert.True(r == SignManager.Result.FAIL);
+            Assert.Equal(Principal.resmgr.GetString("RevStat"), r.info);
+            Assert.False(File.Exists(outPath("rev_signed.txt.p7b")));
+        }
+
+        [Fact]
+        public void SignsPdfWithVisibleSignatureCoveringWholeDocument()
+        {
+            Settings.Default.showSign = true;
+            try
+            {
+                string f = fx.file("doc.pdf", pdf(null));
+                SignManager.ResultDetailed r = fx.sign(f, FileDataIO.SignType.PDF, "signer");
+                Assert.True(r == SignManager.Result.OK, r.info);
+                AcroFields af = new PdfReader(outPath("doc_signed.pdf")).AcroFields;
+                IList<string> names = af.GetSignatureNames();
+                Assert.Single(names);
+                Assert.True(af.SignatureCoversWholeDocument(names[0]));
+                Assert.True(af.VerifySignature(names[0]).Verify());
+            }
+            finally { Settings.Default.showSign = false; }
+        }
+
+        [Fact]
+        public void SignsProtectedPdfWithStoredPassword()
+        {
+            Settings.Default.passPDF = "owner";
+            try
+            {
+                string f = fx.file("prot.pdf", pdf("secret"));
+                SignManager.ResultDetailed r = fx.sign(f, FileDataIO.SignType.PDF, "signer");
+                Assert.True(r == SignManager.Result.OK, r.info);
+            }
+            finally { Settings.Default.passPDF = ""; }
+        }
+
+        [Fact]
+        public void TimeStampsFileIntoTsr()
+        {
+            string f = fx.file("stamp.txt", Encoding.ASCII.GetBytes("stamp me"));
+            Assert.True(fx.sign(f, FileDataIO.SignType.TST, null) == SignManager.Result.OK);
+            TimeStampResponse resp = new TimeStampResponse(File.ReadAllBytes(outPath("stamp_signed.txt.tsr")));
+            Assert.Equal(0, resp.Status);
+            Assert.NotNull(resp.TimeStampToken);
+        }
+    }
+}
