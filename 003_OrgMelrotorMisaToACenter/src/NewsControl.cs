@@ -90,7 +90,7 @@ namespace Org.Melrotor.MisaTo.ACenter
             // The text is cut to the label width, which is the control width minus 30. A true
             // result is taken to mean the text was shortened, and only then is the full text shown
             // as a tooltip.
-            bool corto = Utils.cortaCadPixel(textoNews, out cortada, this.Width - 30, Fuente); // 30 de la viñeta y un poquito más
+            bool corto = Utils.cortaCadPixel(textoNews, ref cortada, this.Width - 30, Fuente); // 30 de la viñeta y un poquito más
 
             newsTextLabel.Text = cortada;
 

@@ -355,7 +355,7 @@ namespace Org.Melrotor.MisaTo.ACenter
                         // Each V1 value is passed to the "sign" plugin's migrateV1 as key and
                         // value, in dictionary order. A final (null, null) call marks the end of
                         // the list.
-                        Delegate talkToV1 = plugs["sign"].plugin.getProperty("migrateV1");
+                        Delegate talkToV1 = (Delegate)plugs["sign"].plugin.getProperty("migrateV1");
                         foreach (KeyValuePair<string, Object> value_p in oldValues)
                         {
                             Object res = talkToV1.DynamicInvoke(value_p.Key, value_p.Value);
