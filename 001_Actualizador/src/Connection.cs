@@ -7,7 +7,8 @@ namespace Actualizador
 	/// <summary>
 	/// The updater's own copy of NortaRio's Connection (the updater references no NortaRio, it replaces it):
 	/// GET through the proxy settings the center hands over in -proxy=. When the environment variable
-	/// MISATO_SERVER is set (e.g. http://127.0.0.1:8780), scheme://host[:port] of every URL is replaced by it.
+	/// MISATO_SERVER is set (e.g. http://127.0.0.1:8780), scheme://host[:port] of every URL to a host that is
+	/// not this machine is replaced by it.
 	/// </summary>
 	public class Connection
 	{
@@ -30,20 +31,22 @@ namespace Actualizador
 		public static string Redirect(string url)
 		{
 			string server = Environment.GetEnvironmentVariable("MISATO_SERVER");
-			if (string.IsNullOrEmpty(server))
+			Uri uri = new Uri(url);
+			if (string.IsNullOrEmpty(server) || uri.IsLoopback)
 				return url;
-			return server.TrimEnd('/') + new Uri(url).PathAndQuery;
+			return server.TrimEnd('/') + uri.PathAndQuery;
 		}
 	}
 
 	/// <summary>
 	/// Proxy settings as NortaRio's ConnectionConfig.SerializeAsString writes them: key=value pairs joined
-	/// by ';' with no spaces, keys proxy (host:port or empty) and auto (true: the system's proxy).
+	/// by ';' with no spaces, keys proxy (host:port or empty) and auto (true: the system's proxy). A proxy given
+	/// wins; an empty proxy with auto off goes direct.
 	/// </summary>
 	public class ConnectionConfig
 	{
 		public string proxy = "";
-		public bool auto = false;
+		public bool auto = true;
 
 		public static ConnectionConfig Deserialize(string text)
 		{
@@ -57,18 +60,16 @@ namespace Actualizador
 				if (key == "proxy")
 					config.proxy = value;
 				else if (key == "auto")
-					config.auto = value.Equals("true", StringComparison.OrdinalIgnoreCase);
+					config.auto = value == "true";
 			}
 			return config;
 		}
 
 		public IWebProxy getWebProxy()
 		{
-			if (auto)
-				return WebRequest.GetSystemWebProxy();
-			if (string.IsNullOrEmpty(proxy))
-				return null;
-			return new WebProxy(proxy.Contains("://") ? proxy : "http://" + proxy);
+			if (!string.IsNullOrEmpty(proxy))
+				return new WebProxy("http://" + proxy);
+			return auto ? WebRequest.GetSystemWebProxy() : null;
 		}
 	}
 }
