@@ -118,8 +118,8 @@ namespace Org.Melrotor.MisaTo.Firma
 		private void resize()
 		{
 			// Setting Visible, Top, Height and Left raises the same events that call this method,
-			// so the flag stops it from recursing.
-			if (this.Enabled && !onresize)
+			// so the flag stops it from recursing. Not under Mono: its grid hides the bar again at each layout, which never ends.
+			if (this.Enabled && !onresize && Type.GetType("Mono.Runtime") == null)
 			{
 				onresize = true;
 				this.VerticalScrollBar.Visible = true;

@@ -34,6 +34,13 @@ namespace Org.Melrotor.MisaTo.Firma
             grid.RowHeadersVisible = false;
             grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+            grid.AutoGenerateColumns = false;
+            foreach (string c in new string[] { "Nombre", "Estado", "Resultado" })
+            {
+                DataGridViewColumn col = c == "Resultado" ? (DataGridViewColumn)new DataGridViewImageColumn() : new DataGridViewTextBoxColumn();
+                col.DataPropertyName = col.HeaderText = c;
+                grid.Columns.Add(col);
+            }
             FlowLayoutPanel top = new FlowLayoutPanel(), bottom = new FlowLayoutPanel();
             top.Dock = DockStyle.Top; top.Height = 34;
             bottom.Dock = DockStyle.Bottom; bottom.Height = 34;

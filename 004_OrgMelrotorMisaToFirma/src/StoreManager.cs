@@ -161,7 +161,7 @@ namespace Org.Melrotor.MisaTo.Firma
                 // OpenExistingOnly makes Open throw rather than create the store when it is
                 // missing; the catch blocks below turn that into CryptoEXC or EXC.
                 store.Open(OpenFlags.OpenExistingOnly);
-                my_certs = store.Certificates;
+                my_certs = new X509Certificate2Collection(store.Certificates); // a copy: Mono empties store.Certificates on Close
                 store.Close();
                 if (my_certs.Count == 0)
                 {
