@@ -159,7 +159,7 @@ namespace Org.Melrotor.MisaTo.Firma
             if (Settings.Default.cancExpCert) critical |= ManageCert._ChainFlagsEnum.CERT_EXPIRED;
             if (Settings.Default.useOnlyDSPurpose) critical |= ManageCert._ChainFlagsEnum.CERT_PURPOSE_INVALID;
             if (online && !sm.checkCert(critical, ManageCert._ChainFlagsEnum.ALL & ~critical & ~ManageCert._ChainFlagsEnum.CERT_SELF_SIGNED, this))
-                return null;
+                return cert = null;
             return cert;
         }
 
