@@ -24,7 +24,8 @@ namespace Org.Melrotor.MisaTo.Verificador
             NONE=0,
             Sello=1,
             Signer=2,
-            PDF=4
+            PDF=4,
+            TIMESTAMP = Sello, STAMPINGCERT = Signer, HIDDEN = NONE
         }
 
         public enum tipoCMS
@@ -44,7 +45,14 @@ namespace Org.Melrotor.MisaTo.Verificador
             correcto,
             mediovalido,
             incierto,
-            invalido
+            invalido,
+            CORRECTO = correcto, INDETERMINADO = mediovalido, ADVERTENCIA = incierto, ERROR = invalido
+        }
+
+        /// <summary>The worst of the three states (invalido, then incierto, then mediovalido).</summary>
+        public static Estado computaMultipleEstado(Estado a, Estado b, Estado c)
+        {
+            return (Estado)Math.Max((int)a, Math.Max((int)b, (int)c));
         }
 
         /// <summary>
@@ -275,7 +283,7 @@ namespace Org.Melrotor.MisaTo.Verificador
 
             try{
                 //Datos del Tiempo desde CAdES
-                MyCms sellaTiempo = Utilities.getSelloTiempo(elfirmante);
+                MyCms sellaTiempo = (MyCms)Utilities.getSelloTiempo(elfirmante);
                 if (sellaTiempo != null)
                 {
                     MiTiempo temp = new MiTiempo(Program.resmgr.GetString("NA"), Program.resmgr.GetString("NA"), null, Estado.incierto);

@@ -216,7 +216,7 @@ namespace Org.Melrotor.MisaTo.Verificador
             this.label14 = new System.Windows.Forms.Label();
             this.labelMatch = new System.Windows.Forms.Label();
             this.panel8 = new System.Windows.Forms.Panel();
-            this.listAsociados = new Org.Melrotor.MisaTo.NortaRio.ColorListBox();
+            this.listAsociados = new ColorListBox();
             this.reportPDF_img = new System.Windows.Forms.PictureBox();
             this.panel1.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxRight)).BeginInit();
@@ -1348,13 +1348,13 @@ namespace Org.Melrotor.MisaTo.Verificador
             else
             {
                 // When the signature is not a timestamp, the time source is chosen in fixed
-                // priority: NONE, then STAMPINGCERT, then TIMESTAMP, and HIDDEN last.
-                if (dSV.dic_tiempo.ContainsKey(DatosVerificacion.origenTime.NONE))
+                // priority: Sello, then STAMPINGCERT, then TIMESTAMP, and HIDDEN last.
+                if (dSV.dic_tiempo.ContainsKey(DatosVerificacion.origenTime.Sello))
                 {
-                    this.labelTimeTit.Text = dSV.dic_tiempo[DatosVerificacion.origenTime.NONE].tittleTimeShort;
-                    this.labelTime.Text = dSV.dic_tiempo[DatosVerificacion.origenTime.NONE].tiempo.ToString();
+                    this.labelTimeTit.Text = dSV.dic_tiempo[DatosVerificacion.origenTime.Sello].tittleTimeShort;
+                    this.labelTime.Text = dSV.dic_tiempo[DatosVerificacion.origenTime.Sello].tiempo.ToString();
                     this.panelTime.BackColor = DatosVerificacion.getColor(
-                        dSV.dic_tiempo[DatosVerificacion.origenTime.NONE].estado);
+                        dSV.dic_tiempo[DatosVerificacion.origenTime.Sello].estado);
                 }
                 else if (dSV.dic_tiempo.ContainsKey(DatosVerificacion.origenTime.STAMPINGCERT))
                 {

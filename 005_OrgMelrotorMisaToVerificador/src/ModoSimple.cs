@@ -417,28 +417,28 @@ namespace Org.Melrotor.MisaTo.Verificador {
             // selSignature
             selSignature.Cursor = Cursors.Hand;
             resources.ApplyResources(selSignature, "selSignature");
-            selSignature.Image = Resources.anadir_files;
+            selSignature.Image = Properties.Resources.anadir_files;
             selSignature.Name = "selSignature";
             selSignature.UseVisualStyleBackColor = true;
             selSignature.Click += new EventHandler(button1_Click);
             // selFile
             selFile.Cursor = Cursors.Hand;
             resources.ApplyResources(selFile, "selFile");
-            selFile.Image = Resources.anadir_files;
+            selFile.Image = Properties.Resources.anadir_files;
             selFile.Name = "selFile";
             selFile.UseVisualStyleBackColor = true;
             selFile.Click += new EventHandler(selSignandFile_Click);
             // quitarBut
             quitarBut.Cursor = Cursors.Hand;
             resources.ApplyResources(quitarBut, "quitarBut");
-            quitarBut.Image = Resources.eliminar_item;
+            quitarBut.Image = Properties.Resources.eliminar_item;
             quitarBut.Name = "quitarBut";
             quitarBut.UseVisualStyleBackColor = true;
             quitarBut.Click += new EventHandler(quitarBut_Click);
             // clearAll
             clearAll.Cursor = Cursors.Hand;
             resources.ApplyResources(clearAll, "clearAll");
-            clearAll.Image = Resources.borrar_tabla;
+            clearAll.Image = Properties.Resources.borrar_tabla;
             clearAll.Name = "clearAll";
             clearAll.UseVisualStyleBackColor = true;
             clearAll.Click += new EventHandler(clearAll_Click);

@@ -25,10 +25,7 @@ namespace Org.Melrotor.MisaTo.Verificador
         public MyCms          backreference;
         public CmsSignedData  originalCMS;
         public SignerInformation signerReference;
-        public PDF_data       pdfData;
-        public bool           isTs = false;
         public TstInfo        tinfo;
-        public bool           isPDF = true;
 
 
         public class Match
@@ -80,6 +77,8 @@ namespace Org.Melrotor.MisaTo.Verificador
             public PdfDictionary    dictionary;
             public List<X509Certificate> certs = new List<X509Certificate>();
             public DateTime?        datePDF = null;
+            public string           nameSignature;
+            public bool             wholeDocument = true;
 
             public PDF_data(PdfDictionary v, PdfReader r)
             {
@@ -93,12 +92,12 @@ namespace Org.Melrotor.MisaTo.Verificador
                         datePDF = PdfDate.Decode(_M.ToString());
                 }
                 catch {}
-                PdfName subfilter = (PdfName)PdfReader.GetPdfObject(v.Get(PdfName.SUBFILTER));
+                PdfName subfilter = (PdfName)PdfReader.GetPdfObject(v.Get(PdfName.Subfilter));
                 // For adbe.x509.rsa_sha1 the signer certificates are stored in the Cert entry of
                 // the signature dictionary, not inside the CMS.
-                if (subfilter.Equals(PdfName.ADBE_X509_RSA_SHA1))
+                if (PdfName.AdbeX509RsaSha1.Equals(subfilter))
                 {
-                    PdfString contents = (PdfString)PdfReader.GetPdfObject(v.Get(PdfName.CERT));
+                    PdfString contents = (PdfString)PdfReader.GetPdfObject(v.Get(PdfName.Cert));
                     X509CertificateParser cp = new X509CertificateParser();
                     ICollection chain = cp.ReadCertificates(contents.GetBytes());
                     foreach (X509Certificate c in chain)
@@ -370,7 +369,7 @@ namespace Org.Melrotor.MisaTo.Verificador
                         else if (reference.tipo == firma.Tipo.PKCS7_B64)
                             sp = new CmsSignedDataParser(new Base64StreamReader(streamData));
                         else if (reference.tipo == firma.Tipo.PKCS7_PEM)
-                            sp = new CmsSignedDataParser(new PemStreamReader(streamData, "PKCS7"));
+                            sp = new CmsSignedDataParser(new Base64StreamReader(new PemStreamReader(streamData, "PKCS7")));
                         CmsTypedStream ctm = sp.GetSignedContent();
                         processAllHashes(ctm.ContentStream);
                         Utilities.tryClose(ctm.ContentStream);
@@ -775,12 +774,12 @@ namespace Org.Melrotor.MisaTo.Verificador
         private void processAllHashesPDF(Dictionary<string, HashFilter> PDFSigners)
         {
             RandomAccessFileOrArray raf = pdfData.reader.SafeFile;
-            PdfArray byteRanges = (PdfArray)PdfReader.GetPdfObject(pdfData.dictionary.Get(PdfName.BYTERANGE));
+            PdfArray byteRanges = (PdfArray)PdfReader.GetPdfObject(pdfData.dictionary.Get(PdfName.Byterange));
             try
             {
                 raf.ReOpen();
                 byte[] buf = new byte[8192];
-                ArrayList ar = byteRanges.ArrayList;
+                IList<PdfObject> ar = byteRanges.ArrayList;
                 // ByteRange is a flat list of (start, length) pairs; ++ink consumes the length.
                 // For example, [0 840 960 240] hashes bytes 0–839, then 960–1199.
                 for (int ink = 0; ink < ar.Count; ++ink)

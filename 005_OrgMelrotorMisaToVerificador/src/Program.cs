@@ -1,4 +1,5 @@
 using System;
+using System.Resources;
 using System.Windows.Forms;
 using Org.Melrotor.MisaTo.NortaRio;
 
@@ -17,9 +18,20 @@ namespace Org.Melrotor.MisaTo.Verificador
 
 		public static string mainPath = null;
 		public static CreadorInformes informesManager = null;
+		/// <summary>Texts of the ratings (Resources/info).</summary>
+		public static ResourceManager resmgr = null;
 
 		public static void start()
 		{
+			if (resmgr == null)
+				resmgr = new ResourceManager("Org.Melrotor.MisaTo.Verificador.Resources.info", typeof(Program).Assembly);
+			if (mainPath == null)
+				mainPath = Application.StartupPath;
+			if (globalCertStores == null)
+				globalCertStores = new GlobalCertStores();
+			if (informesManager == null)
+				informesManager = new CreadorInformes();
+			globalMatches.clean();
 		}
 
 		/// <summary>

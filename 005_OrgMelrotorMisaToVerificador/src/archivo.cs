@@ -76,7 +76,7 @@ namespace Org.Melrotor.MisaTo.Verificador
 		{
 			//Obtener nombre de firma sin path
 			string file;
-			if(nameSign.IndexOf('\\')==-1)
+			if(nameSign.IndexOf(Path.DirectorySeparatorChar)==-1)
 				file = nameSign;
 			else
 			{
@@ -85,7 +85,7 @@ namespace Org.Melrotor.MisaTo.Verificador
 			}
 			//Obtener nombre de archivo sin path
 			string archivo;
-			if(nameFile.IndexOf('\\')==-1)
+			if(nameFile.IndexOf(Path.DirectorySeparatorChar)==-1)
 				archivo = nameFile;
 			else
 			{
@@ -162,7 +162,7 @@ namespace Org.Melrotor.MisaTo.Verificador
 		/// </summary>
 		private static string getExtension(string file)
 		{
-			Regex regex = new Regex(@"/^.*[.]([^.]+)$/", RegexOptions.Compiled);
+			Regex regex = new Regex(@"^.*[.]([^.]+)$", RegexOptions.Compiled);
 	        Match matching = regex.Match(file);
 	        if (matching.Groups.Count >= 2)
 	            return matching.Groups[1].ToString();

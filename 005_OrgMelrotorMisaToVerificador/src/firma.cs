@@ -25,7 +25,7 @@ namespace Org.Melrotor.MisaTo.Verificador
     /// every signature found as MyCms entries in myCms. It also holds the signed content, up to
     /// MAX_INTERNAL_DATA bytes, and reports reading progress to onChangeStatus subscribers.
     /// </summary>
-    public class firma
+    public partial class firma
     {
 
         public enum Status
@@ -573,7 +573,7 @@ namespace Org.Melrotor.MisaTo.Verificador
             try
             {
                 AcroFields af = pdf.AcroFields;
-                ArrayList names = af.GetSignatureNames();
+                IList<string> names = af.GetSignatureNames();
                 if (names.Count == 0)
                 {
                     return;
@@ -588,15 +588,15 @@ namespace Org.Melrotor.MisaTo.Verificador
                 {
                     PdfDictionary pdfDictionary = af.GetSignatureDictionary(name);
 
-                    af.VerifySignature(name);
-                    PdfName sub = (PdfName)PdfReader.GetPdfObject(pdfDictionary.Get(PdfName.SUBFILTER));
-                    PdfString contents = (PdfString)PdfReader.GetPdfObject(pdfDictionary.Get(PdfName.CONTENTS));
+                    try { af.VerifySignature(name); } catch { } // throws for ECDSA; /Contents is checked below with BouncyCastle
+                    PdfName sub = (PdfName)PdfReader.GetPdfObject(pdfDictionary.Get(PdfName.Subfilter));
+                    PdfString contents = (PdfString)PdfReader.GetPdfObject(pdfDictionary.Get(PdfName.Contents));
                     // For this subfilter, Contents holds a bare RSA signature, not a CMS. It is
                     // wrapped into a SHA-1 signer built from the first certificate in the Cert
                     // entry.
-                    if (sub.Equals(PdfName.ADBE_X509_RSA_SHA1))
+                    if (sub.Equals(PdfName.AdbeX509RsaSha1))
                     {
-                        PdfString cert = (PdfString)PdfReader.GetPdfObject(pdfDictionary.Get(PdfName.CERT));
+                        PdfString cert = (PdfString)PdfReader.GetPdfObject(pdfDictionary.Get(PdfName.Cert));
                         X509CertificateParser cp = new X509CertificateParser();
                         ArrayList x509certs = new ArrayList();
                         foreach (X509Certificate x in cp.ReadCertificates(cert.GetBytes()))
@@ -609,22 +609,22 @@ namespace Org.Melrotor.MisaTo.Verificador
                         AlgorithmIdentifier alg_sha1 = new AlgorithmIdentifier(Org.BouncyCastle.Asn1.Oiw.OiwObjectIdentifiers.IdSha1);
                         AlgorithmIdentifier alg_sign = new AlgorithmIdentifier(Org.BouncyCastle.Asn1.Oiw.OiwObjectIdentifiers.Sha1WithRsa);
                         Asn1OctetString as1os = (Asn1OctetString)Org.BouncyCastle.Asn1.Asn1OctetString.FromByteArray(contents.GetBytes());
-                        Org.BouncyCastle.Asn1.Cms.SignerInfo si = new Org.BouncyCastle.Asn1.Cms.SignerInfo(sid, alg_sha1, null, alg_sign, as1os, null);
-                        SignerInformation signInfo = new SignerInformation(si, alg_sign.ObjectID, null, null);
+                        Org.BouncyCastle.Asn1.Cms.SignerInfo si = new Org.BouncyCastle.Asn1.Cms.SignerInfo(sid, alg_sha1, (Asn1Set)null, alg_sign, as1os, (Asn1Set)null);
+                        /* SignerInformation ctor is internal: build SignedData directly */
 
 
-                        CmsSignedDataGenerator cmsGen = new CmsSignedDataGenerator();
+                        Asn1EncodableVector certv = new Asn1EncodableVector(); foreach (X509Certificate xc in x509certs) certv.Add(xc.CertificateStructure);
 
                         ArrayList xsigners = new ArrayList();
 
-                        IX509Store xstore = X509StoreFactory.Create("CERTIFICATE/COLLECTION", new X509CollectionStoreParameters(x509certs));
+                        SignedData sdat = new SignedData(new DerSet(alg_sha1), new ContentInfo(CmsObjectIdentifiers.Data, null), new DerSet(certv), null, new DerSet(si));
 
-                        xsigners.Add(signInfo);
 
-                        cmsGen.AddCertificates(xstore);
-                        cmsGen.AddSigners(new SignerInformationStore(xsigners));
 
-                        signedData = cmsGen.Generate(null, false);
+
+
+
+                        signedData = new CmsSignedData(new ContentInfo(CmsObjectIdentifiers.SignedData, sdat));
 
                     }
                     else
@@ -642,6 +642,8 @@ namespace Org.Melrotor.MisaTo.Verificador
                     hasAttach = signedData.SignedContent != null;
 
                     myCms.Add(new MyCms(signedData, this, pdfDictionary, this.pdf));
+                    myCms[myCms.Count - 1].pdfData.nameSignature = name;
+                    myCms[myCms.Count - 1].pdfData.wholeDocument = af.SignatureCoversWholeDocument(name);
                 }
             }
             catch (Exception e)

@@ -1,0 +1,198 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.IO;
+using System.Windows.Forms;
+using iTextSharp.text.pdf;
+using Org.Melrotor.MisaTo.API_verificacion;
+using Org.Melrotor.MisaTo.API_verificacion.Common;
+using Org.Melrotor.MisaTo.NortaRio;
+using Org.Melrotor.MisaTo.Verificador;
+using Xunit;
+using Est = Org.Melrotor.MisaTo.Verificador.DatosVerificacion.Estado;
+
+namespace Security.Tests.Verificador
+{
+    public class VerificadorTests
+    {
+        static VerificadorTests() { Program.start(); }
+
+        private static FileData Doc(string path)
+        {
+            FileData f = new FileData();
+            f.Nombre = Path.GetFileName(path);
+            f.IO.setFileIn(path);
+            f.matchFilePath = path;
+            f.processAsFile = true;
+            f.strict = true;
+            return f;
+        }
+
+        private static FileData Sig(string path, string doc)
+        {
+            FileData f = new FileData();
+            f.Nombre = Path.GetFileName(path);
+            f.IO.setFileIn(path);
+            f.matchFilePath = doc;
+            f.strict = true;
+            return f;
+        }
+
+        private static firma Read(string path)
+        {
+            firma f = new FileData().firmaAsociada;
+            f.start(path, null, null);
+            return f;
+        }
+
+        // Issue 7, job 1: the standalone window is built with its work panel, menu and start action.
+        [Fact]
+        public void StandaloneWindowHasPanelMenuAndStartAction()
+        {
+            using (MainVerify m = new MainVerify())
+            {
+                Assert.Contains(m.panelWork, m.Controls.Cast<Control>());
+                Assert.Contains(m.iniOper, m.menuStrip1.Items.Cast<ToolStripItem>());
+                Assert.False(m.iniOper.Enabled);
+            }
+        }
+
+        // Issue 7, job 2: as the "verify" plug-in, the center gets the button, panel and menu.
+        [Fact]
+        public void PluginGivesButtonPanelAndMenu()
+        {
+            var p = Org.Melrotor.MisaTo.Verificador.PluginConnect.getInstance();
+            p.setProperty("setLang", new Language("Verificador"));
+            Assert.NotNull(p.getButton().button);
+            p.setProperty("setMainPath", Path.GetTempPath());
+            p.initializePlugin(null);
+            Assert.Equal("verify", p.getPluginName());
+            Assert.IsType<Panel>(p.getMainForm(new Form()));
+            Assert.IsType<MenuStrip>(p.getMenu());
+            Assert.NotNull(p.getProperty("upgradeConfig"));
+        }
+
+        // Issue 7, job 3 and issue 8, jobs 2 and 4: a document with its detached signature is
+        // verified, each row gets its status and the summary view is built.
+        [Fact]
+        public void DocumentAndDetachedSignatureAreRatedAndSummarised()
+        {
+            TestData t = new TestData();
+            byte[] content = TestData.Ascii("contract text");
+            string doc = t.Write("contract.txt", content);
+            string sig = t.Write("contract.txt.p7b", t.Detached(content));
+            List<FileData> files = new List<FileData> { Doc(doc), Sig(sig, doc) };
+            VerificationResult vr = MainVerify.verifica(files);
+
+            DatosVerificacion d = vr.fileResults[sig].data[0];
+            Assert.Equal("Verifier Test Signer", d.textName);
+            Assert.Equal("CMS", d.textFormat);
+            Assert.Equal(Est.correcto, d.gradoIntegridad.estado);
+            Assert.Equal(Est.correcto, d.gradoCorrespondencia.estado);
+            Assert.Same(d, vr.fileResults[doc].data[0]);
+            Assert.NotEqual(FileData2.status.nStale, files[1]._status);
+            var dic = new Dictionary<string, FileData> { { doc, files[0] }, { sig, files[1] } };
+            using (new DocumentoResumen(doc, vr, dic, Program.informesManager)) { }
+        }
+
+        // Issue 8, job 2: the same signature against a changed document does not match.
+        [Fact]
+        public void ChangedDocumentFails()
+        {
+            TestData t = new TestData();
+            string sig = t.Write("a.txt.p7b", t.Detached(TestData.Ascii("original")));
+            string doc = t.Write("a.txt", TestData.Ascii("changed!"));
+            VerificationResult vr = MainVerify.verifica(new List<FileData> { Doc(doc), Sig(sig, doc) });
+            DatosVerificacion d = vr.fileResults[sig].data[0];
+            Assert.Equal(Est.invalido, d.gradoCorrespondencia.estado);
+            Assert.Equal(Est.invalido, d.gradoGeneral.estado);
+        }
+
+        // Issue 8, job 1: the format of each kind of signature file is told apart.
+        [Fact]
+        public void FormatsAreDetected()
+        {
+            TestData t = new TestData();
+            byte[] content = TestData.Ascii("data");
+            byte[] p7 = t.Detached(content);
+            Assert.Equal(firma.Tipo.PKCS7_BINARY, Read(t.Write("d.p7b", p7)).tipo);
+            Assert.Equal(firma.Tipo.PKCS7_B64, Read(t.Write("b.p7b", TestData.Ascii(System.Convert.ToBase64String(p7)))).tipo);
+            Assert.Equal(firma.Tipo.PKCS7_PEM, Read(t.Write("p.pem", TestData.Ascii(TestData.Pem(p7)))).tipo);
+            firma tsr = Read(t.Write("d.tsr", t.Tsr(content)));
+            Assert.Equal(firma.Tipo.TSR_BINARY, tsr.tipo);
+            Assert.True(tsr.myCms[0].isTs);
+            Assert.Equal(firma.Tipo.PDF_SIGNED, Read(t.Write("s.pdf", t.SignedPdf())).tipo);
+        }
+
+        // Issue 8, job 2: a signed PDF and a changed copy of it are told apart.
+        [Fact]
+        public void SignedPdfAndChangedCopy()
+        {
+            TestData t = new TestData();
+            byte[] pdf = t.SignedPdf();
+            string good = t.Write("good.pdf", pdf);
+            byte[] bad = (byte[])pdf.Clone();
+            int i = System.Text.Encoding.ASCII.GetString(bad).IndexOf("Signed test");
+            if (i < 0) i = 20;
+            bad[i + 2] ^= 1;
+            string changed = t.Write("changed.pdf", bad);
+            VerificationResult vr = MainVerify.verifica(new List<FileData> { Doc(good), Doc(changed) });
+            Assert.Equal(Est.correcto, vr.fileResults[good].data[0].gradoIntegridad.estado);
+            Assert.Equal("PDF", vr.fileResults[good].data[0].textFormat);
+            Assert.Equal(Est.invalido, vr.fileResults[changed].data[0].gradoIntegridad.estado);
+        }
+
+        // Issue 8, job 3: a detached signature finds its document in its folder by name and
+        // digest, and a time-stamp is paired with a selected document by digest.
+        [Fact]
+        public void DetachedSignatureAndTimeStampFindTheirDocument()
+        {
+            TestData t = new TestData();
+            byte[] content = TestData.Ascii("invoice");
+            string doc = t.Write("invoice.txt", content);
+            string sig = t.Write("invoice.txt.p7b", t.Detached(content));
+            firma f = Read(sig);
+            f.myCms[0].searchFileSigned(false);
+            Assert.Equal(doc, f.fileSignedPath);
+
+            string other = t.Write("renamed.bin", content);
+            string tsr = t.Write("stamp.tsr", t.Tsr(content));
+            FileData ts = Sig(tsr, null);
+            ts.strict = false;
+            VerificationResult vr = MainVerify.verifica(new List<FileData> { Doc(other), ts });
+            Assert.Equal(other, ts.firmaAsociada.fileSignedPath);
+            Assert.True(ts.firmaAsociada.myCms[0].globalMatch);
+            Assert.Equal("Time-stamp", vr.fileResults[other].data[0].textFormat);
+        }
+
+        // Issue 8, job 5: the detailed report and the PDF report of a file.
+        [Fact]
+        public void ReportsAreWritten()
+        {
+            TestData t = new TestData();
+            byte[] content = TestData.Ascii("report me");
+            string doc = t.Write("r.txt", content);
+            string sig = t.Write("r.txt.p7b", t.Detached(content));
+            VerificationResult vr = MainVerify.verifica(new List<FileData> { Doc(doc), Sig(sig, doc) });
+            DatosVerificacion d = vr.fileResults[doc].data[0];
+            using (InformeWindow w = new InformeWindow())
+            {
+                new VerificaInfo(d, doc, vr, w, null, null, null, vr.modeVerification).DoInformeExtendido();
+                Assert.Contains("Verifier Test Signer", w.texto.Text);
+            }
+            string pdf = Program.informesManager.obtenerInforme(new List<DatosVerificacion> { d }, typeResult.PDF, "r.txt", t.dir);
+            Assert.True(File.Exists(pdf));
+            Assert.Equal(1, new PdfReader(pdf).NumberOfPages);
+        }
+
+        // Issue 7, job 4: the licence dialog shows the licence text.
+        [Fact]
+        public void LicenceDialogShowsText()
+        {
+            using (License l = new License())
+            {
+                RichTextBox box = l.Controls.OfType<RichTextBox>().First();
+                Assert.Contains("MisaTo", box.Text);
+            }
+        }
+    }
+}
