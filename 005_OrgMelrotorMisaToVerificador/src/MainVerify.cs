@@ -41,8 +41,8 @@ namespace Org.Melrotor.MisaTo.Verificador
         {
             panelWork = new Panel();
             menuStrip1 = new MenuStrip();
-            iniOper = new ToolStripMenuItem(Lang.getString("Verify"), Resources.ico_play, iniOper_Click);
-            volver = new ToolStripMenuItem(Lang.getString("New verification"), Resources.ico_volver, volver_Click);
+            iniOper = new ToolStripMenuItem(Lang.getString("Verify"), Properties.Resources.ico_play, iniOper_Click);
+            volver = new ToolStripMenuItem(Lang.getString("New verification"), Properties.Resources.ico_volver, volver_Click);
             idioma = new ToolStripMenuItem(Lang.getString("Language"));
             idioma.DropDownItems.Add(new ToolStripMenuItem("English", null, delegate { cambiaIdioma("en"); }));
             idioma.DropDownItems.Add(new ToolStripMenuItem("Español", null, delegate { cambiaIdioma("es"); }));

@@ -31,6 +31,7 @@ namespace Org.Melrotor.MisaTo.Verificador
 				globalCertStores = new GlobalCertStores();
 			if (informesManager == null)
 				informesManager = new CreadorInformes();
+			CreadorInformes.writer = InformePDF.escribe;
 			globalMatches.clean();
 		}
 

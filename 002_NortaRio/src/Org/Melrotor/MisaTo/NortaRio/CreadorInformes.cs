@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 
 namespace Org.Melrotor.MisaTo.NortaRio
@@ -10,9 +11,16 @@ namespace Org.Melrotor.MisaTo.NortaRio
     /// </summary>
     public class CreadorInformes
     {
+        /// <summary>
+        /// The writer of the report, set by the part that holds the PDF library (the verifier,
+        /// with iTextSharp): results, type, file name and folder in, report path out.
+        /// </summary>
+        public static Func<IEnumerable, typeResult, string, string, string> writer;
+
+        /// <returns>The path of the report written, or "" when none could be written.</returns>
         public string obtenerInforme(IEnumerable datos, typeResult tipo, string name, string dir)
         {
-            return "";
+            return writer == null ? "" : writer(datos, tipo, name, dir);
         }
     }
 }
