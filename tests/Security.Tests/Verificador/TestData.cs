@@ -64,7 +64,9 @@ namespace Security.Tests.Verificador
         public byte[] Tsr(byte[] content)
         {
             byte[] hash = DigestUtilities.CalculateDigest("SHA-256", content);
-            TimeStampRequest req = new TimeStampRequestGenerator().Generate(TspAlgorithms.Sha256, hash);
+            TimeStampRequestGenerator rg = new TimeStampRequestGenerator();
+            rg.SetCertReq(true);
+            TimeStampRequest req = rg.Generate(TspAlgorithms.Sha256, hash);
             TimeStampTokenGenerator tg = new TimeStampTokenGenerator(key.Private, cert, TspAlgorithms.Sha256, "1.2.3.4");
             tg.SetCertificates(X509StoreFactory.Create("Certificate/Collection", new X509CollectionStoreParameters(new ArrayList { cert })));
             return new TimeStampResponseGenerator(tg, TspAlgorithms.Allowed).Generate(req, BigInteger.One, DateTime.UtcNow).GetEncoded();
