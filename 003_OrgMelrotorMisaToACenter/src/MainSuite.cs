@@ -528,11 +528,11 @@ namespace Org.Melrotor.MisaTo.ACenter
         {
             if (System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName.Equals("es", StringComparison.InvariantCultureIgnoreCase))
             {
-                System.Diagnostics.Process.Start("http://www.vendor.example/products/suite/news/subscribe/");
+                try { System.Diagnostics.Process.Start("http://www.vendor.example/products/suite/news/subscribe/"); } catch (Exception) { }
             }
             else
             {
-                System.Diagnostics.Process.Start("http://www.en.vendor.example/products/suite/news/subscribe/");
+                try { System.Diagnostics.Process.Start("http://www.en.vendor.example/products/suite/news/subscribe/"); } catch (Exception) { }
             }
         }
 

@@ -149,7 +149,7 @@ namespace Org.Melrotor.MisaTo.ACenter
             if (Uri.TryCreate(link, UriKind.Absolute, out uri)
                 && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
             {
-                Process.Start(uri.AbsoluteUri);
+                try { Process.Start(uri.AbsoluteUri); } catch (Exception) { }
             }
         }
 

@@ -368,6 +368,7 @@ namespace Org.Melrotor.MisaTo.ACenter
                         // Restored from V1 even without a "sign" plugin, unless an earlier call in
                         // this block threw.
                         Settings.Default.uniqueID = (String)oldValues["uniqueID"];
+                        Settings.Default.Save();
                     }
                 }
                 catch
@@ -477,8 +478,9 @@ namespace Org.Melrotor.MisaTo.ACenter
                 }
             }
 
-            // The exe config is MisaToV1.config in the basedll folder, or an empty string when
-            // absent. The user config is the newest V1 user.config, or null when none exists.
+            // The exe config is MisaToV1.config in the basedll folder, or the center's own when
+            // absent (the mapping refuses an empty one). The user config is the newest V1
+            // user.config, or null when none exists.
             var configfile = GetExeConfigFile();
             var configfile_u = GetOldConfigFile();
 
@@ -487,8 +489,7 @@ namespace Org.Melrotor.MisaTo.ACenter
             fileMap.LocalUserConfigFilename = configfile_u;
             fileMap.RoamingUserConfigFilename = configfile_u;
 
-            // Only a missing V1 user.config (null) stops here. An empty exe config path passes
-            // this check.
+            // Only a missing V1 user.config (null) stops here.
             if (fileMap.ExeConfigFilename == null || fileMap.LocalUserConfigFilename == null || fileMap.RoamingUserConfigFilename == null)
             {
                 return;
@@ -496,9 +497,11 @@ namespace Org.Melrotor.MisaTo.ACenter
 
             System.Configuration.Configuration config = ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.PerUserRoamingAndLocal);
 
-            foreach (System.Configuration.ConfigurationSectionGroup group in config.SectionGroups)
+            // By name: on Mono the enumerator of SectionGroups gives the names, and a group's Name is empty.
+            foreach (string groupName in config.SectionGroups.Keys)
             {
-                if (group.Name.Equals("userSettings"))
+                System.Configuration.ConfigurationSectionGroup group = config.SectionGroups[groupName];
+                if (groupName.Equals("userSettings"))
                 {
                     foreach (System.Configuration.ConfigurationSection section in group.Sections)
                     {
@@ -617,7 +620,7 @@ namespace Org.Melrotor.MisaTo.ACenter
             { 
                 // Error en la ruta, no hay plugin
             }
-            return "";
+            return executing.Location + ".config";
         }
         /// <summary>
         /// Converts a setting's raw inner XML by Type.Name. Booleans other than "true"/"false" and
