@@ -24,12 +24,15 @@ namespace Org.Melrotor.MisaTo.NortaRio
         }
 
         /// <summary>
-        /// Sets the UI culture of the program: "es", "en", or "AUTO" for the system's.
+        /// Sets the culture of the program: "es", "en", or "AUTO" for the system's when it is
+        /// Spanish and English, the default, otherwise.
         /// </summary>
         public static void setupCulture(string lang)
         {
             oldCulture = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
-            if (isEmpty(lang) || lang.Equals("AUTO", StringComparison.InvariantCultureIgnoreCase)) return;
+            if (isEmpty(lang) || lang.Equals("AUTO", StringComparison.InvariantCultureIgnoreCase))
+                lang = oldCulture == "es" ? "es" : "en";
+            if (lang == oldCulture && lang == CultureInfo.CurrentCulture.TwoLetterISOLanguageName) return;
             CultureInfo culture = new CultureInfo(lang);
             Thread.CurrentThread.CurrentCulture = culture;
             Thread.CurrentThread.CurrentUICulture = culture;
