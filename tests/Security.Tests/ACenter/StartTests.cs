@@ -41,6 +41,8 @@ namespace Security.Tests.ACenter
         {
             var psi = new ProcessStartInfo("mono", "\"" + Path.Combine(outDir, "Org.Melrotor.MisaTo.ACenter.exe") + "\" " + args) { UseShellExecute = false };
             psi.EnvironmentVariables["HOME"] = home;
+            psi.EnvironmentVariables.Remove("XDG_DATA_HOME");
+            psi.EnvironmentVariables.Remove("XDG_CONFIG_HOME");
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
             psi.EnvironmentVariables["MISATO_SERVER"] = "http://127.0.0.1:9";
             return Process.Start(psi);
