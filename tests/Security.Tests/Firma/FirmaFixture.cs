@@ -27,8 +27,17 @@ namespace Security.Tests.Firma
             work = Path.Combine(Path.GetTempPath(), "firma-tests-" + port);
             pki = Path.Combine(work, "pki");
             Directory.CreateDirectory(work);
-            run("bash", "\"" + Path.Combine(root, "stubs/pki/make-test-pki.sh") + "\" \"" + pki + "\" " + port + " --import").WaitForExit();
-            server = run("python3", "\"" + Path.Combine(root, "stubs/pki/pki-server.py") + "\" \"" + pki + "\" " + port);
+            // Mono keeps the CurrentUser store folder it found first (XDG_CONFIG_HOME, which other
+            // tests set, or $HOME/.config): the certificates go into both.
+            string make = "\"" + Path.Combine(root, "stubs/pki/make-test-pki.sh") + "\" \"" + pki + "\" " + port + " --import";
+            // Now and then Mono's certmgr stores a signer without its key: make the PKI again then.
+            for (int i = 0; i < 5 && !keysImported(); i++)
+            {
+                if (Directory.Exists(pki)) Directory.Delete(pki, true);
+                run("bash", make, false).WaitForExit();
+                if (Environment.GetEnvironmentVariable("XDG_CONFIG_HOME") != null) run("bash", make, true).WaitForExit();
+            }
+            server = run("python3", "\"" + Path.Combine(root, "stubs/pki/pki-server.py") + "\" \"" + pki + "\" " + port, false);
             for (int i = 0; i < 100; i++)
             {
                 try { new TcpClient("127.0.0.1", port).Close(); break; }
@@ -40,10 +49,24 @@ namespace Security.Tests.Firma
             Settings.Default.logSignPath = Path.Combine(work, "log.csv");
         }
 
-        private static Process run(string file, string args)
+        private bool keysImported()
+        {
+            if (!Directory.Exists(pki)) return false;
+            X509Store store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
+            store.Open(OpenFlags.OpenExistingOnly);
+            int found = 0;
+            foreach (string n in new string[] { "signer", "revoked" })
+                foreach (X509Certificate2 c in store.Certificates.Find(X509FindType.FindBySerialNumber, new X509Certificate2(Path.Combine(pki, n + ".pem")).SerialNumber, false))
+                    if (c.HasPrivateKey) found++;
+            store.Close();
+            return found == 2;
+        }
+
+        private static Process run(string file, string args, bool homeConfig)
         {
             ProcessStartInfo psi = new ProcessStartInfo(file, args);
             psi.UseShellExecute = false;
+            if (homeConfig) psi.EnvironmentVariables.Remove("XDG_CONFIG_HOME");
             return Process.Start(psi);
         }
 

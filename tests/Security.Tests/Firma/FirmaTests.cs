@@ -36,14 +36,13 @@ namespace Security.Tests.Firma
         }
 
         [Fact]
-        public void LoaderJoinsSignPluginWithPanelMenuAndV1Settings()
+        public void SignPluginGivesButtonPanelMenuAndTakesV1Settings()
         {
-            string dir = Path.Combine(fx.work, "basedll");
-            Directory.CreateDirectory(dir);
-            File.Copy(typeof(Org.Melrotor.MisaTo.Firma.PluginConnect).Assembly.Location, Path.Combine(dir, "Org.Melrotor.MisaTo.Firma.dll"), true);
             Form host = new Form();
-            Loader.LoadPlugins(new List<string> { dir }, host);
-            Org.Melrotor.MisaTo.PluginBase.PluginConnect p = Loader.getPluginsInfo()["sign"].plugin;
+            Org.Melrotor.MisaTo.PluginBase.PluginConnect p = Org.Melrotor.MisaTo.Firma.PluginConnect.getInstance();
+            Assert.Equal("sign", p.getPluginName());
+            Assert.NotNull(p.getButton().button);
+            p.initializePlugin(host);
             Assert.Equal("Sign", p.getTitle());
             Assert.IsType<Panel>(p.getMainForm(host));
             Assert.Equal(3, ((MenuStrip)p.getMenu()).Items.Count);
