@@ -32,6 +32,7 @@ namespace Security.Tests.ACenter
         public override void setProperty(string propertyName, object value) { received.Add(propertyName + ":" + (value == null ? "null" : value.GetType().Name)); }
     }
 
+    [Collection("MisatoServer")]
     public class StartTests
     {
         private static readonly string outDir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../out"));
@@ -102,29 +103,46 @@ namespace Security.Tests.ACenter
             File.Copy(Path.Combine(outDir, "NortaRio.dll"), Path.Combine(basedll, "NortaRio.dll"));
             var logged = new List<string>();
             PluginConnect.setupLog(logged.Add);
-            typeof(MainSuite).Assembly.GetType("Org.Melrotor.MisaTo.ACenter.Program").GetField("resmgrCenter").SetValue(null, new System.Resources.ResourceManager("Org.Melrotor.MisaTo.ACenter.Resources.info", typeof(MainSuite).Assembly));
+            Program.resmgrCenter = new System.Resources.ResourceManager("Org.Melrotor.MisaTo.ACenter.Resources.info", typeof(MainSuite).Assembly);
+            // The news of setup() go to a closed port of this machine.
+            Environment.SetEnvironmentVariable("MISATO_SERVER", "http://127.0.0.1:9");
 
             MainSuite suite = new MainSuite();
-            Loader.LoadPlugins(new List<string> { basedll, basedll }, suite);
-            Loader.LoadPlugins(new List<string> { basedll }, suite, true);
+            try
+            {
+                Loader.LoadPlugins(new List<string> { basedll, basedll }, suite);
+                Loader.LoadPlugins(new List<string> { basedll }, suite, true);
 
-            Assert.Equal(new[] { "setLang:Language", "getButton", "setMainPath:String", "setGlobalStores:GlobalCertStores",
-                "setInformeManager:CreadorInformes", "initializePlugin:True" }, TestPlugin.received);
-            Assert.Contains("initialized", logged);
-            PluginConnect.PluginInfo info = Loader.getPluginsInfo()["testplugin"];
-            PluginConnect.ButtonInfo button = Array.Find(Loader.getButtons(), b => b.pluginName == "testplugin");
-            Assert.Same(info.plugin, button.plugin);
+                Assert.Equal(new[] { "setLang:Language", "getButton", "setMainPath:String", "setGlobalStores:GlobalCertStores",
+                    "setInformeManager:CreadorInformes", "initializePlugin:True" }, TestPlugin.received);
+                Assert.Contains("initialized", logged);
+                PluginConnect.PluginInfo info = Loader.getPluginsInfo()["testplugin"];
+                PluginConnect.ButtonInfo button = Array.Find(Loader.getButtons(), b => b.pluginName == "testplugin");
+                Assert.Same(info.plugin, button.plugin);
 
-            suite.setup();
-            typeof(MainSuite).GetMethod("button_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(suite, new object[] { button.button, EventArgs.Empty });
-            Control panelWork = (Control)typeof(MainSuite).GetField("panelWork", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(suite);
-            Label title = (Label)typeof(MainSuite).GetField("labelNamePlugin", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(suite);
-            Assert.Contains(TestPlugin.panel, panelWork.Controls.Cast<Control>());
-            Assert.Equal("TEST PLUG-IN", title.Text);
+                suite.setup();
+                for (int i = 0; i < 500 && ((Control)typeof(MainSuite).GetField("tableNews", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(suite)).Controls.Count == 0; i++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(20);
+                }
+                typeof(MainSuite).GetMethod("button_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(suite, new object[] { button.button, EventArgs.Empty });
+                Control panelWork = (Control)typeof(MainSuite).GetField("panelWork", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(suite);
+                Label title = (Label)typeof(MainSuite).GetField("labelNamePlugin", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(suite);
+                Assert.Contains(TestPlugin.panel, panelWork.Controls.Cast<Control>());
+                Assert.Equal("TEST PLUG-IN", title.Text);
 
-            typeof(MainSuite).GetMethod("pictureBox1_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(suite, new object[] { null, EventArgs.Empty });
-            Assert.DoesNotContain(TestPlugin.panel, panelWork.Controls.Cast<Control>());
-            Assert.Contains("panelControl", panelWork.Controls.Cast<Control>().Select(c => c.Name));
+                typeof(MainSuite).GetMethod("pictureBox1_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(suite, new object[] { null, EventArgs.Empty });
+                Assert.DoesNotContain(TestPlugin.panel, panelWork.Controls.Cast<Control>());
+                Assert.Contains("panelControl", panelWork.Controls.Cast<Control>().Select(c => c.Name));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MISATO_SERVER", null);
+                // The Loader is static: the other tests' main windows must not take this plug-in's button.
+                Loader.getPluginsInfo().Remove("testplugin");
+                ((List<PluginConnect.ButtonInfo>)typeof(Loader).GetField("buttons", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            }
         }
     }
 }
