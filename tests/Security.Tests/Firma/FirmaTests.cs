@@ -2,9 +2,14 @@ extern alias BC2;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Text;
 using System.Windows.Forms;
+using Timer = System.Windows.Forms.Timer;
 using iTextSharp.text;
+using Point = System.Drawing.Point;
 using iTextSharp.text.pdf;
 using Org.BouncyCastle.Cms;
 using Org.BouncyCastle.Tsp;
@@ -154,6 +159,89 @@ namespace Security.Tests.Firma
             TimeStampResponse resp = new TimeStampResponse(File.ReadAllBytes(outPath("stamp_signed.txt.tsr")));
             Assert.Equal(0, resp.Status);
             Assert.NotNull(resp.TimeStampToken);
+        }
+
+        // Pumps messages until done() holds (30 s at most); each window that opens meanwhile is
+        // noted by its type and answered by answer(), or closed.
+        private static List<string> pump(Func<bool> done, Action<Form> answer)
+        {
+            var opened = new List<string>();
+            var before = Application.OpenForms.Cast<Form>().ToList();
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !before.Contains(f)).ToList())
+                {
+                    opened.Add(f.GetType().Name);
+                    answer(f);
+                }
+            };
+            timer.Start();
+            for (int i = 0; i < 1500 && !done(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            timer.Dispose();
+            return opened;
+        }
+
+        [Fact]
+        public void MenuOpensLicenceAndAnswersTheUpdateCheck()
+        {
+            Org.Melrotor.MisaTo.PluginBase.PluginConnect p = Org.Melrotor.MisaTo.Firma.PluginConnect.getInstance();
+            MenuStrip menu = (MenuStrip)p.getMenu();
+            var opened = new List<string>();
+            foreach (int item in new[] { 1, 2 })
+            {
+                bool clicked = false;
+                opened.AddRange(pump(() => { if (!clicked) { clicked = true; menu.Items[item].PerformClick(); } return clicked; }, f => f.Close()));
+            }
+            Assert.Equal("License", opened[0]);
+            Assert.Equal(2, opened.Count);
+        }
+
+        [Fact]
+        public void PdfAreaDialogSetsTheSignaturePosition()
+        {
+            PDFConfig conf = Principal.helper.pdfconf;
+            conf.pageW = 210; conf.pageH = 297; conf.rel_x = 0; conf.rel_h = 0;
+            PdfAdvConfig dialog = new PdfAdvConfig();
+            dialog.Show();
+            PDFVisor.PdfViewControl view = (PDFVisor.PdfViewControl)typeof(PdfAdvConfig).GetField("pdfViewControl", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+            Button accept = (Button)typeof(PdfAdvConfig).GetField("buttonAccept", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+            Assert.False(accept.Enabled);
+            foreach (string ev in new[] { "OnMouseDown", "OnMouseMove", "OnMouseUp" })
+            {
+                Point at = ev == "OnMouseDown" ? new Point(view.Width / 2, view.Height / 2) : new Point(view.Width / 2 + 40, view.Height / 2 + 30);
+                typeof(Control).GetMethod(ev, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, new object[] { new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0) });
+            }
+            Assert.True(accept.Enabled);
+            accept.PerformClick();
+            Assert.InRange(conf.rel_x, 45, 55);
+            Assert.True(conf.rel_w > 0 && conf.rel_h > 0);
+        }
+
+        [Fact]
+        public void WrongPdfPasswordAsksForIt()
+        {
+            Settings.Default.passPDF = "wrong";
+            try
+            {
+                string f = fx.file("ask.pdf", pdf("secret"));
+                MainSign panel = new MainSign();
+                panel.cert = fx.cert("signer");
+                panel.prepare(Path.Combine(fx.work, "out"));
+                FileData fd = new FileData();
+                fd.IO = new FileDataIO(f);
+                SignManager.ResultDetailed r = null;
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                new MyBackgroundWorker(bw => r = panel.signFile(fd, FileDataIO.SignType.PDF, bw), bw => { }).RunWorkerAsync(null);
+                List<string> opened = pump(() => r != null, form => { ((FormPassword)form).password = "owner"; form.DialogResult = DialogResult.OK; });
+                Assert.Equal(new[] { "FormPassword" }, opened);
+                Assert.True(r == SignManager.Result.OK, r == null ? "no answer" : r.info);
+            }
+            finally { Settings.Default.passPDF = ""; }
         }
     }
 }

@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using Org.Melrotor.MisaTo.Firma;
+using Org.Melrotor.MisaTo.Firma.Properties;
+using Org.Melrotor.MisaTo.API_verificacion;
+using Xunit;
+using Est = Org.Melrotor.MisaTo.Verificador.DatosVerificacion.Estado;
+using VFileData = Org.Melrotor.MisaTo.Verificador.FileData;
+
+namespace Security.Tests.Firma
+{
+    /// <summary>
+    /// The signer's outputs read by the verifier, with the test PKI's chain and its OCSP/CRL
+    /// stand-in: the two parts agree, and revocation is rated.
+    /// </summary>
+    [Collection("Firma")]
+    public class SignAndVerifyTests
+    {
+        private readonly FirmaFixture fx;
+        public SignAndVerifyTests(FirmaFixture fx) { this.fx = fx; Org.Melrotor.MisaTo.Verificador.Program.start(); }
+
+        private Org.Melrotor.MisaTo.Verificador.DatosVerificacion signAndVerify(string name, string signer)
+        {
+            string doc = fx.file(name + ".txt", Encoding.ASCII.GetBytes("signed by " + signer));
+            Assert.True(fx.sign(doc, FileDataIO.SignType.PKCS7, signer) == SignManager.Result.OK);
+            string sig = Path.Combine(fx.work, "out", name + "_signed.txt.p7b");
+            var files = new List<VFileData>();
+            foreach (string f in new[] { doc, sig })
+            {
+                VFileData d = new VFileData();
+                d.Nombre = Path.GetFileName(f);
+                d.IO.setFileIn(f);
+                d.matchFilePath = doc;
+                d.processAsFile = f == doc;
+                d.strict = true;
+                files.Add(d);
+            }
+            VerificationResult vr = Org.Melrotor.MisaTo.Verificador.MainVerify.verifica(files);
+            return vr.fileResults[sig].data[0];
+        }
+
+        [Fact]
+        public void GoodSignatureIsCorrectAndRevokedOneIsRatedRevoked()
+        {
+            var good = signAndVerify("good", "signer");
+            Assert.Equal("Test Signer", good.textName);
+            Assert.Equal(Est.correcto, good.gradoConfianza.estado);
+            Assert.Equal(Est.correcto, good.gradoRevocacion.estado);
+            Assert.Equal(Est.correcto, good.gradoGeneral.estado);
+
+            Settings.Default.cancRevCert = false;
+            try
+            {
+                var revoked = signAndVerify("revoked", "revoked");
+                Assert.Equal(Est.invalido, revoked.gradoRevocacion.estado);
+                Assert.Equal(Est.invalido, revoked.gradoGeneral.estado);
+            }
+            finally { Settings.Default.cancRevCert = true; }
+        }
+    }
+}
