@@ -14,7 +14,7 @@ namespace Org.Melrotor.MisaTo.NortaRio
     {
         public static ConnectionConfig defaultConnectionConfig = new ConnectionConfig();
 
-        public static string redirect(string url)
+        private static string redirect(string url)
         {
             string server = Environment.GetEnvironmentVariable("MISATO_SERVER");
             Uri uri = new Uri(url);
