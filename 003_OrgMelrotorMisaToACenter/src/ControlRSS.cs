@@ -13,14 +13,12 @@ namespace Org.Melrotor.MisaTo.ACenter
     public class ControlRSS
     {
         private const string urlRSS = "http://www.vendor.example/products/suite/news/rss/?lang=";
-        private MyBackgroundWorker2 worker;
         private string tipo;
         private string idioma;
         private DatosNoticias porDefecto;
 
         public ControlRSS(MyBackgroundWorker2 worker)
         {
-            this.worker = worker;
         }
 
         public void SetValues(string tipo, string idioma, DatosNoticias porDefecto)

@@ -23,7 +23,6 @@ namespace Org.Melrotor.MisaTo.ACenter
         protected void Initialize(DatosNoticias noticias, string url, Image img)
         {
             this.url = url;
-            waitState = true;
             setImage(img);
             if (noticias != null)
             {
