@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 
+// Shared with 002 (linked without FIRMA defined).
+#if FIRMA
+namespace Org.Melrotor.MisaTo.Firma
+#else
 namespace Org.Melrotor.MisaTo.NortaRio
+#endif
 {
-    /// <summary>
-    /// Copy of Firma.EnumFlags (004 SignManager2.cs), for ManageCert and the verifier.
-    /// </summary>
     public class EnumFlags<T> : IEnumerable<T>
     {
         public T enumValue;
