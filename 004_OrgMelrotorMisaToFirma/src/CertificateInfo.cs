@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
+#if FIRMA
 using Org.Melrotor.MisaTo.Firma.Revocation;
+#else
+using Org.Melrotor.MisaTo.NortaRio.Revocation;
+#endif
 using System.IO;
 using System.Collections;
 using System.Text;
@@ -8,10 +12,17 @@ using System.Text;
 using Org.BouncyCastle.X509;
 using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Asn1.Ocsp;
+using Org.BouncyCastle.Ocsp;
 using System.Security.Cryptography.X509Certificates;
 using X509Certificate = Org.BouncyCastle.X509.X509Certificate;
 
+// Shared with 002 (linked without FIRMA defined).
+#if FIRMA
 namespace Org.Melrotor.MisaTo.Firma
+#else
+namespace Org.Melrotor.MisaTo.NortaRio
+#endif
 {
     public class CertificateInfo
     {
@@ -30,11 +41,15 @@ namespace Org.Melrotor.MisaTo.Firma
         private List<OCSPRevocationInfo> listOCSP;
 
         /// <summary>
-        /// Minutes, taken from the timeCacheR setting. For example, 30 gives a 30-minute cache.
+        /// Minutes, taken from the timeCacheR setting (NortaRio has none: its default, 5). For example, 30 gives a 30-minute cache.
         /// </summary>
         public static TimeSpan intervalCache
         {
+#if FIRMA
             get { return new TimeSpan(0, Org.Melrotor.MisaTo.Firma.Properties.Settings.Default.timeCacheR, 0); }
+#else
+            get { return new TimeSpan(0, 5, 0); }
+#endif
         }
 
         public RevocationInfo mainRevocationObject
@@ -154,6 +169,7 @@ namespace Org.Melrotor.MisaTo.Firma
             IEnumerable[] rList=new IEnumerable[3]{listOCSP,listHTTPCRL,listLDAPCRL};
             foreach (IEnumerable campo in rList)
             {
+                if (campo == null) continue; // not collected yet
                 foreach (RevocationInfo i in campo)
                 {
                     returning.Add(i);
@@ -335,6 +351,8 @@ namespace Org.Melrotor.MisaTo.Firma
                     if (allState.checkFlag(_CertificateRevocationStatus.REVOKED))
                     {
                         _certificateRevocationStatus.set(_CertificateRevocationStatus.REVOKED);
+                        // The revoking source is the main object, so its revocationTime is the one read.
+                        _mainRevocationObject = all.Find(r => r.GetAsCertificateRevocationStatus() == _CertificateRevocationStatus.REVOKED);
                     }
                     else if (allState.checkFlag(_CertificateRevocationStatus.GOOD))
                     {
@@ -363,6 +381,47 @@ namespace Org.Melrotor.MisaTo.Firma
                 }
             }
 
+        }
+        /// <summary>
+        /// Uses the OCSP responses and CRLs carried by a signature instead of asking the servers.
+        /// Each is checked for this certificate as an online answer would be; the status is
+        /// REVOKED, then GOOD, from any of them, else the worst failure, else NO_INFO.
+        /// </summary>
+        public void UseExternalRevocation(List<BasicOcspResponse> ocsp, List<CertificateList> crls)
+        {
+            List<RevocationInfo> all = new List<RevocationInfo>();
+            foreach (BasicOcspResponse b in ocsp)
+            {
+                OCSPRevocationInfo ori = new OCSPRevocationInfo("");
+                OcspResp resp = new OcspResp(new OcspResponse(new OcspResponseStatus(OcspResponseStatus.Successful),
+                    new ResponseBytes(OcspObjectIdentifiers.PkixOcspBasic, new DerOctetString(b.GetEncoded()))));
+                if (father == null)
+                    ori.serverInfo = ServerRevocationInformation.incomplete_chain_for_verify;
+                else
+                    new ManageOCSP().processResponse(resp, new CertificateID(ManageOCSP.createCertID(certificate, father)), null, null, ori, father);
+                all.Add(ori);
+            }
+            foreach (CertificateList c in crls)
+            {
+                CRLRevocationInfo cri = new CRLRevocationInfo("", false);
+                cri.checkCrl(new X509Crl(c), this);
+                all.Add(cri);
+            }
+            EnumFlags<_CertificateRevocationStatus> allState = new EnumFlags<_CertificateRevocationStatus>();
+            foreach (RevocationInfo ri in all) allState.add(ri.GetAsCertificateRevocationStatus());
+            _CertificateRevocationStatus[] order = { _CertificateRevocationStatus.REVOKED, _CertificateRevocationStatus.GOOD,
+                _CertificateRevocationStatus.TEMP_FAIL, _CertificateRevocationStatus.PERM_FAIL, _CertificateRevocationStatus.INCOMPLETE_INFO };
+            _certificateRevocationStatus.set(_CertificateRevocationStatus.NO_INFO);
+            _mainRevocationObject = null;
+            foreach (_CertificateRevocationStatus st in order)
+            {
+                if (allState.checkFlag(st))
+                {
+                    _certificateRevocationStatus.set(st);
+                    _mainRevocationObject = all.Find(r => r.GetAsCertificateRevocationStatus() == st);
+                    break;
+                }
+            }
         }
         /// <summary>
         /// Any parse failure ends collection silently and keeps the entries already added.

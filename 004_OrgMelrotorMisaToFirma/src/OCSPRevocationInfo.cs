@@ -6,10 +6,19 @@ using Org.BouncyCastle.Ocsp;
 using Org.BouncyCastle.X509.Extension;
 using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Asn1.X509;
+#if FIRMA
 using Org.Melrotor.MisaTo.Firma.Revocation;
+#else
+using Org.Melrotor.MisaTo.NortaRio.Revocation;
+#endif
 using Org.BouncyCastle.Crypto;
 
+// Shared with 002 (linked without FIRMA defined).
+#if FIRMA
 namespace Org.Melrotor.MisaTo.Firma
+#else
+namespace Org.Melrotor.MisaTo.NortaRio
+#endif
 {
     public class OCSPRevocationInfo : RevocationInfo
     {
@@ -34,7 +43,7 @@ namespace Org.Melrotor.MisaTo.Firma
         /// </summary>
         public override void getInfo(CertificateInfo info)
         {
-            Org.Melrotor.MisaTo.Firma.Revocation.ManageOCSP q = new ManageOCSP();
+            ManageOCSP q = new ManageOCSP();
             resetInfo();
             Org.BouncyCastle.Asn1.Ocsp.CertID id = ManageOCSP.createCertID(info.certificate, info.father);
             if (id == null)

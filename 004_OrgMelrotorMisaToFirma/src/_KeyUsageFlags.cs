@@ -1,4 +1,9 @@
+// Shared with 002 (linked without FIRMA defined).
+#if FIRMA
 namespace Org.Melrotor.MisaTo.Firma
+#else
+namespace Org.Melrotor.MisaTo.NortaRio
+#endif
 {
     /// <summary>
     /// These are indexes into the bool array from X509Certificate.GetKeyUsage, not bit masks. The

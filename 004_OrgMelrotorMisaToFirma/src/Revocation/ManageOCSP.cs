@@ -12,10 +12,17 @@ using Org.BouncyCastle.Ocsp;
 using Org.BouncyCastle.X509;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.Utilities;
+#if FIRMA
 using Org.Melrotor.MisaTo.Firma;
+#endif
 using Org.Melrotor.MisaTo.NortaRio;
 
+// Shared with 002 (linked without FIRMA defined).
+#if FIRMA
 namespace Org.Melrotor.MisaTo.Firma.Revocation
+#else
+namespace Org.Melrotor.MisaTo.NortaRio.Revocation
+#endif
 {
     public class ManageOCSP
     {
@@ -312,6 +319,7 @@ namespace Org.Melrotor.MisaTo.Firma.Revocation
                     else if (certStatus.GetType().Name.Equals("RevokedStatus"))
                     {
                         ri.state = RevocationInfo._status.REVOKED;
+                        ri.revocationTime = ((RevokedStatus)certStatus).RevocationTime;
                         ri.timeOfRevocationCached = DateTime.Now;
                         ri.data = r;
                         return;
