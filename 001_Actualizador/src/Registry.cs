@@ -1,6 +1,11 @@
 using System;
 using Microsoft.Win32;
+// Shared with 002 (linked without ACTUALIZADOR defined).
+#if ACTUALIZADOR
 namespace Actualizador
+#else
+namespace Org.Melrotor.MisaTo.NortaRio
+#endif
 {
     public class Registry
     {

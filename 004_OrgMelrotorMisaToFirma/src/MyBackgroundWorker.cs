@@ -2,14 +2,21 @@ using System;
 using System.ComponentModel;
 using System.Threading;
 
+// Shared with 002 (linked without FIRMA defined) and 001 (linked with ACTUALIZADOR defined).
+#if FIRMA
 namespace Org.Melrotor.MisaTo.Firma
+#elif ACTUALIZADOR
+namespace Actualizador
+#else
+namespace Org.Melrotor.MisaTo.NortaRio
+#endif
 {
 	/// <summary>
 	/// Wraps BackgroundWorker with delegates for start, progress and end. NotifyLock lets the
 	/// worker thread block until the progress handler has run on the thread that raised
 	/// ProgressChanged.
 	/// </summary>
-	internal class MyBackgroundWorker : BackgroundWorker
+	public class MyBackgroundWorker : BackgroundWorker
 	{
 		public delegate void MyBackStartDelegate(MyBackgroundWorker my);
         public delegate void MyBackNotifyDelegate(MyBackgroundWorker my);
