@@ -1,3 +1,4 @@
+// Shared with 004 (linked with FIRMA defined).
 #if FIRMA
 namespace Org.Melrotor.MisaTo.Firma.Revocation
 #else
