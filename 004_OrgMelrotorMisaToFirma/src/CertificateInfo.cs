@@ -160,7 +160,7 @@ namespace Org.Melrotor.MisaTo.NortaRio
             CERT_PURPOSE_INVALID = 0x08
         }
         /// <summary>
-        /// Call this only after the lists have been created by resetRevocationInfo. The order OCSP,
+        /// Lists not yet created by resetRevocationInfo are skipped. The order OCSP,
         /// HTTP CRL, LDAP CRL sets the query priority in GetRevocationInfo.
         /// </summary>
         public List<RevocationInfo> GetAllList()
