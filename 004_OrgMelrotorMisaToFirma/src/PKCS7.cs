@@ -81,7 +81,11 @@ namespace Org.Melrotor.MisaTo.Firma
                 SignerInformation si = first(sd);
                 tst.dataOrig = new MemoryStream(si.GetSignature());
                 tst.dataDest = new MemoryStream();
-                if (tst.sellar() != SignManager.Result.OK || tst.tsRESP.TimeStampToken == null)
+                // sellar logs the digest it stamps: the log line keeps the signed document's.
+                string hashFile = LogSign.hashFile;
+                bool stamped = tst.sellar() == SignManager.Result.OK;
+                LogSign.hashFile = hashFile;
+                if (!stamped || tst.tsRESP.TimeStampToken == null)
                     return sd.GetEncoded();
                 Attribute ts = new Attribute(PkcsObjectIdentifiers.IdAASignatureTimeStampToken,
                     new DerSet(Asn1Object.FromByteArray(tst.tsRESP.TimeStampToken.GetEncoded())));

@@ -87,6 +87,8 @@ namespace Security.Tests.Firma
                     Assert.NotNull(si.UnsignedAttributes[Org.BouncyCastle.Asn1.Pkcs.PkcsObjectIdentifiers.IdAASignatureTimeStampToken]);
                 }
                 Assert.Contains("doc.txt", File.ReadAllText(Path.Combine(fx.work, "log.csv")));
+                string line = File.ReadAllLines(Path.Combine(fx.work, "log.csv")).Last(l => l.Contains("doc.txt"));
+                Assert.Contains("\"" + BitConverter.ToString(System.Security.Cryptography.SHA1.Create().ComputeHash(File.ReadAllBytes(f))).Replace("-", "") + "\"", line);
             }
             finally { Settings.Default.useTimeStamp = false; }
         }
