@@ -143,6 +143,7 @@ namespace Org.Melrotor.MisaTo.Firma
             bool online = Settings.Default.activeChecks;
             StoreManager sm = new StoreManager();
             if (cert == null) cert = Principal.helper.preLoadCert(this, true, online);
+            else if (online) cert.GetRevocation4Chain(true);
             if (cert == null)
             {
                 StoreManager.SelResult r = Principal.helper.SelCertificate(sm, online, this);

@@ -123,6 +123,18 @@ namespace Security.Tests.Firma
         }
 
         [Fact]
+        public void RevokedSignerChosenInOptionsIsRefusedBeforeSigning()
+        {
+            MainSign panel = new MainSign();
+            panel.cert = fx.cert("revoked");
+            ManageCert got = panel.cert;
+            bool asked = false;
+            List<string> opened = pump(() => { if (!asked) { asked = true; got = panel.getCert(); } return asked; }, f => f.Close());
+            Assert.NotEmpty(opened);
+            Assert.Null(got);
+        }
+
+        [Fact]
         public void SignsPdfWithVisibleSignatureCoveringWholeDocument()
         {
             Settings.Default.showSign = true;
