@@ -223,13 +223,15 @@ namespace Org.Melrotor.MisaTo.Firma
 
         /// <summary>
         /// Signs (or time-stamps) one file into the output folder, shows its state and writes the
-        /// signature log line.
+        /// signature log line. A detached signature or time-stamp gets the document copied beside
+        /// it under its name.
         /// </summary>
         internal SignManager.ResultDetailed signFile(FileData fd, FileDataIO.SignType type, MyBackgroundWorker bw)
         {
             fd.change_status(FileData.status.PROCESSING);
             FileDataIO.initializeSign();
             fd.IO.type = type;
+            bool copy = type != FileDataIO.SignType.PDF && FileDataIO.copyOriginalFile;
             SignManager sm = type == FileDataIO.SignType.PDF ? new PDFManager() : type == FileDataIO.SignType.PKCS7 ? (SignManager)new CMSManager() : new TSTManager();
             if (sm is PDFManager) ((PDFManager)sm).pdfconfig = Principal.helper.pdfconf;
             sm.nameOrig = fd.IO.name;
@@ -242,8 +244,10 @@ namespace Org.Melrotor.MisaTo.Firma
             {
                 sm.dataOrig = fd.IO.openSourceFile();
                 sm.dataDest = fd.IO.openSignedFile();
+                if (copy) sm.dataCopy = fd.IO.openCopyFile();
                 fd.change_status(FileData.status.SIGNING);
                 r = sm.firmar();
+                if (r == SignManager.Result.OK) fd.IO.copySource();
             }
             catch (Exception e)
             {

@@ -58,5 +58,19 @@ namespace Security.Tests.Firma
             }
             finally { Settings.Default.cancRevCert = true; }
         }
+
+        [Fact]
+        public void VerifierGivenOnlyTheSignatureFindsTheDocumentCopiedBesideIt()
+        {
+            string doc = fx.file("copied.txt", Encoding.ASCII.GetBytes("copied beside its signature"));
+            Assert.True(fx.sign(doc, FileDataIO.SignType.PKCS7, "signer") == SignManager.Result.OK);
+            string sig = Path.Combine(fx.work, "out", "copied_signed.txt.p7b");
+            VFileData d = new VFileData();
+            d.Nombre = Path.GetFileName(sig);
+            d.IO.setFileIn(sig);
+            VerificationResult vr = Org.Melrotor.MisaTo.Verificador.MainVerify.verifica(new List<VFileData> { d });
+            Assert.Equal(Path.Combine(fx.work, "out", "copied_signed.txt"), d.firmaAsociada.fileSignedPath);
+            Assert.Equal(Est.correcto, vr.fileResults[sig].data[0].gradoGeneral.estado);
+        }
     }
 }
