@@ -436,6 +436,18 @@ namespace Org.Melrotor.MisaTo.Firma
             this.pathCopy = FileDataIO.outputFolder + Path.DirectorySeparatorChar + calculateExpression(this.nameIn);
         }
 
+        /// <summary>
+        /// The output already on disk, signed file first, then the copy when copy is set; null if
+        /// none. The paths are those openSignedFile and openCopyFile open.
+        /// </summary>
+        public string existingOutput(bool copy)
+        {
+            setupPathOut();
+            if (File.Exists(pathOut)) return pathOut;
+            if (copy) setupPathCopy();
+            return copy && File.Exists(pathCopy) ? pathCopy : null;
+        }
+
         /**
          * @brief   Obtiene el stream de entrada
          * 

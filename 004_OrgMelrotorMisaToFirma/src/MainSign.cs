@@ -223,8 +223,8 @@ namespace Org.Melrotor.MisaTo.Firma
 
         /// <summary>
         /// Signs (or time-stamps) one file into the output folder, shows its state and writes the
-        /// signature log line. A detached signature or time-stamp gets the document copied beside
-        /// it under its name.
+        /// signature log line. An output already there is overwritten only when the user says so;
+        /// a detached signature or time-stamp gets the document copied beside it under its name.
         /// </summary>
         internal SignManager.ResultDetailed signFile(FileData fd, FileDataIO.SignType type, MyBackgroundWorker bw)
         {
@@ -232,6 +232,17 @@ namespace Org.Melrotor.MisaTo.Firma
             FileDataIO.initializeSign();
             fd.IO.type = type;
             bool copy = type != FileDataIO.SignType.PDF && FileDataIO.copyOriginalFile;
+            string exists = fd.IO.existingOutput(copy);
+            if (exists != null)
+            {
+                if (bw == null) askOverwrite(null, exists);
+                else bw.NotifyLock(askOverwrite, exists);
+                if (overwrite != DialogResult.Yes)
+                {
+                    fd.change_status(FileData.status.ERROR, str("nameExists") + " " + Path.GetFileName(exists));
+                    return new SignManager.ResultDetailed(SignManager.Result.FAIL, str("nameExists"));
+                }
+            }
             SignManager sm = type == FileDataIO.SignType.PDF ? new PDFManager() : type == FileDataIO.SignType.PKCS7 ? (SignManager)new CMSManager() : new TSTManager();
             if (sm is PDFManager) ((PDFManager)sm).pdfconfig = Principal.helper.pdfconf;
             sm.nameOrig = fd.IO.name;
@@ -274,6 +285,14 @@ namespace Org.Melrotor.MisaTo.Firma
             LogSign.Log();
             LogSign.Clear();
             return r;
+        }
+
+        private DialogResult overwrite;
+
+        /// <summary>Asks whether the existing output path may be overwritten (answer in overwrite).</summary>
+        private void askOverwrite(MyBackgroundWorker bw, object path)
+        {
+            overwrite = MessageBox.Show(this, str("nameExists") + "\n" + path + "\n" + str("nameContinue"), str("nameAdvise"), MessageBoxButtons.YesNo);
         }
     }
 }

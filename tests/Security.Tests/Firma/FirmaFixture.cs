@@ -27,6 +27,8 @@ namespace Security.Tests.Firma
             work = Path.Combine(Path.GetTempPath(), "firma-tests-" + port);
             pki = Path.Combine(work, "pki");
             Directory.CreateDirectory(work);
+            // The signer asks before overwriting an output, so none is left from an earlier run.
+            if (Directory.Exists(Path.Combine(work, "out"))) Directory.Delete(Path.Combine(work, "out"), true);
             // Mono keeps the CurrentUser store folder it found first (XDG_CONFIG_HOME, which other
             // tests set, or $HOME/.config): the certificates go into both.
             string make = "\"" + Path.Combine(root, "stubs/pki/make-test-pki.sh") + "\" \"" + pki + "\" " + port + " --import";

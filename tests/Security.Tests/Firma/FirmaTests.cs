@@ -135,6 +135,27 @@ namespace Security.Tests.Firma
         }
 
         [Fact]
+        public void SigningAgainAsksAndNoKeepsTheEarlierOutput()
+        {
+            string f = fx.file("twice.txt", Encoding.ASCII.GetBytes("twice"));
+            Assert.True(fx.sign(f, FileDataIO.SignType.PKCS7, "signer") == SignManager.Result.OK);
+            byte[] first = File.ReadAllBytes(outPath("twice_signed.txt.p7b"));
+            MainSign panel = new MainSign();
+            // A re-sign that fails (revoked signer): it used to delete the earlier output unasked.
+            panel.cert = fx.cert("revoked");
+            panel.prepare(Path.Combine(fx.work, "out"));
+            FileData fd = new FileData();
+            fd.IO = new FileDataIO(f);
+            SignManager.ResultDetailed r = null;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            new MyBackgroundWorker(bw => r = panel.signFile(fd, FileDataIO.SignType.PKCS7, bw), bw => { }).RunWorkerAsync(null);
+            List<string> opened = pump(() => r != null, form => form.DialogResult = DialogResult.No);
+            Assert.Single(opened);
+            Assert.True(r == SignManager.Result.FAIL);
+            Assert.Equal(first, File.ReadAllBytes(outPath("twice_signed.txt.p7b")));
+        }
+
+        [Fact]
         public void SignsPdfWithVisibleSignatureCoveringWholeDocument()
         {
             Settings.Default.showSign = true;
