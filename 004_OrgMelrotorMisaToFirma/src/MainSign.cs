@@ -12,7 +12,7 @@ namespace Org.Melrotor.MisaTo.Firma
     /// The signing panel and its menu: the list of files, the output folder, and the Sign and
     /// Time-stamp actions that run the signers of SignManager2.cs on a MyBackgroundWorker.
     /// </summary>
-    class MainSign : Form
+    class MainSign : PluginBase.FormPlugin
     {
         public Panel panelWork = new Panel();
         public MenuStrip menuStrip1 = new MenuStrip();
@@ -162,6 +162,15 @@ namespace Org.Melrotor.MisaTo.Firma
             if (online && !sm.checkCert(critical, ManageCert._ChainFlagsEnum.ALL & ~critical & ~ManageCert._ChainFlagsEnum.CERT_SELF_SIGNED, this))
                 return cert = null;
             return cert;
+        }
+
+        /// <summary>
+        /// Called by the host when it first shows the panel: with checkOnStart, the remembered
+        /// certificate is checked now as before signing, and its warnings shown.
+        /// </summary>
+        public override void startAfterShow()
+        {
+            if (Settings.Default.checkOnStart && !Utils.isEmpty(Settings.Default.nSerie)) getCert();
         }
 
         private void sign_Click(object sender, EventArgs e) { start(null); }
