@@ -698,6 +698,12 @@ namespace Org.Melrotor.MisaTo.Firma
         /// </summary>
         private void aceptaBut_Click(object sender, EventArgs e)
         {
+            FileDataIO.expressionResult exp = new FileDataIO().validateExpression(textExpression.Text);
+            if (mode == FileDataIO.modeExpressionValues.CUSTOM && exp.value == FileDataIO.expressionResult.expResultValue.BAD)
+            {
+                MessageBox.Show(exp.info, Principal.resmgr.GetString("adv"));
+                return;
+            }
 
             // Aqui va lo que tiene que hacer al cerrar la ventana con esa opcion
             saveValues();
