@@ -12,7 +12,7 @@ namespace Org.Melrotor.MisaTo.Firma
     /// The signing panel and its menu: the list of files, the output folder, and the Sign and
     /// Time-stamp actions that run the signers of SignManager2.cs on a MyBackgroundWorker.
     /// </summary>
-    class MainSign : Form
+    class MainSign : PluginBase.FormPlugin
     {
         public Panel panelWork = new Panel();
         public MenuStrip menuStrip1 = new MenuStrip();
@@ -143,6 +143,7 @@ namespace Org.Melrotor.MisaTo.Firma
             bool online = Settings.Default.activeChecks;
             StoreManager sm = new StoreManager();
             if (cert == null) cert = Principal.helper.preLoadCert(this, true, online);
+            else if (online) cert.GetRevocation4Chain(true);
             if (cert == null)
             {
                 StoreManager.SelResult r = Principal.helper.SelCertificate(sm, online, this);
@@ -161,6 +162,15 @@ namespace Org.Melrotor.MisaTo.Firma
             if (online && !sm.checkCert(critical, ManageCert._ChainFlagsEnum.ALL & ~critical & ~ManageCert._ChainFlagsEnum.CERT_SELF_SIGNED, this))
                 return cert = null;
             return cert;
+        }
+
+        /// <summary>
+        /// Called by the host when it first shows the panel: with checkOnStart, the remembered
+        /// certificate is checked now as before signing, and its warnings shown.
+        /// </summary>
+        public override void startAfterShow()
+        {
+            if (Settings.Default.checkOnStart && !Utils.isEmpty(Settings.Default.nSerie)) getCert();
         }
 
         private void sign_Click(object sender, EventArgs e) { start(null); }
@@ -222,13 +232,26 @@ namespace Org.Melrotor.MisaTo.Firma
 
         /// <summary>
         /// Signs (or time-stamps) one file into the output folder, shows its state and writes the
-        /// signature log line.
+        /// signature log line. An output already there is overwritten only when the user says so;
+        /// a detached signature or time-stamp gets the document copied beside it under its name.
         /// </summary>
         internal SignManager.ResultDetailed signFile(FileData fd, FileDataIO.SignType type, MyBackgroundWorker bw)
         {
             fd.change_status(FileData.status.PROCESSING);
             FileDataIO.initializeSign();
             fd.IO.type = type;
+            bool copy = type != FileDataIO.SignType.PDF && FileDataIO.copyOriginalFile;
+            string exists = fd.IO.existingOutput(copy);
+            if (exists != null)
+            {
+                if (bw == null) askOverwrite(null, exists);
+                else bw.NotifyLock(askOverwrite, exists);
+                if (overwrite != DialogResult.Yes)
+                {
+                    fd.change_status(FileData.status.ERROR, str("nameExists") + " " + Path.GetFileName(exists));
+                    return new SignManager.ResultDetailed(SignManager.Result.FAIL, str("nameExists"));
+                }
+            }
             SignManager sm = type == FileDataIO.SignType.PDF ? new PDFManager() : type == FileDataIO.SignType.PKCS7 ? (SignManager)new CMSManager() : new TSTManager();
             if (sm is PDFManager) ((PDFManager)sm).pdfconfig = Principal.helper.pdfconf;
             sm.nameOrig = fd.IO.name;
@@ -241,8 +264,10 @@ namespace Org.Melrotor.MisaTo.Firma
             {
                 sm.dataOrig = fd.IO.openSourceFile();
                 sm.dataDest = fd.IO.openSignedFile();
+                if (copy) sm.dataCopy = fd.IO.openCopyFile();
                 fd.change_status(FileData.status.SIGNING);
                 r = sm.firmar();
+                if (r == SignManager.Result.OK) fd.IO.copySource();
             }
             catch (Exception e)
             {
@@ -269,6 +294,14 @@ namespace Org.Melrotor.MisaTo.Firma
             LogSign.Log();
             LogSign.Clear();
             return r;
+        }
+
+        private DialogResult overwrite;
+
+        /// <summary>Asks whether the existing output path may be overwritten (answer in overwrite).</summary>
+        private void askOverwrite(MyBackgroundWorker bw, object path)
+        {
+            overwrite = MessageBox.Show(this, str("nameExists") + "\n" + path + "\n" + str("nameContinue"), str("nameAdvise"), MessageBoxButtons.YesNo);
         }
     }
 }

@@ -87,6 +87,8 @@ namespace Security.Tests.Firma
                     Assert.NotNull(si.UnsignedAttributes[Org.BouncyCastle.Asn1.Pkcs.PkcsObjectIdentifiers.IdAASignatureTimeStampToken]);
                 }
                 Assert.Contains("doc.txt", File.ReadAllText(Path.Combine(fx.work, "log.csv")));
+                string line = File.ReadAllLines(Path.Combine(fx.work, "log.csv")).Last(l => l.Contains("doc.txt"));
+                Assert.Contains("\"" + BitConverter.ToString(System.Security.Cryptography.SHA1.Create().ComputeHash(File.ReadAllBytes(f))).Replace("-", "") + "\"", line);
             }
             finally { Settings.Default.useTimeStamp = false; }
         }
@@ -118,6 +120,39 @@ namespace Security.Tests.Firma
             Assert.True(r == SignManager.Result.FAIL);
             Assert.Equal(Principal.resmgr.GetString("RevStat"), r.info);
             Assert.False(File.Exists(outPath("rev_signed.txt.p7b")));
+        }
+
+        [Fact]
+        public void RevokedSignerChosenInOptionsIsRefusedBeforeSigning()
+        {
+            MainSign panel = new MainSign();
+            panel.cert = fx.cert("revoked");
+            ManageCert got = panel.cert;
+            bool asked = false;
+            List<string> opened = pump(() => { if (!asked) { asked = true; got = panel.getCert(); } return asked; }, f => f.Close());
+            Assert.NotEmpty(opened);
+            Assert.Null(got);
+        }
+
+        [Fact]
+        public void SigningAgainAsksAndNoKeepsTheEarlierOutput()
+        {
+            string f = fx.file("twice.txt", Encoding.ASCII.GetBytes("twice"));
+            Assert.True(fx.sign(f, FileDataIO.SignType.PKCS7, "signer") == SignManager.Result.OK);
+            byte[] first = File.ReadAllBytes(outPath("twice_signed.txt.p7b"));
+            MainSign panel = new MainSign();
+            // A re-sign that fails (revoked signer): it used to delete the earlier output unasked.
+            panel.cert = fx.cert("revoked");
+            panel.prepare(Path.Combine(fx.work, "out"));
+            FileData fd = new FileData();
+            fd.IO = new FileDataIO(f);
+            SignManager.ResultDetailed r = null;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            new MyBackgroundWorker(bw => r = panel.signFile(fd, FileDataIO.SignType.PKCS7, bw), bw => { }).RunWorkerAsync(null);
+            List<string> opened = pump(() => r != null, form => form.DialogResult = DialogResult.No);
+            Assert.Single(opened);
+            Assert.True(r == SignManager.Result.FAIL);
+            Assert.Equal(first, File.ReadAllBytes(outPath("twice_signed.txt.p7b")));
         }
 
         [Fact]
