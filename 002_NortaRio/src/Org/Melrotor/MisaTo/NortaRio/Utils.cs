@@ -98,11 +98,15 @@ namespace Org.Melrotor.MisaTo.NortaRio
         }
 
         /// <summary>
-        /// Opens the file with the program the system has for it.
+        /// Opens the file or address with the program the system has for it: off Windows through
+        /// xdg-open, since Mono's shell execute does not start it.
         /// </summary>
         public static void OpenFile(string file, object owner, Language lang)
         {
-            Process.Start(new ProcessStartInfo(file) { UseShellExecute = true });
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                Process.Start(new ProcessStartInfo("xdg-open", "\"" + file + "\"") { UseShellExecute = false });
+            else
+                Process.Start(new ProcessStartInfo(file) { UseShellExecute = true });
         }
 
         public static Form getFormParent(Control c)
