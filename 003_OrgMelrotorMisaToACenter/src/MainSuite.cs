@@ -431,11 +431,11 @@ namespace Org.Melrotor.MisaTo.ACenter
                 // English one.
                 if (System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName.Equals("es", StringComparison.InvariantCultureIgnoreCase))
                 {
-                    System.Diagnostics.Process.Start(rutaManual_Es);
+                    Org.Melrotor.MisaTo.NortaRio.Utils.OpenFile(rutaManual_Es, this, null);
                 }
                 else
                 {
-                    System.Diagnostics.Process.Start(rutaManual_En);
+                    Org.Melrotor.MisaTo.NortaRio.Utils.OpenFile(rutaManual_En, this, null);
                 }
             }
             catch (Exception)
@@ -528,11 +528,11 @@ namespace Org.Melrotor.MisaTo.ACenter
         {
             if (System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName.Equals("es", StringComparison.InvariantCultureIgnoreCase))
             {
-                try { System.Diagnostics.Process.Start("http://www.vendor.example/products/suite/news/subscribe/"); } catch (Exception) { }
+                try { Org.Melrotor.MisaTo.NortaRio.Utils.OpenFile("http://www.vendor.example/products/suite/news/subscribe/", this, null); } catch (Exception) { }
             }
             else
             {
-                try { System.Diagnostics.Process.Start("http://www.en.vendor.example/products/suite/news/subscribe/"); } catch (Exception) { }
+                try { Org.Melrotor.MisaTo.NortaRio.Utils.OpenFile("http://www.en.vendor.example/products/suite/news/subscribe/", this, null); } catch (Exception) { }
             }
         }
 

@@ -149,7 +149,7 @@ namespace Org.Melrotor.MisaTo.ACenter
             if (Uri.TryCreate(link, UriKind.Absolute, out uri)
                 && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
             {
-                try { Process.Start(uri.AbsoluteUri); } catch (Exception) { }
+                try { Utils.OpenFile(uri.AbsoluteUri, this, null); } catch (Exception) { }
             }
         }
 

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
+using Org.Melrotor.MisaTo.NortaRio;
 
 namespace Org.Melrotor.MisaTo.ACenter
 {
@@ -49,7 +49,7 @@ namespace Org.Melrotor.MisaTo.ACenter
         {
             try
             {
-                Process.Start(url);
+                Utils.OpenFile(url, this, null);
             }
             catch (Exception)
             {
