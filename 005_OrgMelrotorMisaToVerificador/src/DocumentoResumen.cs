@@ -1476,7 +1476,7 @@ namespace Org.Melrotor.MisaTo.Verificador
                     {
                         // Opening the report ends the action, and the save prompt is shown only if
                         // the user declines to open it.
-                        try { System.Diagnostics.Process.Start(nombreFichero); } catch (Exception ex) { LogReg.Log(ex); } // no PDF viewer on this system
+                        try { Utils.OpenFile(nombreFichero, null, Lang.getLang()); } catch (Exception ex) { LogReg.Log(ex); } // no PDF viewer on this system
                         return;
                     }
                     r = MessageBox.Show(Lang.getString("Do you want to save the file?"), Lang.getString("Verification report created"), MessageBoxButtons.YesNo, MessageBoxIcon.Information);
