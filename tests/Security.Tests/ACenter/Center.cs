@@ -114,4 +114,43 @@ namespace Security.Tests.ACenter
             return file;
         }
     }
+
+    /// <summary>
+    /// A program named xdg-open, first on this process's PATH until disposed, that only writes the arguments
+    /// it is started with into a file, one a line.
+    /// </summary>
+    internal sealed class FakeXdgOpen : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "xdg-open-" + Guid.NewGuid().ToString("N"));
+        private readonly string path = Environment.GetEnvironmentVariable("PATH");
+        private int read;
+
+        internal FakeXdgOpen()
+        {
+            string script = Path.Combine(Directory.CreateDirectory(dir).FullName, "xdg-open");
+            File.WriteAllText(script, "#!/bin/sh\nprintf '%s\\n' \"$@\" >> '" + dir + "/opened'\n");
+            System.Diagnostics.Process.Start("chmod", "+x \"" + script + "\"").WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", dir + Path.PathSeparator + path);
+        }
+
+        /// <summary>The next argument written, waited for 30 s at most (null if none).</summary>
+        internal string Next()
+        {
+            string file = Path.Combine(dir, "opened");
+            for (int i = 0; i < 300; i++)
+            {
+                string[] lines = File.Exists(file) ? File.ReadAllLines(file) : new string[0];
+                if (lines.Length > read)
+                    return lines[read++];
+                System.Threading.Thread.Sleep(100);
+            }
+            return null;
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("PATH", path);
+            Directory.Delete(dir, true);
+        }
+    }
 }

@@ -107,6 +107,43 @@ namespace Security.Tests.ACenter
         }
 
         [Fact]
+        public void HelpSubscribeNewsAndCustomLinks_AreOpenedWithXdgOpen()
+        {
+            string data = Center.DataFile(dir, "1.0.0.0", "2.0.0.0", "[{\"title\": \"First news\", \"link\": \"http://www.vendor.example/n/1\"}]");
+            string manual = Path.Combine(Application.StartupPath, "DOC", "Manual_MisaTo_V_2_0_0_");
+            CultureInfo culture = Thread.CurrentThread.CurrentUICulture;
+            Thread.CurrentThread.CurrentUICulture = new CultureInfo("en");
+            try
+            {
+                using (var xdgOpen = new FakeXdgOpen())
+                using (var standIn = new UpdateStandIn(data))
+                {
+                    Environment.SetEnvironmentVariable("MISATO_SERVER", standIn.Url);
+                    var main = new MainSuite();
+                    var table = Center.Field<TableLayoutPanel>(main, "tableNews");
+                    Center.Run(() => Center.Call(typeof(MainSuite), main, "fillNews"), () => table.Controls.Count > 0);
+                    var news = (NewsControl)table.Controls[0];
+                    Center.Call(typeof(NewsControl), news, "newsTextLabel_Click", Center.Field<Label>(news, "newsTextLabel"), EventArgs.Empty);
+                    Assert.Equal("http://www.vendor.example/n/1", xdgOpen.Next());
+                    Center.Click(main, "labelAyuda_Click");
+                    Assert.Equal(manual + "en_signed_by_MELROTOR_SYSTEMS.pdf", xdgOpen.Next());
+                    Center.Click(main, "label2_Click");
+                    Assert.Equal("http://www.en.vendor.example/products/suite/news/subscribe/", xdgOpen.Next());
+                    var custom = new PanelPersonalizado(null, "http://www.vendor.example/brand/", new System.Drawing.Bitmap(1, 1));
+                    Center.Call(typeof(Control), Center.Field<PictureBox>(custom, "customImage"), "OnClick", EventArgs.Empty);
+                    Assert.Equal("http://www.vendor.example/brand/", xdgOpen.Next());
+                    Thread.CurrentThread.CurrentUICulture = new CultureInfo("es");
+                    Center.Click(main, "labelAyuda_Click");
+                    Assert.Equal(manual + "es_firmado_por_MELROTOR_SYSTEMS.pdf", xdgOpen.Next());
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = culture;
+            }
+        }
+
+        [Fact]
         public void News_ShowsOneLinePerItemOfTheFeedOrTheDefaultOne()
         {
             string data = Center.DataFile(dir, "1.0.0.0", "2.0.0.0",

@@ -184,6 +184,47 @@ namespace Security.Tests.Verificador
             Assert.Equal(1, new PdfReader(pdf).NumberOfPages);
         }
 
+        // Issue 12: "View File" opens the signed document, or the signed revision of a PDF updated
+        // after signing, and the PDF report is opened after "Yes", all through xdg-open.
+        [Fact]
+        public void ViewFileAndReportAreOpenedWithXdgOpen()
+        {
+            TestData t = new TestData();
+            byte[] content = TestData.Ascii("open me");
+            string doc = t.Write("open me.txt", content);
+            string sig = t.Write("open me.txt.p7b", t.Detached(content));
+            byte[] signedPdf = t.SignedPdf();
+            MemoryStream updated = new MemoryStream();
+            PdfStamper stp = new PdfStamper(new PdfReader(signedPdf), updated, '\0', true);
+            stp.GetOverContent(1).Rectangle(0, 0, 10, 10);
+            stp.Close();
+            string pdf = t.Write(Path.GetFileName(t.dir) + ".pdf", updated.ToArray());
+            List<FileData> files = new List<FileData> { Doc(doc), Sig(sig, doc), Doc(pdf) };
+            VerificationResult vr = MainVerify.verifica(files);
+            var dic = new Dictionary<string, FileData> { { doc, files[0] }, { sig, files[1] }, { pdf, files[2] } };
+            using (var timer = new Timer { Interval = 150 })
+            using (var xdgOpen = new Security.Tests.ACenter.FakeXdgOpen())
+            using (DocumentoResumen docView = new DocumentoResumen(doc, vr, dic, Program.informesManager))
+            using (DocumentoResumen pdfView = new DocumentoResumen(pdf, vr, dic, Program.informesManager))
+            {
+                // Answers the revision question with "Signed revision" and the report's question with "Yes".
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(w => w.Modal).ToList())
+                        f.DialogResult = f is FormPDFRevisionAsk ? DialogResult.OK : DialogResult.Yes;
+                };
+                timer.Start();
+                Security.Tests.ACenter.Center.Click(docView, "accessFileBut_Click");
+                Assert.Equal(doc, xdgOpen.Next());
+                Security.Tests.ACenter.Center.Click(pdfView, "accessFileBut_Click");
+                Assert.Equal(signedPdf, File.ReadAllBytes(xdgOpen.Next()));
+                Security.Tests.ACenter.Center.Click(docView, "reportPDF_img_Click");
+                string report = xdgOpen.Next();
+                Assert.StartsWith(Path.Combine(Path.GetTempPath(), "open me_"), report);
+                Assert.Equal(1, new PdfReader(report).NumberOfPages);
+            }
+        }
+
         // Issue 7, job 4: the licence dialog shows the licence text.
         [Fact]
         public void LicenceDialogShowsText()
