@@ -382,6 +382,7 @@ namespace Org.Melrotor.MisaTo.ACenter
             // Activamos log.
             try
             {
+                LogReg.path = Settings.Default.logPath;
                 LogReg.active = Settings.Default.onLog;
             }
             catch (Exception)

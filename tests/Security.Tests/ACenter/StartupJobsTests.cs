@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Org.Melrotor.MisaTo.ACenter;
 using Org.Melrotor.MisaTo.ACenter.Properties;
+using Org.Melrotor.MisaTo.NortaRio;
 using Org.Melrotor.MisaTo.PluginBase;
 using Security.Tests.Actualizador;
 using Xunit;
@@ -84,6 +85,29 @@ namespace Security.Tests.ACenter
             List<string> opened = Start(Center.DataFile(dir, "2.1.0.0", "2.1.0.0"), m => true);
             Assert.Single(opened);
             Assert.StartsWith("Actualizacion: " + Center.Text("update") + " " + Center.Text("updateText"), opened[0]);
+        }
+
+        [Fact]
+        public void LogChosenInTheOptions_IsWrittenFromTheStart()
+        {
+            string log = Path.Combine(dir, "center.log");
+            Settings.Default.enableUpdate = true;
+            Settings.Default.onLog = true;
+            Settings.Default.logPath = log;
+            Settings.Default.Save();
+            try
+            {
+                Start(Center.DataFile(dir, "1.0.0.0", "2.0.0.0"), m => true);
+                Assert.Contains("Obtenida respuesta de 1 plugins", File.ReadAllText(log));
+            }
+            finally
+            {
+                Settings.Default.onLog = false;
+                Settings.Default.logPath = "";
+                Settings.Default.Save();
+                LogReg.active = false;
+                LogReg.path = Path.Combine(Center.Home, "MisaTo.log");
+            }
         }
 
         [Fact]
