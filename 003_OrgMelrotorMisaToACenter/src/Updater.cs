@@ -318,6 +318,8 @@ namespace Org.Melrotor.MisaTo.ACenter
 
         private static void check_back()
         {
+            // A failed request or bad JSON leaves no answer, not the previous one.
+            data.Clear();
             try {
                 Connection conn = new Connection();
                 var arguments = new Dictionary<string, object>();
@@ -362,10 +364,6 @@ namespace Org.Melrotor.MisaTo.ACenter
 
                 JsonObject main = new JsonObject();
                 main.Import(reader);
-
-                // Cleared only after the reply has parsed, so a failed request or bad JSON leaves
-                // the previous data in place.
-                data.Clear();
 
                 foreach (JsonMember first in main)
                 {

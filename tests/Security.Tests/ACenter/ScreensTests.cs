@@ -159,5 +159,20 @@ namespace Security.Tests.ACenter
             }
             Assert.True(main.Enabled);
         }
+
+        [Fact]
+        public void UpdateByHand_ThatCannotReachTheServer_OffersNoUpdateFromTheLastAnswer()
+        {
+            var main = new MainSuite();
+            using (var standIn = new UpdateStandIn(Center.DataFile(dir, "1.0.0.0", "2.1.0.0")))
+            {
+                Environment.SetEnvironmentVariable("MISATO_SERVER", standIn.Url);
+                Assert.StartsWith("Actualizacion: ", Center.Run(() => Center.Click(main, "labelActualizar_Click"), () => true).Single());
+            }
+            // Nothing listens there any more.
+            List<string> opened = Center.Run(() => Center.Click(main, "labelActualizar_Click"), () => true);
+            Assert.Single(opened);
+            Assert.Contains(Center.Text("thereNotUpdateTittle"), opened[0]);
+        }
     }
 }
