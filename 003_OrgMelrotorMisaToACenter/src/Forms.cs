@@ -73,7 +73,7 @@ namespace Org.Melrotor.MisaTo.ACenter
             Text = Program.resmgrCenter.GetString("options");
             ClientSize = new Size(420, 300);
             language.Items.AddRange(new object[] { "AUTO", "es", "en" });
-            language.SelectedItem = Settings.Default.selLanguage;
+            language.SelectedItem = Utils.isEmpty(Settings.Default.selLanguage) ? "AUTO" : Settings.Default.selLanguage;
             startupPlugin.Items.Add("");
             foreach (string name in PluginBase.Loader.getPluginsInfo().Keys) startupPlugin.Items.Add(name);
             startupPlugin.SelectedItem = Settings.Default.startupPlugin;
