@@ -2,10 +2,10 @@
 """PKI stand-in for the signing tests: time-stamp authority, OCSP responder and CRL server on
 127.0.0.1, handing the real work to Debian's openssl over the folder made by make-test-pki.sh.
   POST /tsa                (application/timestamp-query) -> RFC 3161 reply (openssl ts -reply)
-  POST /ocsp, GET /ocsp/<base64 request>                 -> OCSP answer (openssl ocsp -index)
+  POST /ocsp               (application/ocsp-request)    -> OCSP answer (openssl ocsp -index)
   GET  /crl/ca.crl                                       -> the CA's CRL, DER (openssl ca -gencrl)
 Usage: pki-server.py [folder (default stubs/pki/work)] [port (default 8781)]"""
-import base64, os, subprocess, sys, tempfile, threading, urllib.parse
+import os, subprocess, sys, tempfile, threading
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
 DIR = os.path.abspath(sys.argv[1] if len(sys.argv) > 1 else os.path.join(os.path.dirname(__file__), 'work'))
@@ -56,10 +56,7 @@ class Handler(BaseHTTPRequestHandler):
             self.send_error(404)
 
     def do_GET(self):
-        if self.path.startswith('/ocsp/'):
-            req = base64.b64decode(urllib.parse.unquote(self.path[len('/ocsp/'):]))
-            self.answer(ocsp, req, 'application/ocsp-response')
-        elif self.path == '/crl/ca.crl':
+        if self.path == '/crl/ca.crl':
             with open(os.path.join(DIR, 'ca.crl'), 'rb') as f:
                 self.answer(lambda d: d, f.read(), 'application/pkix-crl')
         else:
