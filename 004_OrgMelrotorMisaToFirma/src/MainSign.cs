@@ -38,7 +38,8 @@ namespace Org.Melrotor.MisaTo.Firma
             foreach (string c in new string[] { "Nombre", "Estado", "Resultado" })
             {
                 DataGridViewColumn col = c == "Resultado" ? (DataGridViewColumn)new DataGridViewImageColumn() : new DataGridViewTextBoxColumn();
-                col.DataPropertyName = col.HeaderText = c;
+                col.DataPropertyName = c;
+                col.HeaderText = str("col" + c);
                 grid.Columns.Add(col);
             }
             FlowLayoutPanel top = new FlowLayoutPanel(), bottom = new FlowLayoutPanel();
