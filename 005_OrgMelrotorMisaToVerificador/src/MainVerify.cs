@@ -41,7 +41,7 @@ namespace Org.Melrotor.MisaTo.Verificador
         {
             panelWork = new Panel();
             menuStrip1 = new MenuStrip();
-            iniOper = new ToolStripMenuItem(Lang.getString("Verify"), Properties.Resources.ico_play, iniOper_Click);
+            iniOper = new ToolStripMenuItem(Lang.getString("iniOper"), Properties.Resources.ico_play, iniOper_Click);
             volver = new ToolStripMenuItem(Lang.getString("New verification"), Properties.Resources.ico_volver, volver_Click);
             idioma = new ToolStripMenuItem(Lang.getString("Language"));
             idioma.DropDownItems.Add(new ToolStripMenuItem("English", null, delegate { cambiaIdioma("en"); }));
