@@ -59,10 +59,10 @@ namespace Org.Melrotor.MisaTo.Verificador
             panelResultados.AutoScroll = true;
             panelResultados.Visible = false;
             panelWork.Dock = DockStyle.Fill;
-            panelWork.Controls.Add(panelResultados);
-            panelWork.Controls.Add(modoSimple);
             Controls.Add(panelWork);
             Controls.Add(menuStrip1);
+            panelWork.Controls.Add(panelResultados);
+            panelWork.Controls.Add(modoSimple);
             MainMenuStrip = menuStrip1;
             ClientSize = new Size(800, 560);
             Text = "MisaTo - " + Lang.getString("VERIFY");
@@ -75,11 +75,16 @@ namespace Org.Melrotor.MisaTo.Verificador
             base.OnLoad(e);
         }
 
+        /// <summary>The window is made again in the new language; the selection and results are dropped.</summary>
         private void cambiaIdioma(string lang)
         {
             Utils.setupCulture(lang);
             Lang.restartLang();
+            Controls.Clear();
+            InitializeComponent();
+            modoSimple.setup(this);
             Lang.changeFormLang(this);
+            idioma.Visible = true;
         }
 
         public string getDefaultFilePath()
