@@ -1,6 +1,10 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
+using System.Threading;
+using System.Windows.Forms;
 using Org.Melrotor.MisaTo.Firma;
 using Org.Melrotor.MisaTo.Firma.Properties;
 using Org.Melrotor.MisaTo.API_verificacion;
@@ -57,6 +61,31 @@ namespace Security.Tests.Firma
                 Assert.Equal(Est.invalido, revoked.gradoGeneral.estado);
             }
             finally { Settings.Default.cancRevCert = true; }
+        }
+
+        // Issue 13: in the UI culture the center sets, the sign panel (grid headers, menu), the
+        // verify panel, a signing error, a verification summary and its report line are Spanish;
+        // in English no Spanish header is left. English first: the output names stay "_signed".
+        [Fact]
+        public void PanelsMessagesAndRatingsFollowTheUiCulture()
+        {
+            CultureInfo ui = Thread.CurrentThread.CurrentUICulture;
+            string[] texts(MainSign s) => s.panelWork.Controls.OfType<DataGridView>().First().Columns.Cast<DataGridViewColumn>()
+                .Select(c => c.HeaderText).Concat(new[] { s.menuStrip1.Items[0].Text }).ToArray();
+            try
+            {
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo("en");
+                Assert.Equal(new[] { "Name", "Status", "Result", "Options" }, texts(new MainSign()));
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo("es");
+                Assert.Equal(new[] { "Nombre", "Estado", "Resultado", "Opciones" }, texts(new MainSign()));
+                using (var m = new Org.Melrotor.MisaTo.Verificador.MainVerify()) Assert.Equal("Verificar", m.iniOper.Text);
+                string rev = fx.file("revocado.txt", Encoding.ASCII.GetBytes("revocado"));
+                Assert.Equal("El certificado del firmante está revocado.", fx.sign(rev, FileDataIO.SignType.PKCS7, "revoked").info);
+                var good = signAndVerify("bueno", "signer");
+                Assert.Equal("De confianza", good.gradoConfianza.textShort);
+                Assert.Equal("Resultado", Org.Melrotor.MisaTo.Verificador.VerificaInfo.lineas(good, "bueno.txt")[1].Key);
+            }
+            finally { Thread.CurrentThread.CurrentUICulture = ui; }
         }
     }
 }
