@@ -140,16 +140,9 @@ namespace Security.Tests.Firma
             string f = fx.file("twice.txt", Encoding.ASCII.GetBytes("twice"));
             Assert.True(fx.sign(f, FileDataIO.SignType.PKCS7, "signer") == SignManager.Result.OK);
             byte[] first = File.ReadAllBytes(outPath("twice_signed.txt.p7b"));
-            MainSign panel = new MainSign();
             // A re-sign that fails (revoked signer): it used to delete the earlier output unasked.
-            panel.cert = fx.cert("revoked");
-            panel.prepare(Path.Combine(fx.work, "out"));
-            FileData fd = new FileData();
-            fd.IO = new FileDataIO(f);
-            SignManager.ResultDetailed r = null;
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            new MyBackgroundWorker(bw => r = panel.signFile(fd, FileDataIO.SignType.PKCS7, bw), bw => { }).RunWorkerAsync(null);
-            List<string> opened = pump(() => r != null, form => form.DialogResult = DialogResult.No);
+            List<string> opened;
+            SignManager.ResultDetailed r = signOnWorker(f, "revoked", FileDataIO.SignType.PKCS7, form => form.DialogResult = DialogResult.No, out opened);
             Assert.Single(opened);
             Assert.True(r == SignManager.Result.FAIL);
             Assert.Equal(first, File.ReadAllBytes(outPath("twice_signed.txt.p7b")));
@@ -198,6 +191,24 @@ namespace Security.Tests.Firma
 
         // Pumps messages until done() holds (30 s at most); each window that opens meanwhile is
         // noted by its type and answered by answer(), or closed.
+        /// <summary>
+        /// Signs f through the panel on a MyBackgroundWorker, as its Sign button does, answering
+        /// the dialogs it opens with answer.
+        /// </summary>
+        private SignManager.ResultDetailed signOnWorker(string f, string signer, FileDataIO.SignType type, Action<Form> answer, out List<string> opened)
+        {
+            MainSign panel = new MainSign();
+            panel.cert = fx.cert(signer);
+            panel.prepare(Path.Combine(fx.work, "out"));
+            FileData fd = new FileData();
+            fd.IO = new FileDataIO(f);
+            SignManager.ResultDetailed r = null;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            new MyBackgroundWorker(bw => r = panel.signFile(fd, type, bw), bw => { }).RunWorkerAsync(null);
+            opened = pump(() => r != null, answer);
+            return r;
+        }
+
         private static List<string> pump(Func<bool> done, Action<Form> answer)
         {
             var opened = new List<string>();
@@ -264,15 +275,8 @@ namespace Security.Tests.Firma
             try
             {
                 string f = fx.file("ask.pdf", pdf("secret"));
-                MainSign panel = new MainSign();
-                panel.cert = fx.cert("signer");
-                panel.prepare(Path.Combine(fx.work, "out"));
-                FileData fd = new FileData();
-                fd.IO = new FileDataIO(f);
-                SignManager.ResultDetailed r = null;
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-                new MyBackgroundWorker(bw => r = panel.signFile(fd, FileDataIO.SignType.PDF, bw), bw => { }).RunWorkerAsync(null);
-                List<string> opened = pump(() => r != null, form => { ((FormPassword)form).password = "owner"; form.DialogResult = DialogResult.OK; });
+                List<string> opened;
+                SignManager.ResultDetailed r = signOnWorker(f, "signer", FileDataIO.SignType.PDF, form => { ((FormPassword)form).password = "owner"; form.DialogResult = DialogResult.OK; }, out opened);
                 Assert.Equal(new[] { "FormPassword" }, opened);
                 Assert.True(r == SignManager.Result.OK, r == null ? "no answer" : r.info);
             }
