@@ -29,7 +29,7 @@ namespace Org.Melrotor.MisaTo.Firma
         /// <summary>Detached signature of a file whose digest is given.</summary>
         public static CmsSignedData SignMsg(digest d, ManageCert mc, bool pdf, bool extended, bool addTS, bool cancNoRevoc, bool cancRevCert, bool cancExpCert, bool useOnlyDSPurpose)
         {
-            return SignMsg(d.hash, false, "SHA1", mc, pdf, extended, addTS, cancNoRevoc, cancRevCert, cancExpCert, useOnlyDSPurpose);
+            return SignMsg(d.hash, false, "SHA256", mc, pdf, extended, addTS, cancNoRevoc, cancRevCert, cancExpCert, useOnlyDSPurpose);
         }
 
         /// <summary>

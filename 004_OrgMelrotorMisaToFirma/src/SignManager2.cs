@@ -346,7 +346,7 @@ namespace Org.Melrotor.MisaTo.Firma
                 sap.Acro6Layers = true;
                 sap.Render = PdfSignatureAppearance.SignatureRender.Description;
 
-                dic = new PdfSignature(PdfName.AdobePpkms, PdfName.AdbePkcs7Sha1);
+                dic = new PdfSignature(PdfName.AdobePpkms, PdfName.AdbePkcs7Detached);
                 dic.Date = new PdfDate(sap.SignDate);
                 dic.Name = config.signerBC.SubjectDN.GetValueList(X509Name.CN)[0].ToString();
                 if (sap.Reason != null)
@@ -385,9 +385,9 @@ namespace Org.Melrotor.MisaTo.Firma
                 sap.PreClose(exc);
                 Stream s = sap.RangeStream;
                 
-                digest d = new digest(s, "SHA1");
+                digest d = new digest(s, "SHA256");
                 LogSign.hashFile = Utils.ToHex(d.hash);
-                CmsSignedData signMesg = PKCS7.SignMsg(d.hash, true, "SHA1", config.manageCert, true, Extended, appconfig.addTS, appconfig.cancNoRevoc, appconfig.cancRevCert, appconfig.cancExpCert, appconfig.useOnlyDSPurpose);
+                CmsSignedData signMesg = PKCS7.SignMsg(d.hash, false, "SHA256", config.manageCert, true, Extended, appconfig.addTS, appconfig.cancNoRevoc, appconfig.cancRevCert, appconfig.cancExpCert, appconfig.useOnlyDSPurpose);
                 if (appconfig.extendedSign && appconfig.cancNoRevoc && PKCS7.failPDFRevocAttr)
                     return new ResultDetailed(Result.FAIL, Principal.resmgr.GetString("noRevocObt"));
 
@@ -463,7 +463,7 @@ namespace Org.Melrotor.MisaTo.Firma
                     return Result.FAIL;
                 if (signBC == null)
                     return Result.FAIL;
-                digest d = new digest(dataOrig, "SHA1");
+                digest d = new digest(dataOrig, "SHA256");
                 LogSign.hashFile = Utils.ToHex(d.hash);
                 CmsSignedData signMesg = PKCS7.SignMsg(d, config.manageCert, false, appconfig.extendedSign, appconfig.addTS, appconfig.cancNoRevoc, appconfig.cancRevCert, appconfig.cancExpCert, appconfig.useOnlyDSPurpose);
                 byte[] signedContent = null;
@@ -539,7 +539,7 @@ namespace Org.Melrotor.MisaTo.Firma
                 if (appconfig.url == null || appconfig.url.Equals(""))
                     return Result.FAIL;
 
-                digest dig = new digest(dataOrig, "SHA1");
+                digest dig = new digest(dataOrig, "SHA256");
 
                 // Analisis & Request
                 LogSign.hashFile = Utils.ToHex(dig.hash);

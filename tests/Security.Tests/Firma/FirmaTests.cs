@@ -11,6 +11,7 @@ using Timer = System.Windows.Forms.Timer;
 using iTextSharp.text;
 using Point = System.Drawing.Point;
 using iTextSharp.text.pdf;
+using Org.BouncyCastle.Asn1.Nist;
 using Org.BouncyCastle.Cms;
 using Org.BouncyCastle.Tsp;
 using Org.Melrotor.MisaTo.Firma;
@@ -28,7 +29,7 @@ namespace Security.Tests.Firma
 
         private string outPath(string name) { return Path.Combine(fx.work, "out", name); }
 
-        private byte[] pdf(string userPass)
+        internal static byte[] pdf(string userPass)
         {
             MemoryStream ms = new MemoryStream();
             Document doc = new Document();
@@ -84,11 +85,12 @@ namespace Security.Tests.Firma
                 foreach (SignerInformation si in sd.GetSignerInfos().GetSigners())
                 {
                     Assert.True(si.Verify(new List<Org.BouncyCastle.X509.X509Certificate>(fx.cert("signer").GetSimpleChain())[0]));
+                    Assert.Equal(NistObjectIdentifiers.IdSha256.Id, si.DigestAlgOid);
                     Assert.NotNull(si.UnsignedAttributes[Org.BouncyCastle.Asn1.Pkcs.PkcsObjectIdentifiers.IdAASignatureTimeStampToken]);
                 }
                 Assert.Contains("doc.txt", File.ReadAllText(Path.Combine(fx.work, "log.csv")));
                 string line = File.ReadAllLines(Path.Combine(fx.work, "log.csv")).Last(l => l.Contains("doc.txt"));
-                Assert.Contains("\"" + BitConverter.ToString(System.Security.Cryptography.SHA1.Create().ComputeHash(File.ReadAllBytes(f))).Replace("-", "") + "\"", line);
+                Assert.Contains("\"" + BitConverter.ToString(System.Security.Cryptography.SHA256.Create().ComputeHash(File.ReadAllBytes(f))).Replace("-", "") + "\"", line);
             }
             finally { Settings.Default.useTimeStamp = false; }
         }
@@ -162,6 +164,7 @@ namespace Security.Tests.Firma
                 Assert.Single(names);
                 Assert.True(af.SignatureCoversWholeDocument(names[0]));
                 Assert.True(af.VerifySignature(names[0]).Verify());
+                Assert.Equal("SHA256", af.VerifySignature(names[0]).GetHashAlgorithm());
             }
             finally { Settings.Default.showSign = false; }
         }
@@ -186,7 +189,7 @@ namespace Security.Tests.Firma
             Assert.True(fx.sign(f, FileDataIO.SignType.TST, null) == SignManager.Result.OK);
             TimeStampResponse resp = new TimeStampResponse(File.ReadAllBytes(outPath("stamp_signed.txt.tsr")));
             Assert.Equal(0, resp.Status);
-            Assert.NotNull(resp.TimeStampToken);
+            Assert.Equal(NistObjectIdentifiers.IdSha256.Id, resp.TimeStampToken.TimeStampInfo.MessageImprintAlgOid);
         }
 
         // Pumps messages until done() holds (30 s at most); each window that opens meanwhile is

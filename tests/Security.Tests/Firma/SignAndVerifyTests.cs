@@ -77,6 +77,26 @@ namespace Security.Tests.Firma
             Assert.Equal(Est.correcto, vr.fileResults[sig].data[0].gradoGeneral.estado);
         }
 
+        // The SHA-256 PDF signature and time-stamp of the signer are read and matched by the verifier.
+        [Fact]
+        public void SignedPdfAndTimeStampMatchInTheVerifier()
+        {
+            var files = new List<VFileData>();
+            foreach (var job in new[] { new { name = "agree.pdf", type = FileDataIO.SignType.PDF, output = "agree_signed.pdf" }, new { name = "agree.txt", type = FileDataIO.SignType.TST, output = "agree_signed.txt.tsr" } })
+            {
+                string doc = fx.file(job.name, job.type == FileDataIO.SignType.PDF ? FirmaTests.pdf(null) : Encoding.ASCII.GetBytes("stamped"));
+                Assert.True(fx.sign(doc, job.type, "signer") == SignManager.Result.OK);
+                VFileData d = new VFileData();
+                d.IO.setFileIn(Path.Combine(fx.work, "out", job.output));
+                d.Nombre = job.output;
+                d.processAsFile = job.type == FileDataIO.SignType.PDF;
+                files.Add(d);
+            }
+            VerificationResult vr = Org.Melrotor.MisaTo.Verificador.MainVerify.verifica(files);
+            foreach (VFileData d in files)
+                Assert.Equal(Est.correcto, vr.fileResults[d.IO.fileIn].data[0].gradoIntegridad.estado);
+        }
+
         // Issue 13: in the UI culture the center sets, the sign panel (grid headers, menu), the
         // verify panel, a signing error, a verification summary and its report line are Spanish;
         // in English no Spanish header is left. English first: the output names stay "_signed".
