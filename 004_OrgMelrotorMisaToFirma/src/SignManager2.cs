@@ -497,7 +497,11 @@ namespace Org.Melrotor.MisaTo.Firma
                 {
                     ((FileStream)dataDest).Write(signedContent, 0, signedContent.Length);
                 }
-                catch { }
+                catch (Exception e)
+                {
+                    PluginConnect.Log(e.Message.ToString());
+                    return Result.FAIL;
+                }
                 finally
                 {
                     ((FileStream)dataDest).Close();
@@ -576,7 +580,11 @@ namespace Org.Melrotor.MisaTo.Firma
             {
                 ((FileStream)dataDest).Write(tsRESP.GetEncoded(), 0, tsRESP.GetEncoded().Length);
             }
-            catch { }
+            catch (Exception e)
+            {
+                PluginConnect.Log(e.Message.ToString());
+                return Result.FAIL;
+            }
             finally
             {
                 ((FileStream)dataDest).Close();

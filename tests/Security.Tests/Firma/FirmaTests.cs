@@ -192,6 +192,21 @@ namespace Security.Tests.Firma
             Assert.Equal(NistObjectIdentifiers.IdSha256.Id, resp.TimeStampToken.TimeStampInfo.MessageImprintAlgOid);
         }
 
+        // A signature or time-stamp that can't be written out (a full disk: /dev/full) is a failure.
+        [Fact]
+        public void OutputThatCannotBeWrittenFails()
+        {
+            foreach (SignManager sm in new SignManager[] { new CMSManager(), new TSTManager() })
+            {
+                sm.config = new CryptoConfig();
+                sm.config.manageCert = fx.cert("signer");
+                sm.appconfig = AppConfig.fromSettings();
+                sm.dataOrig = new MemoryStream(Encoding.ASCII.GetBytes("no room"));
+                sm.dataDest = new FileStream("/dev/full", FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1);
+                Assert.True(sm.firmar() == SignManager.Result.FAIL);
+            }
+        }
+
         // Pumps messages until done() holds (30 s at most); each window that opens meanwhile is
         // noted by its type and answered by answer(), or closed.
         /// <summary>
