@@ -555,6 +555,10 @@ namespace Org.Melrotor.MisaTo.Firma
                 byte[] tsRESP_array = conex.DoPost(appconfig.url, tsREQ.GetEncoded(),
                   "application/timestamp-query", "application/timestamp-reply", appconfig.user, appconfig.pass);
                 tsRESP = new TimeStampResponse(tsRESP_array);
+                // A reply for another request, or a rejection (no token), is no time stamp.
+                tsRESP.Validate(tsREQ);
+                if (tsRESP.TimeStampToken == null)
+                    throw new TspException(tsRESP.GetStatusString());
 
                 return Result.OK;
             }
