@@ -104,7 +104,7 @@ namespace Org.Melrotor.MisaTo.NortaRio
             certValidity = GetValidity(refTime, certValidity);
         }
         /// <summary>
-        /// A null validity starts as UNKNOWN. The date and purpose flags are cleared first, so a
+        /// A null validity starts as UNKNOWN. The OK, date and purpose flags are cleared first, so a
         /// recheck at a new time does not keep stale results.
         /// </summary>
         public EnumFlags<_CertValidity> GetValidity(DateTime refTime, EnumFlags<_CertValidity> validity)
@@ -114,7 +114,7 @@ namespace Org.Melrotor.MisaTo.NortaRio
                 validity = new EnumFlags<_CertValidity>();
                 validity.set(_CertValidity.UNKNOWN);
             }
-            validity.delete(CertificateInfo._CertValidity.CERT_NOT_YET_VALID | CertificateInfo._CertValidity.CERT_EXPIRED | CertificateInfo._CertValidity.CERT_PURPOSE_INVALID);
+            validity.delete(CertificateInfo._CertValidity.OK | CertificateInfo._CertValidity.CERT_NOT_YET_VALID | CertificateInfo._CertValidity.CERT_EXPIRED | CertificateInfo._CertValidity.CERT_PURPOSE_INVALID);
             // Expiry is tested first, so at most one date flag is set. A refTime equal to NotAfter
             // still counts as valid.
             if (refTime.CompareTo(certificate.NotAfter) > 0)

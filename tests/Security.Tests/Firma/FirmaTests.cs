@@ -116,6 +116,17 @@ namespace Security.Tests.Firma
             finally { Settings.Default.extendedSignature = false; }
         }
 
+        // A certificate found OK and checked again after it expired is expired, no longer OK.
+        [Fact]
+        public void ValidityCheckedAgainAfterExpiryIsNotOk()
+        {
+            CertificateInfo c = new CertificateInfo(new Org.BouncyCastle.X509.X509CertificateParser().ReadCertificate(File.ReadAllBytes(Path.Combine(fx.pki, "signer.pem"))), null);
+            c.RefreshValidity(DateTime.Now);
+            Assert.Equal(CertificateInfo._CertValidity.OK, c.certValidity.enumValue);
+            c.RefreshValidity(c.certificate.NotAfter.AddDays(1));
+            Assert.Equal(CertificateInfo._CertValidity.CERT_EXPIRED, c.certValidity.enumValue);
+        }
+
         [Fact]
         public void RevokedCertificateIsRefused()
         {
