@@ -38,7 +38,7 @@ namespace Org.Melrotor.MisaTo.NortaRio
 
         /// <summary>
         /// Starts at 0 with a maximum of 1. NotifyLock waits on it, and ReportProgress_cb releases
-        /// it once the handler returns.
+        /// it once the handler of that NotifyLock returns.
         /// </summary>
         private Semaphore mylock;
 
@@ -73,9 +73,10 @@ namespace Org.Melrotor.MisaTo.NortaRio
 			{
 				NotifyRef(this);
 			}
-			// Releases only after the handler has returned, so a thread blocked in NotifyLock
-			// resumes only after its notification has been handled.
-			mylock.Release(1);
+			// Releases only after the handler has returned, and only for a NotifyLock, so a thread
+			// blocked in NotifyLock resumes only after its own notification has been handled.
+			if (args.UserState == mylock)
+				mylock.Release(1);
 		}
 
 		/// <summary>
@@ -118,7 +119,7 @@ namespace Org.Melrotor.MisaTo.NortaRio
 		public void NotifyLock()
 		{
             NotifyRef_cb = null;
-			ReportProgress(0);
+			ReportProgress(0, mylock);
 			mylock.WaitOne();
 		}
 
@@ -132,7 +133,7 @@ namespace Org.Melrotor.MisaTo.NortaRio
             NotifyRef = null;
             NotifyRef_cb = cb;
             NotifyRef_obj = obj;
-            ReportProgress(0);
+            ReportProgress(0, mylock);
             mylock.WaitOne();
             NotifyRef = old;
         }

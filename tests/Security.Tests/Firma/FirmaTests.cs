@@ -262,6 +262,24 @@ namespace Security.Tests.Firma
             return r;
         }
 
+        // A NotifyLock after a Notify waits for its own handler, which the panel's dialogs rest on.
+        [Fact]
+        public void NotifyLockAfterNotifyWaitsForItsHandler()
+        {
+            bool notified = false, ran = false;
+            bool? seen = null;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            new MyBackgroundWorker(bw =>
+            {
+                bw.Notify();
+                while (!notified) Thread.Sleep(10);
+                bw.NotifyLock((m, o) => { Thread.Sleep(300); ran = true; }, null);
+                seen = ran;
+            }, bw => { }, bw => notified = true).RunWorkerAsync(null);
+            pump(() => seen != null, f => f.Close());
+            Assert.True(seen);
+        }
+
         private static List<string> pump(Func<bool> done, Action<Form> answer)
         {
             var opened = new List<string>();
