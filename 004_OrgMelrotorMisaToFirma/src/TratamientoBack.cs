@@ -61,14 +61,14 @@ namespace Org.Melrotor.MisaTo.Firma
         private void BackgroundWorker1_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
             // The return value is kept in a field, not in e.Result, and is read by the completed
-            // handler.
+            // handler, which hands on the exception instead when Inicio threw.
             Result = Inicio(Param); //Llamada a la función proporcionada en la inicialización de la clase
         }
         
         //Evento del BackgroundWorker
         private void BackgroundWorker1_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            Retorna(Result); //Llamada a la función proporcionada en la inicialización de la clase
+            Retorna(e.Error ?? Result); //Llamada a la función proporcionada en la inicialización de la clase
         }
 
         //Evento del BackgroundWorker

@@ -280,6 +280,18 @@ namespace Security.Tests.Firma
             Assert.True(seen);
         }
 
+        // A background job that throws hands its error, not a result, to the return callback.
+        [Fact]
+        public void BackgroundJobThatThrowsReturnsItsError()
+        {
+            object got = null;
+            bool back = false;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            new TratamientoBack(p => { throw new IOException("disk"); }, r => { got = r; back = true; }, null).Start();
+            pump(() => back, f => f.Close());
+            Assert.IsType<IOException>(got);
+        }
+
         private static List<string> pump(Func<bool> done, Action<Form> answer)
         {
             var opened = new List<string>();
