@@ -74,9 +74,9 @@ namespace Org.Melrotor.MisaTo.Firma
         //Evento del BackgroundWorker
         void BackgroundWorker1_ProgressChanged(object sender, System.ComponentModel.ProgressChangedEventArgs e)
         {
-            // Uses whichever callback and data the last Report call stored, so a later Report
-            // before the event is handled replaces an earlier one.
-            comunicacion(Pass); //Llamada a la función proporcionada en la inicialización de la clase
+            // Uses the callback and data its own Report call sent with the event.
+            object[] report = (object[])e.UserState;
+            ((Comunica)report[0])(report[1]); //Llamada a la función proporcionada en la inicialización de la clase
         }
 
         /// <summary>
@@ -86,11 +86,11 @@ namespace Org.Melrotor.MisaTo.Firma
         /// <param name="O">Parámetros</param>
         public void Report(Comunica funcion, object O)
         {
-            // Pass and comunicacion are shared fields: rapid calls can overwrite each other before
-            // the ProgressChanged handler runs.
+            // Each call sends its callback and data with its own event, so rapid calls don't
+            // overwrite each other before the ProgressChanged handler runs.
             Pass = O;
             comunicacion = funcion;
-            BackgroundWorker1.ReportProgress(0);            
+            BackgroundWorker1.ReportProgress(0, new object[] { funcion, O });
         }
 
         /// <summary>
