@@ -137,5 +137,12 @@ namespace Org.Melrotor.MisaTo.NortaRio
             mylock.WaitOne();
             NotifyRef = old;
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                mylock.Close();
+            base.Dispose(disposing);
+        }
 	}
 }
