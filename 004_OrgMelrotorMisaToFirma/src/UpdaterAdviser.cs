@@ -63,11 +63,20 @@ namespace Org.Melrotor.MisaTo.Firma
 
         void panel1_Click(object sender, EventArgs e)
         {
+            // Once the countdown has ended the label keeps its own text.
+            if (!tOk.Enabled) return;
             // Each click on the panel shortens the tick to two thirds plus 1 ms and takes off one
             // pass. For example, 1000 becomes 668, then 446.
             tOk.Interval = (int)Math.Round((((float)tOk.Interval / 3.0f) * 2.0f)) + 1;
             pass--;            
             updateLabel();
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            // A window closed before the countdown ends stops its timer.
+            tOk.Dispose();
+            base.OnFormClosed(e);
         }
     }
 }
