@@ -207,15 +207,15 @@ namespace Org.Melrotor.MisaTo.Firma
 			pageW = Principal.helper.pdfconf.pageW;
 			textBoxW.Text = String.Format("{0:0.##}", pageW);
 
-			// A saved area is restored only when its height is positive. Page dimensions are set
-			// first, so the relative rectangle is placed against the saved page size.
+			// The preview takes the saved page size, so the relative rectangle is placed against it.
+			// A saved area is restored only when its height is positive.
+			pdfViewControl.setPageDimensions((int)pageW, (int)pageH);
 			if (Principal.helper.pdfconf.rel_h > 0) {
 				PdfViewControl.RelativeRectangle conf = new PdfViewControl.RelativeRectangle();
 				conf.x = Principal.helper.pdfconf.rel_x;
 				conf.y = Principal.helper.pdfconf.rel_y;
 				conf.h = Principal.helper.pdfconf.rel_h;
 				conf.w = Principal.helper.pdfconf.rel_w;
-				pdfViewControl.setPageDimensions((int)pageW, (int)pageH);
 				pdfViewControl.setSelPosition(conf);
 			}
 			// Accept stays disabled until an area is selected.
@@ -256,9 +256,10 @@ namespace Org.Melrotor.MisaTo.Firma
 				Principal.helper.pdfconf.pageH = pageH;
 			if (pageW>0)
 				Principal.helper.pdfconf.pageW = pageW;
-			// All four area values are stored only when rel_x is positive. With no selection this
-			// session rel_x stays 0, so the stored area is kept.
-			if (rel_x>0) {
+			// All four area values are stored only when rel_h is positive, so an area at the left
+			// edge (rel_x 0) is kept too. With no selection this session rel_h stays 0, so the
+			// stored area is kept.
+			if (rel_h>0) {
 				Principal.helper.pdfconf.rel_x = rel_x;
 				Principal.helper.pdfconf.rel_y = rel_y;
 				Principal.helper.pdfconf.rel_h = rel_h;
@@ -317,7 +318,9 @@ namespace Org.Melrotor.MisaTo.Firma
 			OpenFileDialog openFileDialog1 = new OpenFileDialog();
 			if (openFileDialog1.ShowDialog() != DialogResult.OK) return;
 			
-			PdfReader reader = new PdfReader(openFileDialog1.OpenFile());
+			PdfReader reader;
+			using (System.IO.Stream pdf = openFileDialog1.OpenFile())
+				reader = new PdfReader(pdf);
 			// Only the first page's crop box is used to size the preview.
 			iTextSharp.text.Rectangle psize = reader.GetCropBox(1);
 			int rotation = reader.GetPageRotation(1);
