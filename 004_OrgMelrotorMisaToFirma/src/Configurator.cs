@@ -910,7 +910,8 @@ namespace Org.Melrotor.MisaTo.Firma
 
                         // Math.Round rounds halves to even: "2.6" gives 3, "2.5" gives 2 and "3.5"
                         // gives 4. Double.Parse follows the current culture's decimal separator.
-                        tbTime = (int)(Math.Round(dbTime));
+                        // A value beyond the int range is clamped before the cast.
+                        tbTime = (int)(Math.Min(Math.Round(dbTime), 99999));
                         //Asignamos el digito mas cercano
                     }
                     catch (Exception)
