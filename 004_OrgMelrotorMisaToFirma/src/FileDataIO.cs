@@ -558,8 +558,10 @@ namespace Org.Melrotor.MisaTo.Firma
             /// </summary>
             public override void Close()
             {
-                base.Close();
+                // Marked first: a Close whose flush throws still releases the file, and the
+                // other streams are closed after it.
                 this.closed = true;
+                base.Close();
             }
             public SignStream(string fileName, System.IO.FileMode mode)
                 : base(fileName, mode) { }
@@ -644,6 +646,8 @@ namespace Org.Melrotor.MisaTo.Firma
                     this.Copy.Write(buffer, 0, bytesLeidos);
                 }
             } while (bytesLeidos > 0);
+            // Flushed here, where the caller sees a copy that can't be written, not in closeAllFiles.
+            this.Copy.Flush();
         }
     }
 }
