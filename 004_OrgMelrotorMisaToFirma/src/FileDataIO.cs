@@ -432,7 +432,7 @@ namespace Org.Melrotor.MisaTo.Firma
         private void setupPathCopy()
         {
             // Uses the same expression as the signed output with no suffix, so for PDF the copy
-            // and the signed file resolve to the same path.
+            // and the signed file resolve to the same path: openCopyFile opens none for a PDF.
             this.pathCopy = FileDataIO.outputFolder + Path.DirectorySeparatorChar + calculateExpression(this.nameIn);
         }
 
@@ -497,6 +497,9 @@ namespace Org.Melrotor.MisaTo.Firma
          */
         public FileStream openCopyFile()
         {
+            // A signed PDF is its own document: its copy would take the signed file's path.
+            if (type == SignType.PDF)
+                return null;
             setupPathCopy();
             createOutputFolder(pathCopy);
             this.Copy = new FileDataIO.SignStreamOut(this.pathCopy);

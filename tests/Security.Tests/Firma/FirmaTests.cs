@@ -195,6 +195,21 @@ namespace Security.Tests.Firma
             finally { Settings.Default.passPDF = ""; }
         }
 
+        // A PDF opens no copy of its original, whose path would be the signed file's.
+        [Fact]
+        public void PdfOpensNoCopyOverItsSignedFile()
+        {
+            FileDataIO io = new FileDataIO(fx.file("copy.pdf", pdf(null)));
+            io.type = FileDataIO.SignType.PDF;
+            FileDataIO.setOutputFolder(Path.Combine(fx.work, "out"));
+            io.openSourceFile();
+            io.openSignedFile().WriteByte(1);
+            io.openCopyFile();
+            io.copySource();
+            io.closeAllFiles();
+            Assert.Equal(new byte[] { 1 }, File.ReadAllBytes(outPath("copy_signed.pdf")));
+        }
+
         [Fact]
         public void TimeStampsFileIntoTsr()
         {
