@@ -799,7 +799,7 @@ namespace Org.Melrotor.MisaTo.Verificador
                         }
                     }
 
-                    if (ok)
+                    if (ok && !fail)
                     {
                         v.estado = Estado.correcto;
                         v.textShort = Program.resmgr.GetString("checkConfOK");

@@ -28,7 +28,10 @@ namespace Security.Tests.Verificador
         public AsymmetricCipherKeyPair key;
         public X509Certificate cert;
 
-        public TestData()
+        public TestData() : this(DateTime.UtcNow.AddYears(1)) { }
+
+        /// <summary>With a certificate valid from a day ago until notAfter.</summary>
+        public TestData(DateTime notAfter)
         {
             Directory.CreateDirectory(dir);
             RsaKeyPairGenerator g = new RsaKeyPairGenerator();
@@ -40,7 +43,7 @@ namespace Security.Tests.Verificador
             cg.SetIssuerDN(name);
             cg.SetSubjectDN(name);
             cg.SetNotBefore(DateTime.UtcNow.AddDays(-1));
-            cg.SetNotAfter(DateTime.UtcNow.AddYears(1));
+            cg.SetNotAfter(notAfter);
             cg.SetPublicKey(key.Public);
             cg.AddExtension(X509Extensions.ExtendedKeyUsage, true, new ExtendedKeyUsage(KeyPurposeID.IdKPTimeStamping));
             cert = cg.Generate(new Asn1SignatureFactory("SHA256WITHRSA", key.Private));
@@ -61,7 +64,7 @@ namespace Security.Tests.Verificador
             return gen.Generate(new CmsProcessableByteArray(content), false).GetEncoded();
         }
 
-        public byte[] Tsr(byte[] content)
+        public byte[] Tsr(byte[] content, DateTime? genTime = null)
         {
             byte[] hash = DigestUtilities.CalculateDigest("SHA-256", content);
             TimeStampRequestGenerator rg = new TimeStampRequestGenerator();
@@ -69,7 +72,7 @@ namespace Security.Tests.Verificador
             TimeStampRequest req = rg.Generate(TspAlgorithms.Sha256, hash);
             TimeStampTokenGenerator tg = new TimeStampTokenGenerator(key.Private, cert, TspAlgorithms.Sha256, "1.2.3.4");
             tg.SetCertificates(X509StoreFactory.Create("Certificate/Collection", new X509CollectionStoreParameters(new ArrayList { cert })));
-            return new TimeStampResponseGenerator(tg, TspAlgorithms.Allowed).Generate(req, BigInteger.One, DateTime.UtcNow).GetEncoded();
+            return new TimeStampResponseGenerator(tg, TspAlgorithms.Allowed).Generate(req, BigInteger.One, genTime ?? DateTime.UtcNow).GetEncoded();
         }
 
         /// <summary>A one-page PDF with an invisible adbe.pkcs7.detached signature.</summary>

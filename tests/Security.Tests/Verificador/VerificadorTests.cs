@@ -123,6 +123,19 @@ namespace Security.Tests.Verificador
             Assert.Equal(firma.Tipo.PDF_SIGNED, Read(t.Write("s.pdf", t.SignedPdf())).tipo);
         }
 
+        // A certificate neither trusted nor known (self-signed), expired after its time-stamp was
+        // made: the expiry seen only now does not make the chain trusted.
+        [Fact]
+        public void UntrustedChainExpiredSinceStaysInvalid()
+        {
+            TestData t = new TestData(System.DateTime.UtcNow.AddHours(-1));
+            byte[] content = TestData.Ascii("stamped");
+            string doc = t.Write("s.txt", content);
+            string tsr = t.Write("s.txt.tsr", t.Tsr(content, System.DateTime.UtcNow.AddHours(-2)));
+            VerificationResult vr = MainVerify.verifica(new List<FileData> { Doc(doc), Sig(tsr, doc) });
+            Assert.Equal(Est.invalido, vr.fileResults[tsr].data[0].gradoConfianza.estado);
+        }
+
         // Issue 8, job 2: a signed PDF and a changed copy of it are told apart.
         [Fact]
         public void SignedPdfAndChangedCopy()
