@@ -409,9 +409,9 @@ namespace Org.Melrotor.MisaTo.Verificador
 
                             if (new FileInfo(filePath).Length <= MAX_TSR_SIZE)
                             {
+                                TimeStampResponse tsr = new TimeStampResponse(fst);
                                 shouldBeTimestamp = true;
                                 hasAttach = true;
-                                TimeStampResponse tsr = new TimeStampResponse(fst);
                                 Utilities.tryClose(fst);
                                 tsrToCms(tsr);
                                 flagToOut = true;
@@ -439,9 +439,9 @@ namespace Org.Melrotor.MisaTo.Verificador
                             if (new FileInfo(filePath).Length <= MAX_TSR_SIZE)
                             {
                                 streamOnRead = fst;
+                                TimeStampResponse tsr = new TimeStampResponse(new Base64StreamReader(fst));
                                 shouldBeTimestamp = true;
                                 hasAttach = true;
-                                TimeStampResponse tsr = new TimeStampResponse(new Base64StreamReader(fst));
                                 Utilities.tryClose(fst);
                                 tsrToCms(tsr);
                                 flagToOut = true;

@@ -123,6 +123,16 @@ namespace Security.Tests.Verificador
             Assert.Equal(firma.Tipo.PDF_SIGNED, Read(t.Write("s.pdf", t.SignedPdf())).tipo);
         }
 
+        // A binary or Base64 signature, tried first as a time-stamp response, is not marked as one.
+        [Fact]
+        public void PlainSignatureIsNotTakenForTimeStamp()
+        {
+            TestData t = new TestData();
+            byte[] p7 = t.Detached(TestData.Ascii("data"));
+            Assert.False(Read(t.Write("d.p7b", p7)).shouldBeTimestamp);
+            Assert.False(Read(t.Write("b.p7b", TestData.Ascii(System.Convert.ToBase64String(p7)))).shouldBeTimestamp);
+        }
+
         // A certificate neither trusted nor known (self-signed), expired after its time-stamp was
         // made: the expiry seen only now does not make the chain trusted.
         [Fact]
