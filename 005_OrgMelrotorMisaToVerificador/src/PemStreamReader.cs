@@ -367,9 +367,10 @@ namespace Org.Melrotor.MisaTo.Verificador
 			lines_processed_before = 0;
 
 			// The type is upper-cased into the header, so "certificate" matches "-----BEGIN
-			// CERTIFICATE-----". Multiline lets ^ and $ match around the line's newline.
-			beginS = new Regex("^-----BEGIN " + type.ToUpper() + "-----$", RegexOptions.Multiline);
-			endS = new Regex("^-----END " + type.ToUpper() + "-----$", RegexOptions.Multiline);
+			// CERTIFICATE-----". Multiline lets ^ and $ match around the line's newline, and \r?
+			// takes the carriage return of a Windows line end.
+			beginS = new Regex("^-----BEGIN " + type.ToUpper() + "-----\r?$", RegexOptions.Multiline);
+			endS = new Regex("^-----END " + type.ToUpper() + "-----\r?$", RegexOptions.Multiline);
 
 			unbufferedStream = reader;
 			// ReadLine asks for single bytes, so this wrapper avoids one call on the underlying

@@ -123,6 +123,17 @@ namespace Security.Tests.Verificador
             Assert.Equal(firma.Tipo.PDF_SIGNED, Read(t.Write("s.pdf", t.SignedPdf())).tipo);
         }
 
+        // A PEM signature written with Windows line ends is read as PEM.
+        [Fact]
+        public void PemWithCrLfIsRead()
+        {
+            TestData t = new TestData();
+            string pem = TestData.Pem(t.Detached(TestData.Ascii("data"))).Replace("\n", "\r\n");
+            firma f = Read(t.Write("w.pem", TestData.Ascii(pem)));
+            Assert.Equal(firma.Tipo.PKCS7_PEM, f.tipo);
+            Assert.Single(f.myCms);
+        }
+
         // A binary or Base64 signature, tried first as a time-stamp response, is not marked as one.
         [Fact]
         public void PlainSignatureIsNotTakenForTimeStamp()
