@@ -421,6 +421,9 @@ namespace Org.Melrotor.MisaTo.Verificador
 
     public FileStream openCopyFile()
     {
+      // A signed PDF is its own document: its copy would take the signed file's path.
+      if (type == SignType.PDF)
+        return null;
       setupPathCopy();
       createOutputFolder(pathCopy);
       Copy = new SignStreamOut(pathCopy);

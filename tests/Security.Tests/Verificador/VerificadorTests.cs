@@ -157,6 +157,23 @@ namespace Security.Tests.Verificador
             Assert.Equal(Est.invalido, vr.fileResults[tsr].data[0].gradoConfianza.estado);
         }
 
+        // Signing a PDF with the copy of the original asked for: the copy does not take, and
+        // overwrite, the signed file's path.
+        [Fact]
+        public void PdfCopyLeavesSignedOutput()
+        {
+            TestData t = new TestData();
+            FileDataIO io = new FileDataIO(t.Write("c.pdf", TestData.Ascii("%PDF-1.4")));
+            io.type = FileDataIO.SignType.PDF;
+            FileDataIO.outputFolder = Path.Combine(t.dir, "out");
+            io.openSourceFile();
+            io.openSignedFile().WriteByte(1);
+            io.openCopyFile();
+            io.copySource();
+            io.closeAllFiles();
+            Assert.Equal(new byte[] { 1 }, File.ReadAllBytes(Directory.GetFiles(FileDataIO.outputFolder).Single()));
+        }
+
         // Issue 8, job 2: a signed PDF and a changed copy of it are told apart.
         [Fact]
         public void SignedPdfAndChangedCopy()
