@@ -78,6 +78,8 @@ namespace Org.Melrotor.MisaTo.Verificador
         private Label labelTimeTit;
         private PictureBox reportPDF_img;
         private ICmsSigner elfirmanteActual = null;
+        /// <summary>The full texts of the selected signer's cut labels.</summary>
+        private ToolTip tTip = new ToolTip();
         private FileData ref_fdata = null;
         private FileData2 ref_fdata2 = null;
         private GlobalFile2Sign gs = null;
@@ -1267,10 +1269,10 @@ namespace Org.Melrotor.MisaTo.Verificador
             elfirmanteActual = this.nombre_signer[nombre];
             DatosVerificacion dSV = this.signer_datos[elfirmanteActual];
 
+            tTip.RemoveAll();
             string cutText = "";
             if (Utils.cortaCadPixel(dSV.textName, ref cutText, 535, this.labelNameSigner.Font))
             {
-                ToolTip tTip = new ToolTip();
                 tTip.SetToolTip(this.labelNameSigner, dSV.textName);
             }
             labelNameSigner.Text = cutText;
@@ -1278,7 +1280,6 @@ namespace Org.Melrotor.MisaTo.Verificador
             cutText = "";
             if (Utils.cortaCadPixel(dSV.textCA, ref cutText, 568, this.labelNameCA.Font))
             {
-                ToolTip tTip = new ToolTip();
                 tTip.SetToolTip(this.labelNameCA, dSV.textCA);
             }
             labelNameCA.Text = cutText;
@@ -1310,9 +1311,8 @@ namespace Org.Melrotor.MisaTo.Verificador
             this.labelIntegridad.Text = dSV.gradoIntegridad.textShort;
             this.panelIntegridad.BackColor = DatosVerificacion.getColor(dSV.gradoIntegridad.estado);
             cutText = "";
-            if (Utils.cortaCadPixel(dSV.gradoCorrespondencia.textShort, ref cutText, 455, this.labelMatch.Font))
+            if (Utils.cortaCadPixel(dSV.gradoCorrespondencia.textShort, ref cutText, 437, this.labelMatch.Font))
             {
-                ToolTip tTip = new ToolTip();
                 tTip.SetToolTip(this.labelMatch, dSV.gradoCorrespondencia.textShort);
             }
             labelMatch.Text = cutText;
