@@ -1194,7 +1194,11 @@ namespace Org.Melrotor.MisaTo.Verificador
                                 Utils.OpenFile(newfile, null, Lang.getLang());
                                 return;
                             }
-                            catch { }
+                            catch (Exception ex)
+                            {
+                                MessageBox.Show(ex.Message);
+                                return;
+                            }
                         }
                     }
                 }
@@ -1208,7 +1212,10 @@ namespace Org.Melrotor.MisaTo.Verificador
             {
                 Utils.OpenFile(this.rutaFile, null, Lang.getLang());
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
 
         }
 
