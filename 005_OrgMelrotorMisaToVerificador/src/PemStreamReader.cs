@@ -201,8 +201,8 @@ namespace Org.Melrotor.MisaTo.Verificador
 		/// </summary>
 		public override int Read(byte[] buffer, int offset, int count)
 		{
-			// A second read after end was reported throws instead of returning 0 again.
-			if (endNotified) throw new EndOfStreamException();
+			// A read after end was reported returns 0 again, as a stream does at its end.
+			if (endNotified) return 0;
 			if (endReached)
 			{
 				if (!endNotified)
@@ -330,8 +330,7 @@ namespace Org.Melrotor.MisaTo.Verificador
 			} while (True);
 
 
-			// Returning 0 marks the end as notified, so any later call throws
-			// EndOfStreamException.
+			// Returning 0 marks the end as notified, so any later call returns 0 at once.
 			if (totalCount == 0) endNotified = true;
 
 			return totalCount;
