@@ -538,7 +538,8 @@ namespace Org.Melrotor.MisaTo.Verificador
                 }
                 else
                 {
-                    i = 0;
+                    // The byte that broke the match may start a new one ("%%PDF-").
+                    i = buffer[j] == foundBytes[0] ? 1 : 0;
                 }
             }
             return false;
