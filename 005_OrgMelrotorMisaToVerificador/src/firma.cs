@@ -594,8 +594,8 @@ namespace Org.Melrotor.MisaTo.Verificador
                     PdfString contents = (PdfString)PdfReader.GetPdfObject(pdfDictionary.Get(PdfName.Contents));
                     // For this subfilter, Contents holds a bare RSA signature, not a CMS. It is
                     // wrapped into a SHA-1 signer built from the first certificate in the Cert
-                    // entry.
-                    if (sub.Equals(PdfName.AdbeX509RsaSha1))
+                    // entry. A dictionary without SubFilter has sub null.
+                    if (PdfName.AdbeX509RsaSha1.Equals(sub))
                     {
                         PdfString cert = (PdfString)PdfReader.GetPdfObject(pdfDictionary.Get(PdfName.Cert));
                         X509CertificateParser cp = new X509CertificateParser();
