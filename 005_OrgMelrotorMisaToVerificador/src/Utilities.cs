@@ -63,8 +63,8 @@ namespace Org.Melrotor.MisaTo.Verificador
         /// <returns></returns>
         public static float getSize(long bytes, typeSyze tipo)
         {
-            // KB, MB and GB use integer division before conversion to float, so 1536 bytes gives 1
-            // KB, not 1.5. An unknown value falls through to plain bytes.
+            // KB, MB and GB divide as float, so 1536 bytes gives 1.5 KB. An unknown value falls
+            // through to plain bytes.
             switch (tipo)
             {
                 case typeSyze.BYTES:
@@ -74,11 +74,11 @@ namespace Org.Melrotor.MisaTo.Verificador
                     // long.MaxValue / 8.
                     return bytes * 8;
                 case typeSyze.KB:
-                    return (bytes / 1024);
+                    return (bytes / 1024f);
                 case typeSyze.MB:
-                    return (bytes / 1048576);
+                    return (bytes / 1048576f);
                 case typeSyze.GB:
-                    return (bytes / 1073741824);
+                    return (bytes / 1073741824f);
             }
             return bytes;
         }
