@@ -719,7 +719,7 @@ namespace Org.Melrotor.MisaTo.Verificador
             try{ tf = reference.reference;} catch{}
             byte[] buffer = new byte[8192];
             long fileLength = 0;
-            // For a stream that cannot seek, the length is left at 0.
+            // For a stream that cannot seek, the length is left at 0 and no percentage is shown.
             if (mb.CanSeek)
             {
                 fileLength = mb.Length;
@@ -735,7 +735,7 @@ namespace Org.Melrotor.MisaTo.Verificador
                 if (read <= 0) break;
 
                 sumaLenght += read;
-                if (tf != null)
+                if (tf != null && fileLength > 0)
                 {
                     change++;
                     // Status is updated roughly every 101 reads of 8192 bytes, which is about 0.8
