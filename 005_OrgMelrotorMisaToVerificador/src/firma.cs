@@ -238,6 +238,8 @@ namespace Org.Melrotor.MisaTo.Verificador
             }
             catch (Exception)
             {
+                // Unreadable signer infos fail this format: no CMS without its signers is built.
+                throw;
             }
 
             CmsProcessableByteArray cba;
