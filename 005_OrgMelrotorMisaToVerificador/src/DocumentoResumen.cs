@@ -78,6 +78,8 @@ namespace Org.Melrotor.MisaTo.Verificador
         private Label labelTimeTit;
         private PictureBox reportPDF_img;
         private ICmsSigner elfirmanteActual = null;
+        /// <summary>The full texts of the selected signer's cut labels.</summary>
+        private ToolTip tTip = new ToolTip();
         private FileData ref_fdata = null;
         private FileData2 ref_fdata2 = null;
         private GlobalFile2Sign gs = null;
@@ -1192,7 +1194,11 @@ namespace Org.Melrotor.MisaTo.Verificador
                                 Utils.OpenFile(newfile, null, Lang.getLang());
                                 return;
                             }
-                            catch { }
+                            catch (Exception ex)
+                            {
+                                MessageBox.Show(ex.Message);
+                                return;
+                            }
                         }
                     }
                 }
@@ -1206,7 +1212,10 @@ namespace Org.Melrotor.MisaTo.Verificador
             {
                 Utils.OpenFile(this.rutaFile, null, Lang.getLang());
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
 
         }
 
@@ -1267,10 +1276,10 @@ namespace Org.Melrotor.MisaTo.Verificador
             elfirmanteActual = this.nombre_signer[nombre];
             DatosVerificacion dSV = this.signer_datos[elfirmanteActual];
 
+            tTip.RemoveAll();
             string cutText = "";
             if (Utils.cortaCadPixel(dSV.textName, ref cutText, 535, this.labelNameSigner.Font))
             {
-                ToolTip tTip = new ToolTip();
                 tTip.SetToolTip(this.labelNameSigner, dSV.textName);
             }
             labelNameSigner.Text = cutText;
@@ -1278,7 +1287,6 @@ namespace Org.Melrotor.MisaTo.Verificador
             cutText = "";
             if (Utils.cortaCadPixel(dSV.textCA, ref cutText, 568, this.labelNameCA.Font))
             {
-                ToolTip tTip = new ToolTip();
                 tTip.SetToolTip(this.labelNameCA, dSV.textCA);
             }
             labelNameCA.Text = cutText;
@@ -1310,9 +1318,8 @@ namespace Org.Melrotor.MisaTo.Verificador
             this.labelIntegridad.Text = dSV.gradoIntegridad.textShort;
             this.panelIntegridad.BackColor = DatosVerificacion.getColor(dSV.gradoIntegridad.estado);
             cutText = "";
-            if (Utils.cortaCadPixel(dSV.gradoCorrespondencia.textShort, ref cutText, 455, this.labelMatch.Font))
+            if (Utils.cortaCadPixel(dSV.gradoCorrespondencia.textShort, ref cutText, 437, this.labelMatch.Font))
             {
-                ToolTip tTip = new ToolTip();
                 tTip.SetToolTip(this.labelMatch, dSV.gradoCorrespondencia.textShort);
             }
             labelMatch.Text = cutText;

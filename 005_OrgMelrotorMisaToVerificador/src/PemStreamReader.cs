@@ -201,8 +201,8 @@ namespace Org.Melrotor.MisaTo.Verificador
 		/// </summary>
 		public override int Read(byte[] buffer, int offset, int count)
 		{
-			// A second read after end was reported throws instead of returning 0 again.
-			if (endNotified) throw new EndOfStreamException();
+			// A read after end was reported returns 0 again, as a stream does at its end.
+			if (endNotified) return 0;
 			if (endReached)
 			{
 				if (!endNotified)
@@ -330,8 +330,7 @@ namespace Org.Melrotor.MisaTo.Verificador
 			} while (True);
 
 
-			// Returning 0 marks the end as notified, so any later call throws
-			// EndOfStreamException.
+			// Returning 0 marks the end as notified, so any later call returns 0 at once.
 			if (totalCount == 0) endNotified = true;
 
 			return totalCount;
@@ -367,9 +366,10 @@ namespace Org.Melrotor.MisaTo.Verificador
 			lines_processed_before = 0;
 
 			// The type is upper-cased into the header, so "certificate" matches "-----BEGIN
-			// CERTIFICATE-----". Multiline lets ^ and $ match around the line's newline.
-			beginS = new Regex("^-----BEGIN " + type.ToUpper() + "-----$", RegexOptions.Multiline);
-			endS = new Regex("^-----END " + type.ToUpper() + "-----$", RegexOptions.Multiline);
+			// CERTIFICATE-----". Multiline lets ^ and $ match around the line's newline, and \r?
+			// takes the carriage return of a Windows line end.
+			beginS = new Regex("^-----BEGIN " + type.ToUpper() + "-----\r?$", RegexOptions.Multiline);
+			endS = new Regex("^-----END " + type.ToUpper() + "-----\r?$", RegexOptions.Multiline);
 
 			unbufferedStream = reader;
 			// ReadLine asks for single bytes, so this wrapper avoids one call on the underlying

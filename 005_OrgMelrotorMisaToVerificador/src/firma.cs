@@ -238,6 +238,8 @@ namespace Org.Melrotor.MisaTo.Verificador
             }
             catch (Exception)
             {
+                // Unreadable signer infos fail this format: no CMS without its signers is built.
+                throw;
             }
 
             CmsProcessableByteArray cba;
@@ -409,9 +411,9 @@ namespace Org.Melrotor.MisaTo.Verificador
 
                             if (new FileInfo(filePath).Length <= MAX_TSR_SIZE)
                             {
+                                TimeStampResponse tsr = new TimeStampResponse(fst);
                                 shouldBeTimestamp = true;
                                 hasAttach = true;
-                                TimeStampResponse tsr = new TimeStampResponse(fst);
                                 Utilities.tryClose(fst);
                                 tsrToCms(tsr);
                                 flagToOut = true;
@@ -439,9 +441,9 @@ namespace Org.Melrotor.MisaTo.Verificador
                             if (new FileInfo(filePath).Length <= MAX_TSR_SIZE)
                             {
                                 streamOnRead = fst;
+                                TimeStampResponse tsr = new TimeStampResponse(new Base64StreamReader(fst));
                                 shouldBeTimestamp = true;
                                 hasAttach = true;
-                                TimeStampResponse tsr = new TimeStampResponse(new Base64StreamReader(fst));
                                 Utilities.tryClose(fst);
                                 tsrToCms(tsr);
                                 flagToOut = true;
@@ -538,7 +540,8 @@ namespace Org.Melrotor.MisaTo.Verificador
                 }
                 else
                 {
-                    i = 0;
+                    // The byte that broke the match may start a new one ("%%PDF-").
+                    i = buffer[j] == foundBytes[0] ? 1 : 0;
                 }
             }
             return false;
@@ -593,8 +596,8 @@ namespace Org.Melrotor.MisaTo.Verificador
                     PdfString contents = (PdfString)PdfReader.GetPdfObject(pdfDictionary.Get(PdfName.Contents));
                     // For this subfilter, Contents holds a bare RSA signature, not a CMS. It is
                     // wrapped into a SHA-1 signer built from the first certificate in the Cert
-                    // entry.
-                    if (sub.Equals(PdfName.AdbeX509RsaSha1))
+                    // entry. A dictionary without SubFilter has sub null.
+                    if (PdfName.AdbeX509RsaSha1.Equals(sub))
                     {
                         PdfString cert = (PdfString)PdfReader.GetPdfObject(pdfDictionary.Get(PdfName.Cert));
                         X509CertificateParser cp = new X509CertificateParser();

@@ -123,6 +123,57 @@ namespace Security.Tests.Verificador
             Assert.Equal(firma.Tipo.PDF_SIGNED, Read(t.Write("s.pdf", t.SignedPdf())).tipo);
         }
 
+        // A PEM signature written with Windows line ends is read as PEM.
+        [Fact]
+        public void PemWithCrLfIsRead()
+        {
+            TestData t = new TestData();
+            string pem = TestData.Pem(t.Detached(TestData.Ascii("data"))).Replace("\n", "\r\n");
+            firma f = Read(t.Write("w.pem", TestData.Ascii(pem)));
+            Assert.Equal(firma.Tipo.PKCS7_PEM, f.tipo);
+            Assert.Single(f.myCms);
+        }
+
+        // A binary or Base64 signature, tried first as a time-stamp response, is not marked as one.
+        [Fact]
+        public void PlainSignatureIsNotTakenForTimeStamp()
+        {
+            TestData t = new TestData();
+            byte[] p7 = t.Detached(TestData.Ascii("data"));
+            Assert.False(Read(t.Write("d.p7b", p7)).shouldBeTimestamp);
+            Assert.False(Read(t.Write("b.p7b", TestData.Ascii(System.Convert.ToBase64String(p7)))).shouldBeTimestamp);
+        }
+
+        // A certificate neither trusted nor known (self-signed), expired after its time-stamp was
+        // made: the expiry seen only now does not make the chain trusted.
+        [Fact]
+        public void UntrustedChainExpiredSinceStaysInvalid()
+        {
+            TestData t = new TestData(System.DateTime.UtcNow.AddHours(-1));
+            byte[] content = TestData.Ascii("stamped");
+            string doc = t.Write("s.txt", content);
+            string tsr = t.Write("s.txt.tsr", t.Tsr(content, System.DateTime.UtcNow.AddHours(-2)));
+            VerificationResult vr = MainVerify.verifica(new List<FileData> { Doc(doc), Sig(tsr, doc) });
+            Assert.Equal(Est.invalido, vr.fileResults[tsr].data[0].gradoConfianza.estado);
+        }
+
+        // Signing a PDF with the copy of the original asked for: the copy does not take, and
+        // overwrite, the signed file's path.
+        [Fact]
+        public void PdfCopyLeavesSignedOutput()
+        {
+            TestData t = new TestData();
+            FileDataIO io = new FileDataIO(t.Write("c.pdf", TestData.Ascii("%PDF-1.4")));
+            io.type = FileDataIO.SignType.PDF;
+            FileDataIO.outputFolder = Path.Combine(t.dir, "out");
+            io.openSourceFile();
+            io.openSignedFile().WriteByte(1);
+            io.openCopyFile();
+            io.copySource();
+            io.closeAllFiles();
+            Assert.Equal(new byte[] { 1 }, File.ReadAllBytes(Directory.GetFiles(FileDataIO.outputFolder).Single()));
+        }
+
         // Issue 8, job 2: a signed PDF and a changed copy of it are told apart.
         [Fact]
         public void SignedPdfAndChangedCopy()
