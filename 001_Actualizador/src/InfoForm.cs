@@ -169,6 +169,8 @@ namespace Actualizador {
 							name[i] = "";
 						}
 					}
+				} else {
+					throw new Exception("Respuesta sin lista de archivos");
 				}
 
 				if (obj.Contains("command")) {
@@ -185,6 +187,11 @@ namespace Actualizador {
 		}
 
 		private void check_finish(MyBackgroundWorker me) {
+			// A failed request or a reply without a file list downloads nothing: dFinish shows the failure.
+			if (!isEmpty(exceptionMsg)) {
+				dFinish(me);
+				return;
+			}
 			if (Program.language.Equals("es")) {
 				label1.Text = "Información de actualización correctamente obtenida";
 			} else {

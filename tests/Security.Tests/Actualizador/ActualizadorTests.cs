@@ -114,6 +114,9 @@ namespace Security.Tests.Actualizador
                 Assert.Equal(new[] { "Operación fallida" }, captions);
                 Assert.False(File.Exists(Path.Combine(dir, "ran.txt")));
             }
+            // A reply without a file list fails the same way.
+            using (var server = new FixedReply("{\"command\": \"inst-" + tag + ".sh\", \"params\": \"\"}"))
+                Assert.Equal(new[] { "Operation failed" }, RunUpdater(server.Url, true, "-lang=en", "-code=p1", "-proxy=proxy=;auto=false"));
         }
     }
 }

@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 
 namespace Security.Tests.Actualizador
 {
@@ -48,6 +50,45 @@ namespace Security.Tests.Actualizador
             if (!process.HasExited)
                 process.Kill();
             process.WaitForExit();
+        }
+    }
+
+    /// <summary>
+    /// A server on 127.0.0.1 that answers every request with one JSON text, for replies the stand-in does not give.
+    /// </summary>
+    public sealed class FixedReply : IDisposable
+    {
+        public readonly string Url;
+        private readonly HttpListener listener = new HttpListener();
+
+        public FixedReply(string json)
+        {
+            var tcp = new TcpListener(IPAddress.Loopback, 0);
+            tcp.Start();
+            Url = "http://127.0.0.1:" + ((IPEndPoint)tcp.LocalEndpoint).Port;
+            tcp.Stop();
+            listener.Prefixes.Add(Url + "/");
+            listener.Start();
+            new Thread(() =>
+            {
+                byte[] body = Encoding.UTF8.GetBytes(json);
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        context.Response.ContentType = "application/json";
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (Exception) { } // closed by Dispose
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
         }
     }
 }
