@@ -293,6 +293,7 @@ namespace Actualizador {
 							}
 
 						} while (needRetry);
+						webResponse.Close();
 
 					} catch (Exception ex) {
 						exceptionMsg = ex.Message;
@@ -320,7 +321,7 @@ namespace Actualizador {
             long lstreamlocal = (long)o[1];
             long lstreamresponse = (long)o[2];
 
-            PercentProgress = Convert.ToInt32((lstreamlocal * 100) / lstreamresponse);
+            PercentProgress = lstreamresponse > 0 ? Convert.ToInt32((lstreamlocal * 100) / lstreamresponse) : 0;
 
             prgDownload.Value = PercentProgress;
 
@@ -409,7 +410,7 @@ namespace Actualizador {
 			Exports.MoveFileEx(Path.GetTempPath() + comand, null, Exports.MoveFileFlags.MOVEFILE_DELAY_UNTIL_REBOOT);
 			
 			// Obtains install parameters and replace variables for its values:
-			string param_aux = resolve_expression(param, Program.ht);
+			string param_aux = resolve_expression(param ?? "", Program.ht);
 
 			if (File.Exists(comand_path)) {
 
