@@ -128,7 +128,7 @@ namespace Actualizador {
 				Connection con = new Connection();
 	            string result;
 				byte[] bytes = con.DoGet("https://updates.example/cgi-bin/products/downloads.php?id=" + Program.code);
-				result = Encoding.ASCII.GetString(bytes);
+				result = Encoding.UTF8.GetString(bytes);
 
 				JsonReader reader = new JsonTextReader(new StringReader(result));
 				reader.Read();

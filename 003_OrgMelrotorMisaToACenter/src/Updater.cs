@@ -356,8 +356,7 @@ namespace Org.Melrotor.MisaTo.ACenter
 
                 byte[] dt = conn.DoPost("https://www.products.example/cgi-bin/products/index.php", PostSerializeArguments(info),
                     "application/x-www-form-urlencoded", "");
-                // Decoded as ASCII, so any non-ASCII byte in the reply becomes '?'.
-                string datos = ASCIIEncoding.ASCII.GetString(dt);
+                string datos = Encoding.UTF8.GetString(dt);
 
                 JsonReader reader = new JsonTextReader(new StringReader(datos));
                 reader.Read();
