@@ -45,7 +45,9 @@ namespace Org.Melrotor.MisaTo.NortaRio
             if(rko == null){ return null;}
             string nextPart = getNextPart(path);
             if(nextPart != null && nextPart != ""){
+                RegistryKey parent = rko;
                 rko = recursiveRegistry(nextPart, rko);
+                parent.Close();
             }
 
             return rko;

@@ -424,10 +424,13 @@ namespace Org.Melrotor.MisaTo.ACenter
                 {
                     foreach (string subkeyname in key_item.GetSubKeyNames())
                     {
-                        string path = (string)key_item.OpenSubKey(subkeyname).GetValue("Path", null);
+                        Microsoft.Win32.RegistryKey subkey = key_item.OpenSubKey(subkeyname);
+                        string path = (string)subkey.GetValue("Path", null);
+                        subkey.Close();
                         if (!Utils.isEmpty(path))
                             paths.Add(path);
                     }
+                    key_item.Close();
                 }
             }
             catch
