@@ -237,8 +237,8 @@ namespace Org.Melrotor.MisaTo.ACenter
 			public int compare(version cmp)
 			{
 				// Positive means cmp is newer than this, negative means this is newer, 0 means
-				// equal. 2 is returned when comparison throws, for example when cmp is null or a
-				// digit run overflows int.Parse, and callers testing "> 0" count that as newer.
+				// equal. 0 is also returned when comparison throws, for example when cmp is null or
+				// a digit run overflows int.Parse, so callers testing "> 0" never count it as newer.
 				try {
                     int minim = Math.Min(data.Length, cmp.data.Length);
                     int i;
@@ -265,7 +265,7 @@ namespace Org.Melrotor.MisaTo.ACenter
                 catch (Exception ex)
                 {
 					LogReg.Log(ex.Message.ToString());
-					return 2;
+					return 0;
                 }
 			}
 

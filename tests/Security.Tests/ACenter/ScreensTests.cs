@@ -194,6 +194,12 @@ namespace Security.Tests.ACenter
                 Assert.Single(opened);
                 Assert.Contains(Center.Text("thereNotUpdateTittle"), opened[0]);
             }
+            // A reply without minVersion asks for no update either.
+            using (var reply = new FixedReply("{\"" + Program.misato_code + "\": {\"lastVersion\": \"2.0.0.0\", \"URLUpdate\": \"http://www.vendor.example/products/suite/\"}}"))
+            {
+                Environment.SetEnvironmentVariable("MISATO_SERVER", reply.Url);
+                Assert.Contains(Center.Text("thereNotUpdateTittle"), Center.Run(() => Center.Click(main, "labelActualizar_Click"), () => true).Single());
+            }
             Assert.True(main.Enabled);
         }
 
