@@ -120,8 +120,8 @@ namespace Org.Melrotor.MisaTo.ACenter
 				}
 
 				// Adds the final run, which the loop never closes: "3b23-5" yields
-				// "3","b","23","-","5".
-				if (ini < st.Length)
+				// "3","b","23","-","5". An empty segment has no run.
+				if (ini >= 0 && ini < st.Length)
 				{
 					strings.Add(st.Substring(ini, st.Length - ini));
 				}
