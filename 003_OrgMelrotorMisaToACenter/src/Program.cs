@@ -602,7 +602,7 @@ namespace Org.Melrotor.MisaTo.ACenter
             filenames.Sort(delegate(string x, string y)
             {
                 // Para tenerlo ordenado y poner el más reciente el primero
-                return y.CompareTo(x);
+                return new Version(y).CompareTo(new Version(x));
             }
             );
             if (filenames.Count == 0)
