@@ -389,6 +389,7 @@ namespace Org.Melrotor.MisaTo.ACenter
         {
             License lic = new License();
             lic.ShowDialog();
+            lic.Dispose();
         }
 
         private void labelSoporte_Click(object sender, EventArgs e)
@@ -405,6 +406,7 @@ namespace Org.Melrotor.MisaTo.ACenter
         {
             SupportForm supp = new SupportForm();
             supp.ShowDialog();
+            supp.Dispose();
         }
 
         private void labelAyuda_Click(object sender, EventArgs e)
@@ -453,6 +455,7 @@ namespace Org.Melrotor.MisaTo.ACenter
         {
             ConfiguraSuite con = new ConfiguraSuite();
             con.ShowDialog();
+            con.Dispose();
         }
 
         private void labelActualizar_Click(object sender, EventArgs e)
@@ -474,6 +477,7 @@ namespace Org.Melrotor.MisaTo.ACenter
         {
             AcercaDe acercade = new AcercaDe();
             acercade.ShowDialog();
+            acercade.Dispose();
         }
 
         private void labelFirmar_Click(object sender, EventArgs e)
@@ -521,6 +525,7 @@ namespace Org.Melrotor.MisaTo.ACenter
         {
             ConfiguraSuite con = new ConfiguraSuite();
             con.ShowDialog();
+            con.Dispose();
 
         }
 

@@ -777,6 +777,7 @@ namespace Org.Melrotor.MisaTo.ACenter
             {
                 Actualizacion updF = new Actualizacion(false);
                 updF.ShowDialog();
+                updF.Dispose();
             }
             else 
             {
@@ -796,6 +797,7 @@ namespace Org.Melrotor.MisaTo.ACenter
                     {
                         Actualizacion updF = new Actualizacion(true, u.isPlugin, u.isDelete);
                         updF.ShowDialog();
+                        updF.Dispose();
                     }
                 });
         }
