@@ -195,11 +195,12 @@ namespace Org.Melrotor.MisaTo.NortaRio {
             if (_store != null) { x509Chain.ChainPolicy.ExtraStore.AddRange(_store); }
 			x509Chain.Build(certificateMS);       //Para provocar los flags
 
+			// Every build starts from no flags, also one whose chain has no status.
+			this._chainFlags.set(_ChainFlagsEnum.NONE);    //Añadir el de OTHER
 			if (x509Chain.ChainStatus.Length > 0) {
 				// Only three statuses are taken from .NET. Time validity and self-signed state are
 				// worked out by RefreshCertOfflineStatus against timeReference, not against the
 				// current time.
-				this._chainFlags.set(_ChainFlagsEnum.NONE);    //Añadir el de OTHER
 				for (int i = 0; i<x509Chain.ChainStatus.Length; i++) {
 					string prueba = x509Chain.ChainStatus[i].Status.ToString();
 					switch (prueba) {
