@@ -48,5 +48,25 @@ namespace Security.Tests.NortaRio
                 Directory.Delete(data.dir, true);
             }
         }
+
+        [Fact]
+        public void SignatureThatReferencesButHoldsNoRevocationOfItsSigner_IsNoRevocationEvidence()
+        {
+            var data = new TestData();
+            var mc = new ManageCert();
+            mc.SetCertificate(data.cert);
+            mc.BuildChain();
+            // As signed when no OCSP or CRL answer could be had: the signer's revocation is referenced, no value is held.
+            var essCert = new EssCertIDv2(new AlgorithmIdentifier(NistObjectIdentifiers.IdSha256), DigestUtilities.CalculateDigest("SHA-256", data.cert.GetEncoded()));
+            var signed = new CmsAttribute(PkcsObjectIdentifiers.IdAASigningCertificateV2, new DerSet(new SigningCertificateV2(new[] { essCert })));
+            var gen = new CmsSignedDataGenerator();
+            gen.AddSigner(data.key.Private, data.cert, CmsSignedGenerator.DigestSha256,
+                new CmsAttributeTable(new Asn1EncodableVector(signed)), new CmsAttributeTable(new Asn1EncodableVector(mc.GetRevocationRefs())));
+            byte[] signature = gen.Generate(new CmsProcessableByteArray(new byte[] { 1 }), false).GetEncoded();
+            SignerInformation si = new CmsSignedData(signature).GetSignerInfos().GetSigners().Cast<SignerInformation>().Single();
+            Directory.Delete(data.dir, true);
+
+            Assert.False(mc.GetRevocation4Signer(si));
+        }
     }
 }

@@ -468,10 +468,10 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 					}
 				}
 				for (int i = 0; i < chain.Length; i++) {
-					// Chain positions beyond the number of references keep their current
-					// revocation data. Only the end certificate is required to receive evidence
-					// from the signature.
-					if (resultOcsp.Length>i && resultOcsp[i]!=null && resultCrl.Length > i && resultCrl[i] != null) {
+					// Chain positions beyond the number of references, or whose references match
+					// no value, keep their current revocation data. Only the end certificate is
+					// required to receive evidence from the signature.
+					if (resultOcsp.Length>i && resultCrl.Length > i && resultOcsp[i].Count + resultCrl[i].Count > 0) {
 						chain[i].UseExternalRevocation(resultOcsp[i], resultCrl[i]);
 					} else if (i == 0) {	//Si falla el primero, es GRAVE, no falla en los demás ya que después del MelrotorCheck, deben estar todos
 						return false;
