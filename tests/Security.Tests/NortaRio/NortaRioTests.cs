@@ -68,5 +68,31 @@ namespace Security.Tests.NortaRio
 
             Assert.False(mc.GetRevocation4Signer(si));
         }
+
+        [Fact]
+        public void TwoNotificationsSentBeforeTheFirstIsHandled_EachRunWithItsOwnValues()
+        {
+            SynchronizationContext before = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            try
+            {
+                var shown = new List<int>();
+                var sent = new ManualResetEvent(false);
+                bool ended = false;
+                Action<int> show = n => shown.Add(n);
+                new MyBackgroundWorker2(w => { w.Notify(show, 1); w.Notify(show, 2); sent.Set(); }, w => ended = true).Run();
+                Assert.True(sent.WaitOne(10000));
+                for (int i = 0; i < 500 && !ended; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+                Assert.Equal(new[] { 1, 2 }, shown);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(before);
+            }
+        }
     }
 }

@@ -79,19 +79,18 @@ namespace Org.Melrotor.MisaTo {
         private Object[] args_entry;
         private bool inModalWait;
 
-        private Object[] callback_params;
-        private Delegate callback_delegate;
-
         private void ReportProgress_cb(Object t, ProgressChangedEventArgs args) {
             ignoreMSG = false;
             inside_notify = true;
-            callback_delegate.DynamicInvoke(callback_params);
+            // Each report carries its own callback, parameters and lock flag, so a second
+            // report sent before this one is handled changes none of them.
+            Object[] report = (Object[])args.UserState;
+            ((Delegate)report[0]).DynamicInvoke((Object[])report[1]);
 
             // Set only by NotifyLock; releasing lets the worker, blocked in WaitOne, continue
             // after the callback has run.
-            if (releaseLock) {
+            if ((bool)report[2]) {
                 mylock.Release(1);
-                releaseLock = false;
             }
             inside_notify = false;
 
@@ -194,24 +193,16 @@ namespace Org.Melrotor.MisaTo {
         }
 
         public void Notify(Delegate callback_delegate, params Object[] callback_params) {
-                this.callback_delegate = callback_delegate;
-                this.callback_params = callback_params;
-                releaseLock = false;
-                backWork.ReportProgress(0);
+                backWork.ReportProgress(0, new Object[] { callback_delegate, callback_params, false });
         }
 
         public void NotifyLock(Delegate callback_delegate, params Object[] callback_params) {
-            this.callback_delegate = callback_delegate;
-            this.callback_params = callback_params;
-            
-            releaseLock = true;
-            backWork.ReportProgress(0);
+            backWork.ReportProgress(0, new Object[] { callback_delegate, callback_params, true });
             // Blocks the worker thread until ReportProgress_cb has run the callback on the UI
             // thread.
             mylock.WaitOne();
         }
 
-        private bool releaseLock;
         private bool inside_notify;
 
 
