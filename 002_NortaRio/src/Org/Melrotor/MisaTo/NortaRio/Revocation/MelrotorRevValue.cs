@@ -127,14 +127,14 @@ namespace Org.Melrotor.MisaTo.NortaRio.Revocation
     {
         private readonly MelrotorRevValue rev;
 
-        public static MelrotorRevValue GetInstance(object obj)
+        public static MelrotorRevRef GetInstance(object obj)
         {
-            if (obj == null || obj is MelrotorRevValue)
+            if (obj == null || obj is MelrotorRevRef)
             {
-                return (MelrotorRevValue)obj;
+                return (MelrotorRevRef)obj;
             }
 
-            throw new ArgumentException("Unknown object in 'MelrotorRevValue' factory: " + obj.GetType().Name, "obj");
+            throw new ArgumentException("Unknown object in 'MelrotorRevRef' factory: " + obj.GetType().Name, "obj");
         }
 
         public MelrotorRevRef(CertificateInfo certInfo)
