@@ -128,7 +128,7 @@ namespace Actualizador {
 				Connection con = new Connection();
 	            string result;
 				byte[] bytes = con.DoGet("https://updates.example/cgi-bin/products/downloads.php?id=" + Program.code);
-				result = Encoding.ASCII.GetString(bytes);
+				result = Encoding.UTF8.GetString(bytes);
 
 				JsonReader reader = new JsonTextReader(new StringReader(result));
 				reader.Read();
@@ -169,6 +169,8 @@ namespace Actualizador {
 							name[i] = "";
 						}
 					}
+				} else {
+					throw new Exception("Respuesta sin lista de archivos");
 				}
 
 				if (obj.Contains("command")) {
@@ -185,6 +187,11 @@ namespace Actualizador {
 		}
 
 		private void check_finish(MyBackgroundWorker me) {
+			// A failed request or a reply without a file list downloads nothing: dFinish shows the failure.
+			if (!isEmpty(exceptionMsg)) {
+				dFinish(me);
+				return;
+			}
 			if (Program.language.Equals("es")) {
 				label1.Text = "Información de actualización correctamente obtenida";
 			} else {
@@ -286,6 +293,7 @@ namespace Actualizador {
 							}
 
 						} while (needRetry);
+						webResponse.Close();
 
 					} catch (Exception ex) {
 						exceptionMsg = ex.Message;
@@ -313,7 +321,7 @@ namespace Actualizador {
             long lstreamlocal = (long)o[1];
             long lstreamresponse = (long)o[2];
 
-            PercentProgress = Convert.ToInt32((lstreamlocal * 100) / lstreamresponse);
+            PercentProgress = lstreamresponse > 0 ? Convert.ToInt32((lstreamlocal * 100) / lstreamresponse) : 0;
 
             prgDownload.Value = PercentProgress;
 
@@ -402,7 +410,7 @@ namespace Actualizador {
 			Exports.MoveFileEx(Path.GetTempPath() + comand, null, Exports.MoveFileFlags.MOVEFILE_DELAY_UNTIL_REBOOT);
 			
 			// Obtains install parameters and replace variables for its values:
-			string param_aux = resolve_expression(param, Program.ht);
+			string param_aux = resolve_expression(param ?? "", Program.ht);
 
 			if (File.Exists(comand_path)) {
 

@@ -120,8 +120,8 @@ namespace Org.Melrotor.MisaTo.ACenter
 				}
 
 				// Adds the final run, which the loop never closes: "3b23-5" yields
-				// "3","b","23","-","5".
-				if (ini < st.Length)
+				// "3","b","23","-","5". An empty segment has no run.
+				if (ini >= 0 && ini < st.Length)
 				{
 					strings.Add(st.Substring(ini, st.Length - ini));
 				}
@@ -237,8 +237,8 @@ namespace Org.Melrotor.MisaTo.ACenter
 			public int compare(version cmp)
 			{
 				// Positive means cmp is newer than this, negative means this is newer, 0 means
-				// equal. 2 is returned when comparison throws, for example when cmp is null or a
-				// digit run overflows int.Parse, and callers testing "> 0" count that as newer.
+				// equal. 0 is also returned when comparison throws, for example when cmp is null or
+				// a digit run overflows int.Parse, so callers testing "> 0" never count it as newer.
 				try {
                     int minim = Math.Min(data.Length, cmp.data.Length);
                     int i;
@@ -265,7 +265,7 @@ namespace Org.Melrotor.MisaTo.ACenter
                 catch (Exception ex)
                 {
 					LogReg.Log(ex.Message.ToString());
-					return 2;
+					return 0;
                 }
 			}
 
@@ -356,8 +356,7 @@ namespace Org.Melrotor.MisaTo.ACenter
 
                 byte[] dt = conn.DoPost("https://www.products.example/cgi-bin/products/index.php", PostSerializeArguments(info),
                     "application/x-www-form-urlencoded", "");
-                // Decoded as ASCII, so any non-ASCII byte in the reply becomes '?'.
-                string datos = ASCIIEncoding.ASCII.GetString(dt);
+                string datos = Encoding.UTF8.GetString(dt);
 
                 JsonReader reader = new JsonTextReader(new StringReader(datos));
                 reader.Read();
@@ -778,6 +777,7 @@ namespace Org.Melrotor.MisaTo.ACenter
             {
                 Actualizacion updF = new Actualizacion(false);
                 updF.ShowDialog();
+                updF.Dispose();
             }
             else 
             {
@@ -797,6 +797,7 @@ namespace Org.Melrotor.MisaTo.ACenter
                     {
                         Actualizacion updF = new Actualizacion(true, u.isPlugin, u.isDelete);
                         updF.ShowDialog();
+                        updF.Dispose();
                     }
                 });
         }

@@ -195,11 +195,12 @@ namespace Org.Melrotor.MisaTo.NortaRio {
             if (_store != null) { x509Chain.ChainPolicy.ExtraStore.AddRange(_store); }
 			x509Chain.Build(certificateMS);       //Para provocar los flags
 
+			// Every build starts from no flags, also one whose chain has no status.
+			this._chainFlags.set(_ChainFlagsEnum.NONE);    //Añadir el de OTHER
 			if (x509Chain.ChainStatus.Length > 0) {
 				// Only three statuses are taken from .NET. Time validity and self-signed state are
 				// worked out by RefreshCertOfflineStatus against timeReference, not against the
 				// current time.
-				this._chainFlags.set(_ChainFlagsEnum.NONE);    //Añadir el de OTHER
 				for (int i = 0; i<x509Chain.ChainStatus.Length; i++) {
 					string prueba = x509Chain.ChainStatus[i].Status.ToString();
 					switch (prueba) {
@@ -467,10 +468,10 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 					}
 				}
 				for (int i = 0; i < chain.Length; i++) {
-					// Chain positions beyond the number of references keep their current
-					// revocation data. Only the end certificate is required to receive evidence
-					// from the signature.
-					if (resultOcsp.Length>i && resultOcsp[i]!=null && resultCrl.Length > i && resultCrl[i] != null) {
+					// Chain positions beyond the number of references, or whose references match
+					// no value, keep their current revocation data. Only the end certificate is
+					// required to receive evidence from the signature.
+					if (resultOcsp.Length>i && resultCrl.Length > i && resultOcsp[i].Count + resultCrl[i].Count > 0) {
 						chain[i].UseExternalRevocation(resultOcsp[i], resultCrl[i]);
 					} else if (i == 0) {	//Si falla el primero, es GRAVE, no falla en los demás ya que después del MelrotorCheck, deben estar todos
 						return false;
