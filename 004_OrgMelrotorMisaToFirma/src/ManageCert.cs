@@ -172,12 +172,13 @@ namespace Org.Melrotor.MisaTo.Firma
 
             msChain.Build(certificateMS);
 
-            // Any status entry clears all flags before the known ones are added. Only signature,
-            // untrusted-root and partial-chain statuses are kept. Time validity is recomputed by
-            // RefreshCertOfflineStatus against the reference time rather than taken from Windows.
+            // Every build clears all flags, also one whose chain has no status, before the known
+            // ones are added. Only signature, untrusted-root and partial-chain statuses are kept.
+            // Time validity is recomputed by RefreshCertOfflineStatus against the reference time
+            // rather than taken from Windows.
+            _chainFlags.set(_ChainFlagsEnum.NONE);
             if (msChain.ChainStatus.Length > 0)     // Algo malo ha pasado en la cadena!!!
             {
-                _chainFlags.set(_ChainFlagsEnum.NONE);
 
                 for (int i = 0; i < msChain.ChainStatus.Length; i++)
                 {
