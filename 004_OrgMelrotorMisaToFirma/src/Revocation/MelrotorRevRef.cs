@@ -10,13 +10,13 @@ namespace Org.Melrotor.MisaTo.Firma.Revocation
 	{
 		private readonly MelrotorRevValue rev;
 
-		public static MelrotorRevValue GetInstance(object obj)
+		public static MelrotorRevRef GetInstance(object obj)
 		{
-			if (obj == null || obj is MelrotorRevValue)
+			if (obj == null || obj is MelrotorRevRef)
 			{
-				return (MelrotorRevValue)obj;
+				return (MelrotorRevRef)obj;
 			}
-			throw new ArgumentException("Unknown object in 'MelrotorRevValue' factory: " + obj.GetType().Name,
+			throw new ArgumentException("Unknown object in 'MelrotorRevRef' factory: " + obj.GetType().Name,
 				"obj");
 		}
 
