@@ -54,14 +54,16 @@ namespace Security.Tests.Actualizador
     }
 
     /// <summary>
-    /// A server on 127.0.0.1 that answers every request with one JSON text, for replies the stand-in does not give.
+    /// A server on 127.0.0.1 that answers every request with one JSON text (or body), for replies the stand-ins do not give.
     /// </summary>
     public sealed class FixedReply : IDisposable
     {
         public readonly string Url;
         private readonly HttpListener listener = new HttpListener();
 
-        public FixedReply(string json)
+        public FixedReply(string json) : this(Encoding.UTF8.GetBytes(json)) { }
+
+        public FixedReply(byte[] body)
         {
             var tcp = new TcpListener(IPAddress.Loopback, 0);
             tcp.Start();
@@ -71,7 +73,6 @@ namespace Security.Tests.Actualizador
             listener.Start();
             new Thread(() =>
             {
-                byte[] body = Encoding.UTF8.GetBytes(json);
                 try
                 {
                     while (true)

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Text;
@@ -220,26 +218,16 @@ namespace Security.Tests.Firma
             Assert.Equal(NistObjectIdentifiers.IdSha256.Id, resp.TimeStampToken.TimeStampInfo.MessageImprintAlgOid);
 
             // A server that answers with the reply above (to another request) or with a rejection gives no .tsr.
-            var replies = new Queue<byte[]>(new[] { File.ReadAllBytes(outPath("stamp_signed.txt.tsr")), new byte[] { 0x30, 5, 0x30, 3, 2, 1, 2 } });
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            string url = Settings.Default.servURL, prefix = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
-            free.Stop();
-            HttpListener tsa = new HttpListener();
-            tsa.Prefixes.Add(prefix);
-            tsa.Start();
-            new Thread(() => { while (replies.Count > 0) { HttpListenerContext c = tsa.GetContext(); byte[] r = replies.Dequeue(); c.Response.OutputStream.Write(r, 0, r.Length); c.Response.Close(); } }) { IsBackground = true }.Start();
-            Settings.Default.servURL = prefix + "tsa";
-            try
-            {
-                string g = fx.file("other.txt", Encoding.ASCII.GetBytes("another request"));
-                for (int i = 0; i < 2; i++)
-                {
-                    Assert.True(fx.sign(g, FileDataIO.SignType.TST, null) == SignManager.Result.FAIL);
-                    Assert.False(File.Exists(outPath("other_signed.txt.tsr")));
-                }
-            }
-            finally { Settings.Default.servURL = url; tsa.Close(); }
+            string url = Settings.Default.servURL, g = fx.file("other.txt", Encoding.ASCII.GetBytes("another request"));
+            foreach (byte[] reply in new[] { File.ReadAllBytes(outPath("stamp_signed.txt.tsr")), new byte[] { 0x30, 5, 0x30, 3, 2, 1, 2 } })
+                using (var tsa = new Security.Tests.Actualizador.FixedReply(reply))
+                    try
+                    {
+                        Settings.Default.servURL = tsa.Url + "/tsa";
+                        Assert.True(fx.sign(g, FileDataIO.SignType.TST, null) == SignManager.Result.FAIL);
+                        Assert.False(File.Exists(outPath("other_signed.txt.tsr")));
+                    }
+                    finally { Settings.Default.servURL = url; }
         }
 
         // A signature or time-stamp that can't be written out (a full disk: /dev/full) is a failure.
