@@ -18,14 +18,8 @@ namespace Org.Melrotor.MisaTo.Firma
         //Indica la función a retornar el resultado
         RetornaTratamiento Retorna;
 
-        //Indica la función de comunicación
-        Comunica comunicacion;
-
         //Indica el paso de parámetros hacia la función iniciadora
         object Param;
-
-        //Indica el paso de parámetros hacia la función de comunicación
-        object Pass;
 
         /// <summary>
         /// Inicializar la clase
@@ -88,8 +82,6 @@ namespace Org.Melrotor.MisaTo.Firma
         {
             // Each call sends its callback and data with its own event, so rapid calls don't
             // overwrite each other before the ProgressChanged handler runs.
-            Pass = O;
-            comunicacion = funcion;
             BackgroundWorker1.ReportProgress(0, new object[] { funcion, O });
         }
 
