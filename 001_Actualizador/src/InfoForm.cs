@@ -28,8 +28,8 @@ namespace Actualizador {
         public static string[] name = null;
         public static string comand = null;
         public static string param = null;
-        private static string remoteDir = null;
-        private static string localDir = null;
+        private static string localPath = null;
+        private static string fileUrl = null;
 
         private List<Icon> icons = new List<Icon>();
 
@@ -215,18 +215,18 @@ namespace Actualizador {
 
 				for (int i = 0; i < downloadUrl.Length; i++) {
 
-					localDir = downloadUrl[i];
-					remoteDir = Path.GetTempPath() + name[i];
+					fileUrl = downloadUrl[i];
+					localPath = Path.GetTempPath() + name[i];
 
 					try {
-						webRequest = (HttpWebRequest) WebRequest.Create(localDir);
+						webRequest = (HttpWebRequest) WebRequest.Create(fileUrl);
 						webRequest.Proxy = Connection.defaultConnectionConfig.getWebProxy();
 						webRequest.Credentials = CredentialCache.DefaultCredentials;
 
 						webResponse = (HttpWebResponse) webRequest.GetResponse();
 						long lfile = webResponse.ContentLength;
 						strResponse = webResponse.GetResponseStream();
-						strLocal = new FileStream(remoteDir, FileMode.Create, FileAccess.Write, FileShare.None);
+						strLocal = new FileStream(localPath, FileMode.Create, FileAccess.Write, FileShare.None);
 
 						int bytesSize = 0;
 						byte[] downBuffer = new byte[2048 * 100];
@@ -277,7 +277,7 @@ namespace Actualizador {
 									}
 
 									webResponse.Close();
-									webRequest = (HttpWebRequest) WebRequest.Create(localDir);
+									webRequest = (HttpWebRequest) WebRequest.Create(fileUrl);
 									webRequest.Proxy = Connection.defaultConnectionConfig.getWebProxy();
 									webRequest.Credentials = CredentialCache.DefaultCredentials;
 									webRequest.AddRange((int) alreadyDownloaded, (int) lfile - 1);
