@@ -87,8 +87,8 @@ namespace Actualizador {
 
             if (m.Msg == (int)Exports.UacMessages.WM_INITMENUPOPUP) {
                 Int32 lParam = m.LParam.ToInt32();
-                Int32 X = lParam / 0x10000;
-                if (X != 0) {
+                Int32 systemMenu = lParam / 0x10000;
+                if (systemMenu != 0) {
                     int toSet = 0;
                     if (!this.Moveable) { toSet = 3; } // MF_GRAYED | MF_DISABLED
                     Exports.EnableMenuItem(m.WParam, 0xF010, toSet);
@@ -97,8 +97,7 @@ namespace Actualizador {
 
             if (!this.Moveable) {
                 if (m.Msg == (int)Exports.UacMessages.WM_NCLBUTTONDOWN) {
-                    IntPtr wParam = m.WParam;
-                    if (wParam.ToInt32() == 2) { return; }
+                    if (m.WParam.ToInt32() == 2) { return; }
                 }
                 if (m.Msg == (int)Exports.UacMessages.WM_SYSCOMMAND) {
                     if ((m.WParam.ToInt32() & 0xFFF0) == 0xF010) { return; }
@@ -133,38 +132,38 @@ namespace Actualizador {
 				JsonReader reader = new JsonTextReader(new StringReader(result));
 				reader.Read();
 
-				JsonObject obj = new JsonObject();
-				obj.Import(reader);
+				JsonObject reply = new JsonObject();
+				reply.Import(reader);
 
-				if (obj.Contains("files")) {
+				if (reply.Contains("files")) {
 					JsonArray files;
 
-					files = (JsonArray) obj["files"];
+					files = (JsonArray) reply["files"];
 					downloadUrl = new string[files.Count];
 					sha1Sum = new string[files.Count];
 					size = new string[files.Count];
 					name = new string[files.Count];
 
 					for (int i = 0; i < files.Count; i++) {
-						JsonObject tmp = (JsonObject) files[i];
+						JsonObject file = (JsonObject) files[i];
 
-						if (tmp.Contains("downloadURL")) {
-							downloadUrl[i] = tmp["downloadURL"].ToString();
+						if (file.Contains("downloadURL")) {
+							downloadUrl[i] = file["downloadURL"].ToString();
 						} else {
 							downloadUrl[i] = "";
 						}
-						if (tmp.Contains("SHA1")) {
-							sha1Sum[i] = tmp["SHA1"].ToString();
+						if (file.Contains("SHA1")) {
+							sha1Sum[i] = file["SHA1"].ToString();
 						} else {
 							sha1Sum[i] = "";
 						}
-						if (tmp.Contains("size")) {
-							size[i] = tmp["size"].ToString();
+						if (file.Contains("size")) {
+							size[i] = file["size"].ToString();
 						} else {
 							size[i] = "";
 						}
-						if (tmp.Contains("name")) {
-							name[i] = tmp["name"].ToString();
+						if (file.Contains("name")) {
+							name[i] = file["name"].ToString();
 						} else {
 							name[i] = "";
 						}
@@ -173,12 +172,12 @@ namespace Actualizador {
 					throw new Exception("Respuesta sin lista de archivos");
 				}
 
-				if (obj.Contains("command")) {
-					comand = obj["command"].ToString();
+				if (reply.Contains("command")) {
+					comand = reply["command"].ToString();
 				}
 
-				if (obj.Contains("params")) {
-					param = obj["params"].ToString();
+				if (reply.Contains("params")) {
+					param = reply["params"].ToString();
 				}
 
 			} catch (Exception ex) {
@@ -315,17 +314,17 @@ namespace Actualizador {
 
         static int PercentProgress;
 
-        private void dNoty(MyBackgroundWorker me, object O) {
-            object[] o = (object[])O;
-            int auxi = (int)o[0];
-            long lstreamlocal = (long)o[1];
-            long lstreamresponse = (long)o[2];
+        private void dNoty(MyBackgroundWorker me, object progress) {
+            object[] values = (object[])progress;
+            int fileIndex = (int)values[0];
+            long lstreamlocal = (long)values[1];
+            long lstreamresponse = (long)values[2];
 
             PercentProgress = lstreamresponse > 0 ? Convert.ToInt32((lstreamlocal * 100) / lstreamresponse) : 0;
 
             prgDownload.Value = PercentProgress;
 
-            lblProgress.Text = "File: " + (auxi + 1) + ".  " + lstreamlocal + " of " + lstreamresponse + " (" + PercentProgress + "%)";
+            lblProgress.Text = "File: " + (fileIndex + 1) + ".  " + lstreamlocal + " of " + lstreamresponse + " (" + PercentProgress + "%)";
         }
 
 		  public void dFinish(MyBackgroundWorker m) {
@@ -469,7 +468,7 @@ namespace Actualizador {
         private string resolve_expression(string expr, System.Collections.Hashtable ht)
         {
             // Replace variables (${...}):
-            StringBuilder comand = new System.Text.StringBuilder();
+            StringBuilder resolved = new System.Text.StringBuilder();
             Regex r = new Regex(@"\$\{([^}]+)\}(.*)$");
             Match m;
 
@@ -482,20 +481,20 @@ namespace Actualizador {
                     break;
                 }
 
-                comand.Append(expr.Substring(0, expr.Length - m.Groups[0].Length));
+                resolved.Append(expr.Substring(0, expr.Length - m.Groups[0].Length));
 
                 expr = expr.Substring((expr.Length - m.Groups[2].Length), m.Groups[2].Length);
                 string group = m.Groups[1].ToString();
                 // variables replacement:
                 if (ht.ContainsKey(group))
                 {
-                    comand.Append(ht[group]);
+                    resolved.Append(ht[group]);
                 }
             } while (expr.Length > 0);
 
-            comand.Append(expr);
+            resolved.Append(expr);
 
-            return comand.ToString();
+            return resolved.ToString();
 
         }
         public void SaveSetupUpdate()
