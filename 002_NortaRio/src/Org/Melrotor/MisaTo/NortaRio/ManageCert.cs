@@ -679,7 +679,7 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 			Asn1EncodableVector revocSeq = new Asn1EncodableVector(new Asn1Encodable[0]);
 			for (int i = 0; i < cadena2.Length; i++) {
 				digest digest= new digest(cadena2[i].certificate.GetEncoded(), "SHA1");
-				Org.BouncyCastle.Asn1.Esf.OtherHashAlgAndValue hasherSha1 = new Org.BouncyCastle.Asn1.Esf.OtherHashAlgAndValue(new Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier(new DerObjectIdentifier(CryptoUtils.getDigestOid("SHA-1"))), (Asn1OctetString)new DerOctetString(digest.hash));
+				Org.BouncyCastle.Asn1.Esf.OtherHashAlgAndValue hasherSha1 = new Org.BouncyCastle.Asn1.Esf.OtherHashAlgAndValue(new Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier(new DerObjectIdentifier(CryptoUtils.getDigestOid("SHA-1"))), new DerOctetString(digest.hash));
 				var otherHash = new Org.BouncyCastle.Asn1.Esf.OtherHash(hasherSha1);
 				Org.BouncyCastle.Asn1.Esf.OtherCertID id = new Org.BouncyCastle.Asn1.Esf.OtherCertID(otherHash);
 				MelrotorRevValue revVal = new MelrotorRevValue(cadena2[i]);
@@ -691,7 +691,7 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 				revocSeq.Add(new Asn1Encodable[1] { new DerSequence(buffer).ToAsn1Object() });
 			}
 			DerObjectIdentifier doRev = CryptoUtils.OID.getDOI("melrotorRevInfoSigned");
-			return new Org.BouncyCastle.Asn1.Cms.Attribute(doRev, (Asn1Set)new DerSet(new DerSequence(revocSeq)));
+			return new Org.BouncyCastle.Asn1.Cms.Attribute(doRev, new DerSet(new DerSequence(revocSeq)));
         }
 
 //          >>>>>> Firmas PDF: Basado en código PAdES de @Firma ("createEpesPAdESAttributes", "createXAdESProductionTimeAttr") sin las comrpobcaciones del certificado original. las comprobaciones originales se agrupan juntas.
@@ -703,35 +703,26 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 				if (ocspVals!=null) {
 					Asn1Encodable[] tt = new Asn1Encodable[ocspVals.Count];
 					for (int i = 0; i < ocspVals.Count; i++) {
-						OcspResp ocspVal = ocspVals[i];
-						Asn1Object myobject = Asn1Object.FromByteArray(ocspVal.GetEncoded());
-						Asn1Encodable myAsn1Enc = (Asn1Encodable)myobject;
-						tt[i] = myAsn1Enc;
+						tt[i] = Asn1Object.FromByteArray(ocspVals[i].GetEncoded());
 					}
 					DerSequence derSeq = new DerSequence(tt);
-					 val4 = new DerTaggedObject(1, (Asn1Encodable)derSeq);
+					 val4 = new DerTaggedObject(1, derSeq);
 				}
 				if (crlVals!=null) {
 					Asn1Encodable[] tt = new Asn1Encodable[crlVals.Count];
 					for (int i = 0; i < crlVals.Count; i++) {
-						X509Crl ocspVal = crlVals[i];
-						Asn1Object myobject = Asn1Object.FromByteArray(ocspVal.GetEncoded());
-						Asn1Encodable myAsn1Enc = (Asn1Encodable)myobject;
-						tt[i] = myAsn1Enc;
+						tt[i] = Asn1Object.FromByteArray(crlVals[i].GetEncoded());
 					}
 					DerSequence derSeq = new DerSequence(tt);
-					 val3 = new DerTaggedObject(0, (Asn1Encodable)derSeq);
+					 val3 = new DerTaggedObject(0, derSeq);
 				}
 				if (otherVals!=null) {
 					Asn1Encodable[] tt = new Asn1Encodable[otherVals.Count];
 					for (int i = 0; i < otherVals.Count; i++) {
-						OtherRevVals ocspVal = otherVals[i];
-						Asn1Object myobject = Asn1Object.FromByteArray(ocspVal.GetEncoded());
-						Asn1Encodable myAsn1Enc = (Asn1Encodable)myobject;
-						tt[i] = myAsn1Enc;
+						tt[i] = Asn1Object.FromByteArray(otherVals[i].GetEncoded());
 					}
 					DerSequence derSeq = new DerSequence(tt);
-					val5 = new DerTaggedObject(2, (Asn1Encodable)derSeq);
+					val5 = new DerTaggedObject(2, derSeq);
 				}
 				Asn1EncodableVector asn1EncodableVector = new Asn1EncodableVector(new Asn1Encodable[0]);
 				// The tagged fields are added in tag order 0, 1, 2.
@@ -739,8 +730,7 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 				if (val4 != null) asn1EncodableVector.Add(new Asn1Encodable[1] { val4 });
                 if (val5 != null) asn1EncodableVector.Add(new Asn1Encodable[1] { val5 });
 				DerSequence derRevisionInfoSequence = new DerSequence(asn1EncodableVector);
-				Org.BouncyCastle.Asn1.Cms.Attribute val = new Org.BouncyCastle.Asn1.Cms.Attribute(CryptoUtils.OID.getDOI("revocationInfoArchival"), (Asn1Set)new DerSet((Asn1Encodable)((Asn1Encodable)derRevisionInfoSequence).ToAsn1Object()));
-				return val;
+				return new Org.BouncyCastle.Asn1.Cms.Attribute(CryptoUtils.OID.getDOI("revocationInfoArchival"), new DerSet(derRevisionInfoSequence.ToAsn1Object()));
 			} catch (Exception ex) {
 				LogReg.Log("Fallo creando atributo PDF ASN1: " + ex.Message);
 				return null;
@@ -772,7 +762,7 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 						MelrotorRevValue melrotorRev = new MelrotorRevValue(cert);
 						MelrotorRevValuePdf melrotorRevPdf = new MelrotorRevValuePdf(melrotorRev,chain[i].certificate);
 						DerObjectIdentifier oidxolidoPDF = CryptoUtils.OID.getDOI("melrotorRevInfoPDFSigned");
-						otherVals.Add(new OtherRevVals(oidxolidoPDF,(Asn1Encodable)melrotorRevPdf.ToAsn1Object()));
+						otherVals.Add(new OtherRevVals(oidxolidoPDF,melrotorRevPdf.ToAsn1Object()));
 					}
 				}
 				// Empty lists become null so that createAttrPDF leaves their tags out.
@@ -807,7 +797,7 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 					otherIds[i-1] = new OtherCertID(certificateOtherHash);
 				}
 				CompleteCertificateRefs completeCertificateRefs = new CompleteCertificateRefs(otherIds);
-				return new Org.BouncyCastle.Asn1.Cms.Attribute(CryptoUtils.OID.getDOI("certificateRefs"), (Asn1Set)new DerSet((Asn1Encodable)((Asn1Encodable)completeCertificateRefs).ToAsn1Object()));
+				return new Org.BouncyCastle.Asn1.Cms.Attribute(CryptoUtils.OID.getDOI("certificateRefs"), new DerSet(completeCertificateRefs.ToAsn1Object()));
 			} catch (Exception) {
 				return null;
 			}
@@ -850,13 +840,12 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 						melrotorRev.addAllServers();         // Siempre mete todos los datos que puede
 						MelrotorRevRef melrotorRevRef = new MelrotorRevRef(melrotorRev);
 						DerObjectIdentifier oidxolido = CryptoUtils.OID.getDOI("melrotorRevocationRef");
-						otherRevRefs = new OtherRevRefs(oidxolido, (Asn1Encodable)melrotorRevRef.ToAsn1Object());
+						otherRevRefs = new OtherRevRefs(oidxolido, melrotorRevRef.ToAsn1Object());
 					}
 					ocspCrls.Add(new CrlOcspRef(crlListId,ocspListID, otherRevRefs));
 				}
 				CompleteRevocationRefs compRevRef = new CompleteRevocationRefs(ocspCrls);
-				Org.BouncyCastle.Asn1.Cms.Attribute att = new Org.BouncyCastle.Asn1.Cms.Attribute(CryptoUtils.OID.getDOI("revocationRefs"), (Asn1Set)new DerSet((Asn1Encodable)((Asn1Encodable)compRevRef).ToAsn1Object()));
-				return att;
+				return new Org.BouncyCastle.Asn1.Cms.Attribute(CryptoUtils.OID.getDOI("revocationRefs"), new DerSet(compRevRef.ToAsn1Object()));
 			} catch (Exception) {
 				return null;
 			}
@@ -870,7 +859,7 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 					x509Values[i] = chain[i].certificate.CertificateStructure;
 				}
 				CertificateValues certValues = new CertificateValues(x509Values);
-				return new Org.BouncyCastle.Asn1.Cms.Attribute(CryptoUtils.OID.getDOI("certificateValues"), (Asn1Set)new DerSet((Asn1Encodable)((Asn1Encodable)certValues).ToAsn1Object()));
+				return new Org.BouncyCastle.Asn1.Cms.Attribute(CryptoUtils.OID.getDOI("certificateValues"), new DerSet(certValues.ToAsn1Object()));
 			} catch (Exception) {
 				return null;
 			}
@@ -909,10 +898,10 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 				if (crlList.Count == 0) crlList = null;
 				if (melrotorList.Count != 0) {
 					DerObjectIdentifier melrotorRevocInfo = CryptoUtils.OID.getDOI("melrotorRevocationVals");
-					melrotorRevoc = new OtherRevVals(melrotorRevocInfo, (Asn1Encodable) new MelrotorRevVals(melrotorList));
+					melrotorRevoc = new OtherRevVals(melrotorRevocInfo, new MelrotorRevVals(melrotorList));
 				}
 				RevocationValues revVals = new RevocationValues(crlList, ocspList, melrotorRevoc);
-				return new Org.BouncyCastle.Asn1.Cms.Attribute(CryptoUtils.OID.getDOI("revocationValues"), (Asn1Set)new DerSet((Asn1Encodable)((Asn1Encodable)revVals).ToAsn1Object()));
+				return new Org.BouncyCastle.Asn1.Cms.Attribute(CryptoUtils.OID.getDOI("revocationValues"), new DerSet(revVals.ToAsn1Object()));
 			} catch (Exception) {
 				return null;
 			}

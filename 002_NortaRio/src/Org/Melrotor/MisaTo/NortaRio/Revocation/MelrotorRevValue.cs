@@ -109,8 +109,7 @@ namespace Org.Melrotor.MisaTo.NortaRio.Revocation
             this.revValue = revValue;
             digest revValueDigest = new digest(cert.GetEncoded(), "SHA1");
             OtherHash othier = new OtherHash(new OtherHashAlgAndValue(new AlgorithmIdentifier(CryptoUtils.getDigestOid("SHA1")), new DerOctetString(revValueDigest.hash)));
-            OtherCertID oid = new OtherCertID(othier);
-            this.id = oid;
+            this.id = new OtherCertID(othier);
         }
 
         public override Asn1Object ToAsn1Object()
@@ -153,8 +152,7 @@ namespace Org.Melrotor.MisaTo.NortaRio.Revocation
             // The reference is a SHA-1 hash of the full encoded revocation value, so any change to
             // status or servers changes it. No algorithm identifier is written here.
             digest revValueDigest = new digest(rev.GetEncoded(), "SHA1");
-            OtherHash othier = new OtherHash(revValueDigest.hash);
-            return othier.ToAsn1Object();
+            return new OtherHash(revValueDigest.hash).ToAsn1Object();
         }
     }
     public class MelrotorRevVals : Asn1Encodable
