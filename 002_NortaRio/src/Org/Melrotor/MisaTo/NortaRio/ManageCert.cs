@@ -202,8 +202,8 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 				// worked out by RefreshCertOfflineStatus against timeReference, not against the
 				// current time.
 				for (int i = 0; i<x509Chain.ChainStatus.Length; i++) {
-					string prueba = x509Chain.ChainStatus[i].Status.ToString();
-					switch (prueba) {
+					string status = x509Chain.ChainStatus[i].Status.ToString();
+					switch (status) {
 						case "NotSignatureValid":           //Viene por el comportamiento de Bouncy 
 							this._chainFlags.add(_ChainFlagsEnum.NOT_SIGNATURE_VALID);       //Firmado por alguien desconocido
 						break;
@@ -331,8 +331,8 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 				if (attrSigningCert != null && attrSigningCert.Count == 1) {
 					DerSequence seq = (DerSequence)attrSigningCert[0];
 					if (seq != null && seq.Count > 0) {
-						DerSequence seq2 = (DerSequence)seq[0];
-						EssCertIDv2 essCertId = EssCertIDv2.GetInstance(seq2[0]);
+						DerSequence certIds = (DerSequence)seq[0];
+						EssCertIDv2 essCertId = EssCertIDv2.GetInstance(certIds[0]);
 						tipoHash.AlgorithmOid = essCertId.HashAlgorithm.ObjectID;
 						tipoHash.value = essCertId.GetCertHash();
 					}
@@ -341,8 +341,8 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 					if (attrSigningCert != null && attrSigningCert.Count == 1) {
 						DerSequence seq = (DerSequence)attrSigningCert[0];
 						if (seq != null && seq.Count > 0) {
-							DerSequence seq2 = (DerSequence)seq[0];
-							EssCertID essCertId = EssCertID.GetInstance(seq2[0]);
+							DerSequence certIds = (DerSequence)seq[0];
+							EssCertID essCertId = EssCertID.GetInstance(certIds[0]);
 							tipoHash.AlgorithmOid = OiwObjectIdentifiers.IdSha1;
 							tipoHash.value = essCertId.GetCertHash();
 						}
@@ -356,9 +356,9 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 				// Index 0 always holds the signer's own certificate. certificateRefs entries
 				// follow from index 1 in the order they are stored, which is expected to match
 				// chain[1], chain[2] and so on.
-				int aux1 = 0;
-				chainCert[aux1] = tipoHash;
-				chainHash.Add(tipoHash, aux1++);
+				int hashIndex = 0;
+				chainCert[hashIndex] = tipoHash;
+				chainHash.Add(tipoHash, hashIndex++);
 				if (!chainAlgid.ContainsKey(tipoHash.AlgorithmOid.Id)) {
 					chainAlgid.Add(tipoHash.AlgorithmOid.Id, tipoHash.AlgorithmOid);
 				}
@@ -373,12 +373,12 @@ namespace Org.Melrotor.MisaTo.NortaRio {
                         // A reference without an algorithm OID is skipped and does not use up an
                         // index.
                         if (tipo.AlgorithmOid != null) {
-                            chainHash.Add(tipo, aux1);
+                            chainHash.Add(tipo, hashIndex);
                             if (!chainAlgid.ContainsKey(tipo.AlgorithmOid.Id)) {
                                 chainAlgid.Add(tipo.AlgorithmOid.Id, tipo.AlgorithmOid);
                             }
-                            chainCert[aux1] = tipo;
-                            aux1++;
+                            chainCert[hashIndex] = tipo;
+                            hashIndex++;
                         }
 					}
 				}
@@ -697,38 +697,38 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 //          >>>>>> Firmas PDF: Basado en código PAdES de @Firma ("createEpesPAdESAttributes", "createXAdESProductionTimeAttr") sin las comrpobcaciones del certificado original. las comprobaciones originales se agrupan juntas.
 		public static Org.BouncyCastle.Asn1.Cms.Attribute createAttrPDF(List<X509Crl> crlVals, List<OcspResp> ocspVals, List<OtherRevVals> otherVals) {
 			try {
-				DerTaggedObject val4 = null;  //Ocsp
-				DerTaggedObject val3 = null;  //Crl
-				DerTaggedObject val5 = null;  //otherRevVals
+				DerTaggedObject taggedOcsps = null;  //Ocsp
+				DerTaggedObject taggedCrls = null;  //Crl
+				DerTaggedObject taggedOthers = null;  //otherRevVals
 				if (ocspVals!=null) {
-					Asn1Encodable[] tt = new Asn1Encodable[ocspVals.Count];
+					Asn1Encodable[] encodables = new Asn1Encodable[ocspVals.Count];
 					for (int i = 0; i < ocspVals.Count; i++) {
-						tt[i] = Asn1Object.FromByteArray(ocspVals[i].GetEncoded());
+						encodables[i] = Asn1Object.FromByteArray(ocspVals[i].GetEncoded());
 					}
-					DerSequence derSeq = new DerSequence(tt);
-					 val4 = new DerTaggedObject(1, derSeq);
+					DerSequence derSeq = new DerSequence(encodables);
+					 taggedOcsps = new DerTaggedObject(1, derSeq);
 				}
 				if (crlVals!=null) {
-					Asn1Encodable[] tt = new Asn1Encodable[crlVals.Count];
+					Asn1Encodable[] encodables = new Asn1Encodable[crlVals.Count];
 					for (int i = 0; i < crlVals.Count; i++) {
-						tt[i] = Asn1Object.FromByteArray(crlVals[i].GetEncoded());
+						encodables[i] = Asn1Object.FromByteArray(crlVals[i].GetEncoded());
 					}
-					DerSequence derSeq = new DerSequence(tt);
-					 val3 = new DerTaggedObject(0, derSeq);
+					DerSequence derSeq = new DerSequence(encodables);
+					 taggedCrls = new DerTaggedObject(0, derSeq);
 				}
 				if (otherVals!=null) {
-					Asn1Encodable[] tt = new Asn1Encodable[otherVals.Count];
+					Asn1Encodable[] encodables = new Asn1Encodable[otherVals.Count];
 					for (int i = 0; i < otherVals.Count; i++) {
-						tt[i] = Asn1Object.FromByteArray(otherVals[i].GetEncoded());
+						encodables[i] = Asn1Object.FromByteArray(otherVals[i].GetEncoded());
 					}
-					DerSequence derSeq = new DerSequence(tt);
-					val5 = new DerTaggedObject(2, derSeq);
+					DerSequence derSeq = new DerSequence(encodables);
+					taggedOthers = new DerTaggedObject(2, derSeq);
 				}
 				Asn1EncodableVector asn1EncodableVector = new Asn1EncodableVector(new Asn1Encodable[0]);
 				// The tagged fields are added in tag order 0, 1, 2.
-				if (val3 != null) asn1EncodableVector.Add(new Asn1Encodable[1] { val3 });
-				if (val4 != null) asn1EncodableVector.Add(new Asn1Encodable[1] { val4 });
-                if (val5 != null) asn1EncodableVector.Add(new Asn1Encodable[1] { val5 });
+				if (taggedCrls != null) asn1EncodableVector.Add(new Asn1Encodable[1] { taggedCrls });
+				if (taggedOcsps != null) asn1EncodableVector.Add(new Asn1Encodable[1] { taggedOcsps });
+                if (taggedOthers != null) asn1EncodableVector.Add(new Asn1Encodable[1] { taggedOthers });
 				DerSequence derRevisionInfoSequence = new DerSequence(asn1EncodableVector);
 				return new Org.BouncyCastle.Asn1.Cms.Attribute(CryptoUtils.OID.getDOI("revocationInfoArchival"), new DerSet(derRevisionInfoSequence.ToAsn1Object()));
 			} catch (Exception ex) {
@@ -761,8 +761,8 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 					} else {
 						MelrotorRevValue melrotorRev = new MelrotorRevValue(cert);
 						MelrotorRevValuePdf melrotorRevPdf = new MelrotorRevValuePdf(melrotorRev,chain[i].certificate);
-						DerObjectIdentifier oidxolidoPDF = CryptoUtils.OID.getDOI("melrotorRevInfoPDFSigned");
-						otherVals.Add(new OtherRevVals(oidxolidoPDF,melrotorRevPdf.ToAsn1Object()));
+						DerObjectIdentifier melrotorRevPdfOid = CryptoUtils.OID.getDOI("melrotorRevInfoPDFSigned");
+						otherVals.Add(new OtherRevVals(melrotorRevPdfOid,melrotorRevPdf.ToAsn1Object()));
 					}
 				}
 				// Empty lists become null so that createAttrPDF leaves their tags out.
@@ -839,8 +839,8 @@ namespace Org.Melrotor.MisaTo.NortaRio {
 						MelrotorRevValue melrotorRev = new MelrotorRevValue(chain[i]);
 						melrotorRev.addAllServers();         // Siempre mete todos los datos que puede
 						MelrotorRevRef melrotorRevRef = new MelrotorRevRef(melrotorRev);
-						DerObjectIdentifier oidxolido = CryptoUtils.OID.getDOI("melrotorRevocationRef");
-						otherRevRefs = new OtherRevRefs(oidxolido, melrotorRevRef.ToAsn1Object());
+						DerObjectIdentifier melrotorRevRefOid = CryptoUtils.OID.getDOI("melrotorRevocationRef");
+						otherRevRefs = new OtherRevRefs(melrotorRevRefOid, melrotorRevRef.ToAsn1Object());
 					}
 					ocspCrls.Add(new CrlOcspRef(crlListId,ocspListID, otherRevRefs));
 				}
