@@ -5,10 +5,8 @@ using System.Windows.Forms;
 using System.Security.Cryptography.X509Certificates;
 using System.Drawing;
 
-using Org.Melrotor.NortaRio;
 using Org.Melrotor.MisaTo.PluginBase;
 using Org.Melrotor.MisaTo.Firma.Properties;
-using PdfSign;
 
 namespace Org.Melrotor.MisaTo.Firma
 {

@@ -7,7 +7,6 @@ using Org.BouncyCastle.Ocsp;
 using Org.Melrotor.MisaTo.Firma.Revocation;
 using Org.Melrotor.MisaTo.PluginBase;
 using Org.BouncyCastle.Asn1.Cms;
-using NortaRio.pemFile;
 using Attribute = Org.BouncyCastle.Asn1.Cms.Attribute;
 namespace Org.Melrotor.MisaTo.Firma
 {

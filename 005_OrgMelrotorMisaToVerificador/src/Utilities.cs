@@ -7,7 +7,6 @@ namespace Org.Melrotor.MisaTo.Verificador
     using Org.Melrotor.MisaTo.API_verificacion.CAdES;
     using Org.Melrotor.MisaTo.API_verificacion.Interfaces;
     using Org.Melrotor.MisaTo.API_verificacion.XAdES;
-    using Org.Melrotor.MisaTo.NortaRio.Tsp;
 
     /// <summary>
     /// Static helpers shared by the verification screen: stream closing, empty checks, size

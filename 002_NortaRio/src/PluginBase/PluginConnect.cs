@@ -77,8 +77,3 @@ namespace Org.Melrotor.MisaTo.PluginBase.Delegates
     public delegate T Func<T>();
     public delegate TR Func<T1, T2, TR>(T1 a, T2 b);
 }
-
-namespace PluginBase
-{
-    internal static class NamespaceAnchor { }
-}

@@ -34,9 +34,3 @@ namespace Org.Melrotor.MisaTo.NortaRio
         }
     }
 }
-
-namespace NortaRio.pemFile
-{
-    // 004's ManageCert imports this namespace and uses nothing from it.
-    internal static class NamespaceAnchor { }
-}

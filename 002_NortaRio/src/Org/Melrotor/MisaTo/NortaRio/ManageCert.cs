@@ -21,7 +21,6 @@ using OtherCertID = Org.BouncyCastle.Asn1.Esf.OtherCertID;
 using System.Security.Cryptography;
 using Org.BouncyCastle.Asn1.X509;
 using Org.Melrotor.MisaTo.NortaRio.Revocation;
-using Org.Melrotor.MisaTo.Windows;
 
 namespace Org.Melrotor.MisaTo.NortaRio {
 	/// <summary>
