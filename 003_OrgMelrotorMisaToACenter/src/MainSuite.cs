@@ -365,7 +365,7 @@ namespace Org.Melrotor.MisaTo.ACenter
             ChangeChilds(panelMenu, menuStrip1);
             // The title follows CurrentCulture. Any language other than Spanish gets the English
             // text.
-            if (System.Threading.Thread.CurrentThread.CurrentCulture.TwoLetterISOLanguageName.ToString().Equals("es"))
+            if (System.Threading.Thread.CurrentThread.CurrentCulture.TwoLetterISOLanguageName.Equals("es"))
             {
                 this.labelNamePlugin.Text = "PANEL DE CONTROL";
             }

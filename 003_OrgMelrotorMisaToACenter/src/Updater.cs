@@ -148,7 +148,7 @@ namespace Org.Melrotor.MisaTo.ACenter
 				}
 				catch (Exception ex)
 				{
-					LogReg.Log(ex.Message.ToString());
+					LogReg.Log(ex.Message);
 				}
 			}
 
@@ -264,7 +264,7 @@ namespace Org.Melrotor.MisaTo.ACenter
 				}
                 catch (Exception ex)
                 {
-					LogReg.Log(ex.Message.ToString());
+					LogReg.Log(ex.Message);
 					return 0;
                 }
 			}
@@ -400,7 +400,7 @@ namespace Org.Melrotor.MisaTo.ACenter
                 LogReg.Log("Obtenida respuesta de " + data.Count.ToString() + " plugins");
             } catch (Exception ex) 
             {
-                LogReg.Log(ex.Message.ToString());
+                LogReg.Log(ex.Message);
             }
         }
 
@@ -620,11 +620,11 @@ namespace Org.Melrotor.MisaTo.ACenter
 					r.canUpdate = true;
 					try
 					{
-						// The uninstall code comes from the plugin's data dictionary. If that is
-						// not a Dictionary<string, object>, the cast error is swallowed and
-						// uninstallCode falls back to code.
-						if (((Dictionary<string, object>)item.Value.data).ContainsKey("uninstallCode"))
-							r.uninstallCode = (string)((Dictionary<string, object>)item.Value.data)["uninstallCode"];
+						// The uninstall code comes from the plugin's data dictionary. If it is not
+						// a string, the cast error is swallowed and uninstallCode falls back to
+						// code.
+						if (item.Value.data.ContainsKey("uninstallCode"))
+							r.uninstallCode = (string)item.Value.data["uninstallCode"];
 					}
 					catch
 					{
