@@ -656,28 +656,28 @@ namespace Org.Melrotor.MisaTo.ACenter
 			try
 			{
                 Process p = null;
-                string param1;
-                bool startProcess = false;
+                string arguments;
+                bool startFailed = false;
 
 				try
 				{
 					// A deletion passes the uninstall code plus -delete and this executable's path
 					// in -rerun, so the installer can start the application again afterwards.
-					param1 = "-lang=" + Utils.getCulture() + " -code=" + (ur.isDelete ? ur.uninstallCode : ur.code) +
+					arguments = "-lang=" + Utils.getCulture() + " -code=" + (ur.isDelete ? ur.uninstallCode : ur.code) +
 						" -proxy=" + Connection.defaultConnectionConfig.SerializeAsString() + 
 						(ur.isDelete ? " -delete -rerun=\"" + Assembly.GetExecutingAssembly().Location + "\"" : "");
 					// The installer is expected next to the running executable.
 					string upPath = getUpdaterPath();
 
-					p = Process.Start(upPath, param1);
+					p = Process.Start(upPath, arguments);
 				}
 				catch
 				{
-					startProcess = true;
+					startFailed = true;
 				}
 
 				// An installer that has already exited at this point is treated as a failed start.
-				if ((startProcess) || ((p != null) && (p.HasExited)))
+				if ((startFailed) || ((p != null) && (p.HasExited)))
 				{
 					MessageBox.Show("No pudo iniciarse el instalador");
 				}
