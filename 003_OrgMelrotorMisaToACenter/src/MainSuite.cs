@@ -425,9 +425,9 @@ namespace Org.Melrotor.MisaTo.ACenter
             try
             {
                 String Version = AssemblyVersion.Substring(0, AssemblyVersion.LastIndexOf("."));
-                String regEx = "V_" + Version.Replace(".", "_");
-                string rutaManual_Es = Application.StartupPath + Path.DirectorySeparatorChar + "DOC" + Path.DirectorySeparatorChar + "Manual_MisaTo_" + regEx + "_es_firmado_por_MELROTOR_SYSTEMS.pdf";
-                string rutaManual_En = Application.StartupPath + Path.DirectorySeparatorChar + "DOC" + Path.DirectorySeparatorChar + "Manual_MisaTo_" + regEx + "_en_signed_by_MELROTOR_SYSTEMS.pdf";
+                String manualVersion = "V_" + Version.Replace(".", "_");
+                string rutaManual_Es = Application.StartupPath + Path.DirectorySeparatorChar + "DOC" + Path.DirectorySeparatorChar + "Manual_MisaTo_" + manualVersion + "_es_firmado_por_MELROTOR_SYSTEMS.pdf";
+                string rutaManual_En = Application.StartupPath + Path.DirectorySeparatorChar + "DOC" + Path.DirectorySeparatorChar + "Manual_MisaTo_" + manualVersion + "_en_signed_by_MELROTOR_SYSTEMS.pdf";
 
                 // A Spanish UI culture opens the Spanish manual. Every other language opens the
                 // English one.
