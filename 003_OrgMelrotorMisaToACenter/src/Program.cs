@@ -536,12 +536,12 @@ namespace Org.Melrotor.MisaTo.ACenter
                                     // The target type comes from the current V1 default value. A
                                     // property whose default is null therefore throws here,
                                     // outside the per-value catch.
-                                    Type s = pair.Value.GetValue(global::MisaTo.Properties.Settings.Default, null).GetType();
+                                    Type valueType = pair.Value.GetValue(global::MisaTo.Properties.Settings.Default, null).GetType();
                                     string cadena = existing_values[pair.Key].ValueXml.InnerXml;
                                     Object objeto = null;
                                     try
                                     {
-                                        objeto = UnserializeBaseType(cadena, s);
+                                        objeto = UnserializeBaseType(cadena, valueType);
                                     }
                                     catch
                                     {
@@ -557,12 +557,12 @@ namespace Org.Melrotor.MisaTo.ACenter
                             {
                                 if (existing_values.ContainsKey(pair.Key))
                                 {
-                                    Type s = pair.Value.GetValue(Settings.Default, null).GetType();
+                                    Type valueType = pair.Value.GetValue(Settings.Default, null).GetType();
                                     string cadena = existing_values[pair.Key].ValueXml.InnerXml;
                                     Object objeto = null;
                                     try
                                     {
-                                        objeto = UnserializeBaseType(cadena, s);
+                                        objeto = UnserializeBaseType(cadena, valueType);
                                         // A value that fails to parse or to be assigned leaves the
                                         // current setting unchanged.
                                         pair.Value.SetValue(Settings.Default, objeto, null);
