@@ -365,7 +365,7 @@ namespace Org.Melrotor.MisaTo.ACenter
             ChangeChilds(panelMenu, menuStrip1);
             // The title follows CurrentCulture. Any language other than Spanish gets the English
             // text.
-            if (System.Threading.Thread.CurrentThread.CurrentCulture.TwoLetterISOLanguageName.ToString().Equals("es"))
+            if (System.Threading.Thread.CurrentThread.CurrentCulture.TwoLetterISOLanguageName.Equals("es"))
             {
                 this.labelNamePlugin.Text = "PANEL DE CONTROL";
             }
@@ -425,9 +425,9 @@ namespace Org.Melrotor.MisaTo.ACenter
             try
             {
                 String Version = AssemblyVersion.Substring(0, AssemblyVersion.LastIndexOf("."));
-                String regEx = "V_" + Version.Replace(".", "_");
-                string rutaManual_Es = Application.StartupPath + Path.DirectorySeparatorChar + "DOC" + Path.DirectorySeparatorChar + "Manual_MisaTo_" + regEx + "_es_firmado_por_MELROTOR_SYSTEMS.pdf";
-                string rutaManual_En = Application.StartupPath + Path.DirectorySeparatorChar + "DOC" + Path.DirectorySeparatorChar + "Manual_MisaTo_" + regEx + "_en_signed_by_MELROTOR_SYSTEMS.pdf";
+                String manualVersion = "V_" + Version.Replace(".", "_");
+                string rutaManual_Es = Application.StartupPath + Path.DirectorySeparatorChar + "DOC" + Path.DirectorySeparatorChar + "Manual_MisaTo_" + manualVersion + "_es_firmado_por_MELROTOR_SYSTEMS.pdf";
+                string rutaManual_En = Application.StartupPath + Path.DirectorySeparatorChar + "DOC" + Path.DirectorySeparatorChar + "Manual_MisaTo_" + manualVersion + "_en_signed_by_MELROTOR_SYSTEMS.pdf";
 
                 // A Spanish UI culture opens the Spanish manual. Every other language opens the
                 // English one.

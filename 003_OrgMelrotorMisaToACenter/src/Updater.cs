@@ -148,7 +148,7 @@ namespace Org.Melrotor.MisaTo.ACenter
 				}
 				catch (Exception ex)
 				{
-					LogReg.Log(ex.Message.ToString());
+					LogReg.Log(ex.Message);
 				}
 			}
 
@@ -264,7 +264,7 @@ namespace Org.Melrotor.MisaTo.ACenter
 				}
                 catch (Exception ex)
                 {
-					LogReg.Log(ex.Message.ToString());
+					LogReg.Log(ex.Message);
 					return 0;
                 }
 			}
@@ -400,7 +400,7 @@ namespace Org.Melrotor.MisaTo.ACenter
                 LogReg.Log("Obtenida respuesta de " + data.Count.ToString() + " plugins");
             } catch (Exception ex) 
             {
-                LogReg.Log(ex.Message.ToString());
+                LogReg.Log(ex.Message);
             }
         }
 
@@ -620,11 +620,11 @@ namespace Org.Melrotor.MisaTo.ACenter
 					r.canUpdate = true;
 					try
 					{
-						// The uninstall code comes from the plugin's data dictionary. If that is
-						// not a Dictionary<string, object>, the cast error is swallowed and
-						// uninstallCode falls back to code.
-						if (((Dictionary<string, object>)item.Value.data).ContainsKey("uninstallCode"))
-							r.uninstallCode = (string)((Dictionary<string, object>)item.Value.data)["uninstallCode"];
+						// The uninstall code comes from the plugin's data dictionary. If it is not
+						// a string, the cast error is swallowed and uninstallCode falls back to
+						// code.
+						if (item.Value.data.ContainsKey("uninstallCode"))
+							r.uninstallCode = (string)item.Value.data["uninstallCode"];
 					}
 					catch
 					{
@@ -656,28 +656,28 @@ namespace Org.Melrotor.MisaTo.ACenter
 			try
 			{
                 Process p = null;
-                string param1;
-                bool startProcess = false;
+                string arguments;
+                bool startFailed = false;
 
 				try
 				{
 					// A deletion passes the uninstall code plus -delete and this executable's path
 					// in -rerun, so the installer can start the application again afterwards.
-					param1 = "-lang=" + Utils.getCulture() + " -code=" + (ur.isDelete ? ur.uninstallCode : ur.code) +
+					arguments = "-lang=" + Utils.getCulture() + " -code=" + (ur.isDelete ? ur.uninstallCode : ur.code) +
 						" -proxy=" + Connection.defaultConnectionConfig.SerializeAsString() + 
 						(ur.isDelete ? " -delete -rerun=\"" + Assembly.GetExecutingAssembly().Location + "\"" : "");
 					// The installer is expected next to the running executable.
 					string upPath = getUpdaterPath();
 
-					p = Process.Start(upPath, param1);
+					p = Process.Start(upPath, arguments);
 				}
 				catch
 				{
-					startProcess = true;
+					startFailed = true;
 				}
 
 				// An installer that has already exited at this point is treated as a failed start.
-				if ((startProcess) || ((p != null) && (p.HasExited)))
+				if ((startFailed) || ((p != null) && (p.HasExited)))
 				{
 					MessageBox.Show("No pudo iniciarse el instalador");
 				}
