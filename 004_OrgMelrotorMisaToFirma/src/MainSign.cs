@@ -10,7 +10,7 @@ namespace Org.Melrotor.MisaTo.Firma
 {
     /// <summary>
     /// The signing panel and its menu: the list of files, the output folder, and the Sign and
-    /// Time-stamp actions that run the signers of SignManager2.cs on a MyBackgroundWorker.
+    /// Time-stamp actions that run the signers of SignManager.cs on a MyBackgroundWorker.
     /// </summary>
     class MainSign : PluginBase.FormPlugin
     {
