@@ -325,7 +325,7 @@ namespace Org.Melrotor.MisaTo.Firma
                         }
                         stb.Append('\n');
 
-                        if (Thread.CurrentThread.CurrentCulture.TwoLetterISOLanguageName.ToString().Equals("es"))
+                        if (Thread.CurrentThread.CurrentCulture.TwoLetterISOLanguageName.Equals("es"))
                             stb.Append(Principal.resmgr.GetString("datePDF") + ": ").Append(pdfconfig.getDate().ToString("dd.MM.yyyy HH:mm:ss"));
                         else
                             stb.Append(Principal.resmgr.GetString("datePDF")+": ").Append(pdfconfig.getDate().ToString("yyyy.MM.dd HH:mm:ss zzz"));
@@ -383,9 +383,8 @@ namespace Org.Melrotor.MisaTo.Firma
                 
                 exc[PdfName.Contents] = csize * 2 + 2;
                 sap.PreClose(exc);
-                Stream s = sap.RangeStream;
                 
-                digest d = new digest(s, "SHA256");
+                digest d = new digest(sap.RangeStream, "SHA256");
                 LogSign.hashFile = Utils.ToHex(d.hash);
                 CmsSignedData signMesg = PKCS7.SignMsg(d.hash, false, "SHA256", config.manageCert, true, Extended, appconfig.addTS, appconfig.cancNoRevoc, appconfig.cancRevCert, appconfig.cancExpCert, appconfig.useOnlyDSPurpose);
                 if (appconfig.extendedSign && appconfig.cancNoRevoc && PKCS7.failPDFRevocAttr)
@@ -404,8 +403,7 @@ namespace Org.Melrotor.MisaTo.Firma
 
                 if (appconfig.onlyRefSign || appconfig.extendedSign)
                 {
-                    byte[] signedContent2 = PKCS7.addUnsignedCadesC(new CmsSignedData(signedContent), config.manageCert, Extended);
-                    signedContent = signedContent2;
+                    signedContent = PKCS7.addUnsignedCadesC(new CmsSignedData(signedContent), config.manageCert, Extended);
                 }
 
                 sigbuff = new byte[csize];
@@ -423,7 +421,7 @@ namespace Org.Melrotor.MisaTo.Firma
             }
             catch (SignManagerException se)
             {
-                PluginConnect.Log(se.Message.ToString());
+                PluginConnect.Log(se.Message);
                 return new ResultDetailed(Result.FAIL, se.Message);
             }
             catch (Exception te) when (te is ArgumentException || te.Message.Equals("PdfReader not opened with owner password"))
@@ -434,7 +432,7 @@ namespace Org.Melrotor.MisaTo.Firma
             }
             catch (System.Security.Cryptography.CryptographicException cte)
             {
-                PluginConnect.Log(cte.Message.ToString());
+                PluginConnect.Log(cte.Message);
                 return new ResultDetailed(Result.FAIL, Principal.resmgr.GetString("cryptoFailure"));
             }
             catch (Exception e)
@@ -499,7 +497,7 @@ namespace Org.Melrotor.MisaTo.Firma
                 }
                 catch (Exception e)
                 {
-                    PluginConnect.Log(e.Message.ToString());
+                    PluginConnect.Log(e.Message);
                     return Result.FAIL;
                 }
                 finally
@@ -511,17 +509,17 @@ namespace Org.Melrotor.MisaTo.Firma
             }
             catch (SignManagerException se)
             {
-                PluginConnect.Log(se.Message.ToString());
+                PluginConnect.Log(se.Message);
                 return new ResultDetailed(Result.FAIL, se.Message);
             }
             catch (System.Security.Cryptography.CryptographicException cte)
             {
-                PluginConnect.Log(cte.Message.ToString());
+                PluginConnect.Log(cte.Message);
                 return new ResultDetailed(Result.FAIL, Principal.resmgr.GetString("cryptoFailure"));
             }
             catch (Exception e)
             {
-                PluginConnect.Log(e.Message.ToString());
+                PluginConnect.Log(e.Message);
                 return Result.FAIL;
             }
         }
@@ -564,7 +562,7 @@ namespace Org.Melrotor.MisaTo.Firma
             }
             catch (Exception te)
             {
-                PluginConnect.Log(te.Message.ToString());
+                PluginConnect.Log(te.Message);
                 return new ResultDetailed(Result.FAIL, Principal.resmgr.GetString("noTimeStamp"));
             }
         }
@@ -586,7 +584,7 @@ namespace Org.Melrotor.MisaTo.Firma
             }
             catch (Exception e)
             {
-                PluginConnect.Log(e.Message.ToString());
+                PluginConnect.Log(e.Message);
                 return Result.FAIL;
             }
             finally
