@@ -177,9 +177,9 @@ namespace Org.Melrotor.MisaTo.Firma
                 }
 
                 PdfSignatureAppearance sap = stp.SignatureAppearance;
-                int a = reader.GetCertificationLevel();
-                if (a == PdfSignatureAppearance.CERTIFIED_FORM_FILLING || a == PdfSignatureAppearance.CERTIFIED_FORM_FILLING_AND_ANNOTATIONS ||
-                    a == PdfSignatureAppearance.CERTIFIED_NO_CHANGES_ALLOWED)
+                int certificationLevel = reader.GetCertificationLevel();
+                if (certificationLevel == PdfSignatureAppearance.CERTIFIED_FORM_FILLING || certificationLevel == PdfSignatureAppearance.CERTIFIED_FORM_FILLING_AND_ANNOTATIONS ||
+                    certificationLevel == PdfSignatureAppearance.CERTIFIED_NO_CHANGES_ALLOWED)
                     return new ResultDetailed(Result.FAIL, Principal.resmgr.GetString("certifiedPDF")); //Certified Doc
                 PdfDictionary perms = (PdfDictionary)PdfReader.GetPdfObject(reader.Catalog.Get(PdfName.Perms));
                 if(perms != null)
@@ -193,8 +193,8 @@ namespace Org.Melrotor.MisaTo.Firma
                 {
                     //Analisis
                     String blockSignature = CryptoUtils.getSimpleName(config.signerBC.SubjectDN.ToString());
-                    int csize1 = Utils.isEmpty(pdfconfig.reason) ? 0 : pdfconfig.reason.Length;
-                    int csize2 = Utils.isEmpty(pdfconfig.location) ? 0 : pdfconfig.location.Length;
+                    int reasonLength = Utils.isEmpty(pdfconfig.reason) ? 0 : pdfconfig.reason.Length;
+                    int locationLength = Utils.isEmpty(pdfconfig.location) ? 0 : pdfconfig.location.Length;
                     bool centrar = false;
                     int paginaf = 1; //First Page
                     switch (pdfconfig.position)
@@ -216,50 +216,50 @@ namespace Org.Melrotor.MisaTo.Firma
                     for (; pagerot > 0; pagerot -= 90)
                         cropbox = cropbox.Rotate();
                     Rectangle pagesize = reader.GetPageSizeWithRotation(paginaf);
-                    float se = (cropbox.Width / pagesize.Width);
-                    float se2 = (cropbox.Height / pagesize.Height);
+                    float scaleX = (cropbox.Width / pagesize.Width);
+                    float scaleY = (cropbox.Height / pagesize.Height);
                     reader.GetPageNRelease(paginaf);
-                    Max(blockSignature.Length, 10, csize1, csize2);
-                    int coordx1 = (int)(50 * se);
-                    int coordy11 = (int)(30 * se2);
-                    int coordx2 = (int)(300 * se);
-                    int coordy2 = (int)(60 * se2);
+                    Max(blockSignature.Length, 10, reasonLength, locationLength);
+                    int coordx1 = (int)(50 * scaleX);
+                    int coordy1 = (int)(30 * scaleY);
+                    int coordx2 = (int)(300 * scaleX);
+                    int coordy2 = (int)(60 * scaleY);
                     switch (pdfconfig.Position)
                     {
                         case PDFConfig.sigPosition.LEFT_DOWN: //Left Down & Left Up
-                            coordx1 = (int)(50 * se);
-                            coordx2 = (int)(200 * se);
+                            coordx1 = (int)(50 * scaleX);
+                            coordx2 = (int)(200 * scaleX);
                             break;
                         case PDFConfig.sigPosition.CENTER_DOWN: //Center Down & Center Up
-                            coordx1 = (int)(50 * se);
+                            coordx1 = (int)(50 * scaleX);
                             coordx2 = (int)(cropbox.Width - coordx1 * 2);
                             centrar = true;
                             break;
                         case PDFConfig.sigPosition.RIGHT_DOWN: //Right Down & Right Up
-                            coordx2 = (int)(200 * se);
-                            coordx1 = (int)(cropbox.Width - 50 * se - coordx2);
+                            coordx2 = (int)(200 * scaleX);
+                            coordx1 = (int)(cropbox.Width - 50 * scaleX - coordx2);
                             break;
                         case PDFConfig.sigPosition.LEFT_UP: //Left Down & Left Up
-                            coordx1 = (int)(50 * se);
-                            coordx2 = (int)(200 * se);
-                            coordy11 = (int)cropbox.Height - coordy11 - coordy2;
+                            coordx1 = (int)(50 * scaleX);
+                            coordx2 = (int)(200 * scaleX);
+                            coordy1 = (int)cropbox.Height - coordy1 - coordy2;
                             break;
                         case PDFConfig.sigPosition.CENTER_UP: //Center Down & Center Up
-                            coordx1 = (int)(50 * se);
+                            coordx1 = (int)(50 * scaleX);
                             coordx2 = (int)(cropbox.Width - coordx1 * 2);
-                            coordy11 = (int)cropbox.Height - coordy11 - coordy2;
+                            coordy1 = (int)cropbox.Height - coordy1 - coordy2;
                             centrar = true;
                             break;
                         case PDFConfig.sigPosition.RIGHT_UP: //Right Down & Right Up
-                            coordx2 = (int)(200 * se);
-                            coordx1 = (int)(cropbox.Width - 50 * se - coordx2);
-                            coordy11 = (int)cropbox.Height - coordy11 - coordy2;
+                            coordx2 = (int)(200 * scaleX);
+                            coordx1 = (int)(cropbox.Width - 50 * scaleX - coordx2);
+                            coordy1 = (int)cropbox.Height - coordy1 - coordy2;
                             break;
                         case PDFConfig.sigPosition.ADVANCED: //Advanced
                             coordx2 = (int)Math.Round((cropbox.Width * Properties.Settings.Default.PDF_relw) / 100.0);
                             coordy2 = (int)Math.Round((cropbox.Height * Properties.Settings.Default.PDF_relh) / 100.0);
                             coordx1 = (int)Math.Round((cropbox.Width * Properties.Settings.Default.PDF_relx) / 100.0);
-                            coordy11 = (int)Math.Round((cropbox.Height * Properties.Settings.Default.PDF_rely) / 100.0);
+                            coordy1 = (int)Math.Round((cropbox.Height * Properties.Settings.Default.PDF_rely) / 100.0);
                             break;
                     }
                     if (pdfconfig.hasImage())
@@ -296,8 +296,8 @@ namespace Org.Melrotor.MisaTo.Firma
                             break;
                     }
 
-                    Rectangle mediabox = new Rectangle(origin.Left + coordx1, origin.Bottom + coordy11,
-                        origin.Left + coordx2 + coordx1, origin.Bottom + coordy2 + coordy11);
+                    Rectangle mediabox = new Rectangle(origin.Left + coordx1, origin.Bottom + coordy1,
+                        origin.Left + coordx2 + coordx1, origin.Bottom + coordy2 + coordy1);
                     sap.SetVisibleSignature(mediabox, paginaf, null);
 
                     bool onlyImg = pdfconfig.hasImage() && pdfconfig.onlyImage;
@@ -478,17 +478,17 @@ namespace Org.Melrotor.MisaTo.Firma
 
                 if (appconfig.onlyRefSign)
                 {
-                    byte[] signedContent3 = PKCS7.addUnsignedCadesC(new CmsSignedData(signedContent), config.manageCert, false);
+                    byte[] cadesContent = PKCS7.addUnsignedCadesC(new CmsSignedData(signedContent), config.manageCert, false);
                     if (appconfig.cancNoRevoc && PKCS7.failRevocAttr)
                         return new ResultDetailed(Result.FAIL, Principal.resmgr.GetString("noRevocObt"));
-                    signedContent = signedContent3;
+                    signedContent = cadesContent;
                 }
                 else if (appconfig.extendedSign)
                 {
-                    byte[] signedContent2 = PKCS7.addUnsignedCadesC(new CmsSignedData(signedContent), config.manageCert, true);
+                    byte[] cadesContent = PKCS7.addUnsignedCadesC(new CmsSignedData(signedContent), config.manageCert, true);
                     if (appconfig.cancNoRevoc && PKCS7.failRevocAttr)
                         return new ResultDetailed(Result.FAIL, Principal.resmgr.GetString("noRevocObt"));
-                    signedContent = signedContent2;
+                    signedContent = cadesContent;
                 }
 
                 try
@@ -545,9 +545,9 @@ namespace Org.Melrotor.MisaTo.Firma
 
                 // Analisis & Request
                 LogSign.hashFile = Utils.ToHex(dig.hash);
-                TimeStampRequestGenerator tsRESPgen = new TimeStampRequestGenerator();
-                tsRESPgen.SetCertReq(true);
-                TimeStampRequest tsREQ = tsRESPgen.Generate(dig.getOID(), dig.hash);
+                TimeStampRequestGenerator tsREQgen = new TimeStampRequestGenerator();
+                tsREQgen.SetCertReq(true);
+                TimeStampRequest tsREQ = tsREQgen.Generate(dig.getOID(), dig.hash);
 
                 // Query
                 byte[] tsRESP_array = conex.DoPost(appconfig.url, tsREQ.GetEncoded(),
