@@ -160,7 +160,7 @@ namespace Org.Melrotor.MisaTo.Firma
             isTimeReferenceSet = false;
 
             System.Security.Cryptography.X509Certificates.X509Chain msChain = new System.Security.Cryptography.X509Certificates.X509Chain(false);
-            if ((object)certificate == null)
+            if (certificate == null)
                 throw new Exception("No se estableció el certificado de la cadena");
 
             msChain.ChainPolicy.VerificationFlags = System.Security.Cryptography.X509Certificates.X509VerificationFlags.AllFlags;
@@ -431,8 +431,7 @@ namespace Org.Melrotor.MisaTo.Firma
 
             }
             DerObjectIdentifier objectIdentifier = CryptoUtils.OID.getDOI("melrotorRevInfoSigned");
-            Attribute melrotorRevInfoSigned = new Attribute(objectIdentifier, new DerSet(new Asn1Encodable[1] { new DerSequence(vect) }));
-            return melrotorRevInfoSigned;
+            return new Attribute(objectIdentifier, new DerSet(new Asn1Encodable[1] { new DerSequence(vect) }));
         }
 
 
@@ -465,12 +464,10 @@ namespace Org.Melrotor.MisaTo.Firma
 
                     for (int i = 0; i < ocspVals.Count; ++i)
                     {
-                        OcspResp resp = (OcspResp)ocspVals[i];
+                        OcspResp resp = ocspVals[i];
                         // Each object is re-parsed from its own DER bytes so that the encoding it
                         // already carries is embedded unchanged.
-                        Asn1Object temp = Asn1Object.FromByteArray(resp.GetEncoded());
-                        Asn1Encodable encodedAsn1 = temp;
-                        derEncodables[i] = encodedAsn1;
+                        derEncodables[i] = Asn1Object.FromByteArray(resp.GetEncoded());
                     }
 
                     DerSequence seq = new DerSequence(derEncodables);
@@ -487,10 +484,8 @@ namespace Org.Melrotor.MisaTo.Firma
 
                     for (int i = 0; i < crlVals.Count; ++i)
                     {
-                        X509Crl crlVal = (X509Crl)crlVals[i];
-                        Asn1Object temp = Asn1Object.FromByteArray(crlVal.GetEncoded());
-                        Asn1Encodable encodedAsn1 = temp;
-                        derEncodables[i] = encodedAsn1;
+                        X509Crl crlVal = crlVals[i];
+                        derEncodables[i] = Asn1Object.FromByteArray(crlVal.GetEncoded());
                     }
 
                     DerSequence seq = new DerSequence(derEncodables);
@@ -507,10 +502,8 @@ namespace Org.Melrotor.MisaTo.Firma
 
                     for (int i = 0; i < otherVals.Count; ++i)
                     {
-                        Org.BouncyCastle.Asn1.Esf.OtherRevVals crlVal = (Org.BouncyCastle.Asn1.Esf.OtherRevVals)otherVals[i];
-                        Asn1Object temp = Asn1Object.FromByteArray(crlVal.GetEncoded());
-                        Asn1Encodable encodedAsn1 = temp;
-                        derEncodables[i] = encodedAsn1;
+                        Org.BouncyCastle.Asn1.Esf.OtherRevVals otherVal = otherVals[i];
+                        derEncodables[i] = Asn1Object.FromByteArray(otherVal.GetEncoded());
                     }
 
                     DerSequence seq = new DerSequence(derEncodables);
@@ -528,8 +521,7 @@ namespace Org.Melrotor.MisaTo.Firma
                     allSequences.Add(new Asn1Encodable[] { derObject4OthersVals });
 
                 DerSequence revocationInfo = new DerSequence(allSequences);
-                Attribute pdfAttr = new Attribute(CryptoUtils.OID.getDOI("revocationInfoArchival"), new DerSet(new Asn1Encodable[] { revocationInfo.ToAsn1Object() }));
-                return pdfAttr;
+                return new Attribute(CryptoUtils.OID.getDOI("revocationInfoArchival"), new DerSet(new Asn1Encodable[] { revocationInfo.ToAsn1Object() }));
             }
             catch (Exception e)
             {
