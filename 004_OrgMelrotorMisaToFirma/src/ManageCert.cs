@@ -390,12 +390,12 @@ namespace Org.Melrotor.MisaTo.Firma
         /// </summary>
         internal int GetChainLength()
         {
-            int j = 0;
+            int len = 0;
             for (int i = 0; i < chain.Length; i++)
             {
-                j += chain[i].certificate.GetEncoded().Length;
+                len += chain[i].certificate.GetEncoded().Length;
             }
-            return j;
+            return len;
         }
 
         /// <summary>
@@ -419,14 +419,14 @@ namespace Org.Melrotor.MisaTo.Firma
                     new Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier(new Org.BouncyCastle.Asn1.DerObjectIdentifier(CryptoUtils.getDigestOid("SHA-1"))),
                     new Org.BouncyCastle.Asn1.DerOctetString(digestHash.hash));
                 Org.BouncyCastle.Asn1.Esf.OtherHash otherHash = new Org.BouncyCastle.Asn1.Esf.OtherHash(otherHashAlg);
-                Org.BouncyCastle.Asn1.Esf.OtherCertID temp = new Org.BouncyCastle.Asn1.Esf.OtherCertID(otherHash);
+                Org.BouncyCastle.Asn1.Esf.OtherCertID certID = new Org.BouncyCastle.Asn1.Esf.OtherCertID(otherHash);
 
-                Org.Melrotor.MisaTo.Firma.Revocation.MelrotorRevValue encoded = new Org.Melrotor.MisaTo.Firma.Revocation.MelrotorRevValue(certChain[i]);
+                Org.Melrotor.MisaTo.Firma.Revocation.MelrotorRevValue revValue = new Org.Melrotor.MisaTo.Firma.Revocation.MelrotorRevValue(certChain[i]);
                 // All servers are added before encoding, so the value lists every revocation
                 // source of that certificate.
-                encoded.addAllServers();
+                revValue.addAllServers();
                 Asn1EncodableVector pair = new Asn1EncodableVector();
-                pair.Add(new Asn1Encodable[2] { temp, encoded });
+                pair.Add(new Asn1Encodable[2] { certID, revValue });
                 vect.Add(new Asn1Encodable[1] { new DerSequence(pair).ToAsn1Object() });
 
             }
@@ -656,10 +656,10 @@ namespace Org.Melrotor.MisaTo.Firma
                                 Org.BouncyCastle.Asn1.Esf.OcspIdentifier ocspIdentifier = new Org.BouncyCastle.Asn1.Esf.OcspIdentifier(basicOcspResp.ResponderId.ToAsn1Object(), basicOcspResp.ProducedAt);
                                 // The hash covers the BasicOcspResp encoding, not the whole
                                 // OcspResp wrapper.
-                                digest h = new digest(basicOcspResp.GetEncoded(), "SHA1");
-                                Org.BouncyCastle.Asn1.Esf.OtherHash hash = new Org.BouncyCastle.Asn1.Esf.OtherHash(h.hash);
+                                digest ocspDigest = new digest(basicOcspResp.GetEncoded(), "SHA1");
+                                Org.BouncyCastle.Asn1.Esf.OtherHash ocspHash = new Org.BouncyCastle.Asn1.Esf.OtherHash(ocspDigest.hash);
 
-                                Org.BouncyCastle.Asn1.Esf.OcspResponsesID ocspID = new Org.BouncyCastle.Asn1.Esf.OcspResponsesID(ocspIdentifier, hash);
+                                Org.BouncyCastle.Asn1.Esf.OcspResponsesID ocspID = new Org.BouncyCastle.Asn1.Esf.OcspResponsesID(ocspIdentifier, ocspHash);
                                 ocspListID = new Org.BouncyCastle.Asn1.Esf.OcspListID(ocspID);
                                 break;
 
@@ -669,10 +669,10 @@ namespace Org.Melrotor.MisaTo.Firma
                                 // number.
                                 Org.BouncyCastle.Asn1.Esf.CrlIdentifier crlIdentifier = new Org.BouncyCastle.Asn1.Esf.CrlIdentifier(certList.IssuerDN, certList.ThisUpdate);
 
-                                digest g = new digest(certList.GetEncoded(), "SHA1");
-                                Org.BouncyCastle.Asn1.Esf.OtherHash hash2 = new Org.BouncyCastle.Asn1.Esf.OtherHash(g.hash);
+                                digest crlDigest = new digest(certList.GetEncoded(), "SHA1");
+                                Org.BouncyCastle.Asn1.Esf.OtherHash crlHash = new Org.BouncyCastle.Asn1.Esf.OtherHash(crlDigest.hash);
 
-                                Org.BouncyCastle.Asn1.Esf.CrlValidatedID crlValID = new Org.BouncyCastle.Asn1.Esf.CrlValidatedID(hash2, crlIdentifier);
+                                Org.BouncyCastle.Asn1.Esf.CrlValidatedID crlValID = new Org.BouncyCastle.Asn1.Esf.CrlValidatedID(crlHash, crlIdentifier);
                                 crlListID = new Org.BouncyCastle.Asn1.Esf.CrlListID(crlValID);
                                 break;
                         }
