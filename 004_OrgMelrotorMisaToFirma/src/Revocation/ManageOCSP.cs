@@ -375,12 +375,12 @@ namespace Org.Melrotor.MisaTo.NortaRio.Revocation
                 TbsCertificateStructure tcs = TbsCertificateStructure.GetInstance(ais.ReadObject());
                 X509Name issName = tcs.Issuer;
                 string issNameBase64 = Convert.ToBase64String(issName.GetEncoded());
-                AsymmetricKeyParameter kk = cP.GetPublicKey();
-                SubjectPublicKeyInfo kkk = SubjectPublicKeyInfoFactory.CreateSubjectPublicKeyInfo(kk);
+                AsymmetricKeyParameter issKey = cP.GetPublicKey();
+                SubjectPublicKeyInfo issKeyInfo = SubjectPublicKeyInfoFactory.CreateSubjectPublicKeyInfo(issKey);
                 // The key hash covers only the public key bit string, without the algorithm
                 // header, so that it matches the value the responder computes.
-                byte[] kkkk = kkk.PublicKeyData.GetBytes();
-                string issKeyBase64 = Convert.ToBase64String(kkkk);
+                byte[] issKeyBits = issKeyInfo.PublicKeyData.GetBytes();
+                string issKeyBase64 = Convert.ToBase64String(issKeyBits);
 
                 CertID cId = manage.generateCertID("SHA1", issNameBase64, issKeyBase64,c.SerialNumber);
                 return cId;
