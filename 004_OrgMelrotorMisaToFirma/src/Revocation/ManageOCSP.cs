@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.Ocsp;
+using Org.BouncyCastle.Asn1.Oiw;
 using Org.BouncyCastle.Asn1.Pkcs;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
@@ -63,7 +64,7 @@ namespace Org.Melrotor.MisaTo.NortaRio.Revocation
             {
                 // This OID is SHA-1; the same OID is put in the CertID, so the responder hashes
                 // with the algorithm used here.
-                doi = new DerObjectIdentifier("1.3.14.3.2.26");
+                doi = new DerObjectIdentifier(OiwObjectIdentifiers.IdSha1.Id);
             }
             if (doi == null)
             {
@@ -227,8 +228,6 @@ namespace Org.Melrotor.MisaTo.NortaRio.Revocation
         public void processResponse(OcspResp r, CertificateID expectedId, string pk, string keytype, OCSPRevocationInfo ri, X509Certificate father)
         {
             ri.state = RevocationInfo._status.UNKNOWN;
-
-            bool sOK;
 
             switch (r.Status)
             {
