@@ -480,7 +480,7 @@ namespace Org.Melrotor.MisaTo.NortaRio
                     Asn1Sequence s = (Asn1Sequence)e.Current;
                     DerObjectIdentifier oid = (DerObjectIdentifier)s[0];
                     // 1.3.6.1.5.5.7.48.1 is id-ad-ocsp. Other access methods are ignored.
-                    if (oid.Id.Equals("1.3.6.1.5.5.7.48.1"))
+                    if (oid.Id.Equals(AccessDescription.IdADOcsp.Id))
                     {
                         //hasta aquí ya es un objeto tagged (CONTEXT SPECIFIC)
                         Asn1TaggedObject content =(Asn1TaggedObject) s[1];
