@@ -72,31 +72,31 @@ namespace Org.Melrotor.MisaTo.Firma.Revocation
 			// changes the encoded output.
 			v.Add(new DerInteger((int)certRevStatus2MelrotorRevocationStatus(cert)));
 
-			var loc = listOfServers;
-			if (loc == null)
+			var servers = listOfServers;
+			if (servers == null)
 			{
-				loc = new List<RevocationInfo>();
+				servers = new List<RevocationInfo>();
 			}
 			// A null or empty list leaves out the whole [0] field rather than encoding an empty
 			// sequence.
-			if (loc.Count > 0)
+			if (servers.Count > 0)
 			{
-				var v1 = new Asn1EncodableVector();
-				for (int i = 0; i < loc.Count; i++)
+				var allServers = new Asn1EncodableVector();
+				for (int i = 0; i < servers.Count; i++)
 				{
-					var v2 = new Asn1EncodableVector();
-					v2.Add(new DerInteger((int)loc[i].type));
-					v2.Add(new DerIA5String(loc[i].URL));
-					v2.Add(new DerInteger((int)loc[i].serverInfo));
+					var server = new Asn1EncodableVector();
+					server.Add(new DerInteger((int)servers[i].type));
+					server.Add(new DerIA5String(servers[i].URL));
+					server.Add(new DerInteger((int)servers[i].serverInfo));
 					// The [0] serverStatus element is written only when it is positive; zero or a
 					// negative value is omitted.
-					if (loc[i].serverStatus > 0)
+					if (servers[i].serverStatus > 0)
 					{
-						v2.Add(new DerTaggedObject(0, new DerInteger(loc[i].serverStatus)));
+						server.Add(new DerTaggedObject(0, new DerInteger(servers[i].serverStatus)));
 					}
-					v1.Add(new DerSequence(v2));
+					allServers.Add(new DerSequence(server));
 				}
-				v.Add(new DerTaggedObject(0, new DerSequence(v1)));
+				v.Add(new DerTaggedObject(0, new DerSequence(allServers)));
 			}
 			return new DerSequence(v);
 		}
