@@ -311,10 +311,10 @@ namespace Org.Melrotor.MisaTo.Firma
                 {
                     // The worker runs the lookup and RunAndLockForm blocks until it ends;
                     // returnData is read afterwards, so info must be set before the run.
-                    MyBackgroundWorker2 backwork2 = new MyBackgroundWorker2(preloadCertBack);
-                    backwork2.ignoreMSG = true;
+                    MyBackgroundWorker2 backwork = new MyBackgroundWorker2(preloadCertBack);
+                    backwork.ignoreMSG = true;
                     this.info = info;
-                    backwork2.RunAndLockForm(null);
+                    backwork.RunAndLockForm(null);
 
                     if (this.returnData != SelResult.OK)
                     {
@@ -368,7 +368,7 @@ namespace Org.Melrotor.MisaTo.Firma
                 }
                 certChain = new ManageCert();
                 certChain.SetCertificate(certMS);
-                MyBackgroundWorker2.MyBackStartDelegate f2 = delegate(MyBackgroundWorker2 w2)
+                MyBackgroundWorker2.MyBackStartDelegate buildChain = delegate(MyBackgroundWorker2 worker)
                     {
                         certChain.BuildChain();
                         // Reads the field, not the parameter, so the field must be set below
@@ -378,7 +378,7 @@ namespace Org.Melrotor.MisaTo.Firma
                             certChain.GetRevocation4Chain(true);
                         }
                     };
-                MyBackgroundWorker2 back = new MyBackgroundWorker2(f2);
+                MyBackgroundWorker2 back = new MyBackgroundWorker2(buildChain);
                 CertWait cw = null;
                 // In the online case f is used without a null check, so the caller must pass a
                 // form when onLineCheck is true.
@@ -590,22 +590,22 @@ namespace Org.Melrotor.MisaTo.Firma
                 return false;
             }
 
-            EnumFlags<ManageCert._ChainFlagsEnum> a = new EnumFlags<ManageCert._ChainFlagsEnum>(critical);
-            EnumFlags<ManageCert._ChainFlagsEnum> b = new EnumFlags<ManageCert._ChainFlagsEnum>(warning);
-            a.intersec(certChain.chainFlags.enumValue);
-            b.intersec(certChain.chainFlags.enumValue);
-            if (a.hasFlags()) //critical flags --> 
+            EnumFlags<ManageCert._ChainFlagsEnum> criticalFlags = new EnumFlags<ManageCert._ChainFlagsEnum>(critical);
+            EnumFlags<ManageCert._ChainFlagsEnum> warningFlags = new EnumFlags<ManageCert._ChainFlagsEnum>(warning);
+            criticalFlags.intersec(certChain.chainFlags.enumValue);
+            warningFlags.intersec(certChain.chainFlags.enumValue);
+            if (criticalFlags.hasFlags()) //critical flags --> 
             {
                 bool errorCont = false;
-                errorCont = CheckFlags(owner, a, true);
+                errorCont = CheckFlags(owner, criticalFlags, true);
                 if (!errorCont)
                 {
                     return false;
                 }
             }
-            if (b.hasFlags())
+            if (warningFlags.hasFlags())
             {
-                return CheckFlags(owner, b, false);
+                return CheckFlags(owner, warningFlags, false);
             }
             return true;
         }
