@@ -67,7 +67,7 @@ namespace Org.Melrotor.MisaTo.Firma
                 new HashAttributes(encapsulate ? null : hash, new AttributeTable(signedAttrs)), null);
             gen.AddCertificates(X509StoreFactory.Create("Certificate/Collection",
                 new X509CollectionStoreParameters(new List<X509Certificate>(mc.GetSimpleChain()))));
-            return gen.Generate(encapsulate ? (CmsProcessable)new CmsProcessableByteArray(hash) : null, encapsulate);
+            return gen.Generate(encapsulate ? new CmsProcessableByteArray(hash) : null, encapsulate);
         }
 
         /// <summary>
