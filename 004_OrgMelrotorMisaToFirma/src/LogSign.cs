@@ -160,8 +160,7 @@ namespace Org.Melrotor.MisaTo.Firma
                         // The header is written only when this call creates the file; appending to
                         // an existing file adds no second header.
                         logFile = new FileStream(getPath(), FileMode.CreateNew);
-                        string titulo = getTitleCSV();
-                        byte[] buf = encoder.GetBytes(titulo);
+                        byte[] buf = encoder.GetBytes(getTitleCSV());
                         logFile.Write(buf, 0, buf.Length);
                         logFile.Flush();
                     }
@@ -169,8 +168,7 @@ namespace Org.Melrotor.MisaTo.Firma
                 }
 
 
-                string line = getLogCSV();
-                    byte[] bytes = encoder.GetBytes(line);
+                    byte[] bytes = encoder.GetBytes(getLogCSV());
                     logFile.Write(bytes, 0, bytes.Length);
                     // Each row is flushed at once, so rows already logged are kept even if the
                     // process ends abruptly.
