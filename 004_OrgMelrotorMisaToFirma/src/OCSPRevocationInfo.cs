@@ -62,11 +62,11 @@ namespace Org.Melrotor.MisaTo.NortaRio
             }            
             AsymmetricKeyParameter key = info.father.GetPublicKey();
 
-            Org.BouncyCastle.Asn1.X509.SubjectPublicKeyInfo t = Org.BouncyCastle.X509.SubjectPublicKeyInfoFactory.CreateSubjectPublicKeyInfo(key);
+            Org.BouncyCastle.Asn1.X509.SubjectPublicKeyInfo issKeyInfo = Org.BouncyCastle.X509.SubjectPublicKeyInfoFactory.CreateSubjectPublicKeyInfo(key);
             // The issuer's raw public key bits, Base64-encoded, are passed to processResponse
             // together with the issuer certificate.
-            byte[] keychain= t.PublicKeyData.GetBytes();
-            string b64= Convert.ToBase64String(keychain);
+            byte[] issKeyBits= issKeyInfo.PublicKeyData.GetBytes();
+            string b64= Convert.ToBase64String(issKeyBits);
             OcspResp resp = q.obtainResponse(request, this.URL,this);
             if (resp != null)
             {   
