@@ -596,9 +596,7 @@ namespace Org.Melrotor.MisaTo.Firma
             warningFlags.intersec(certChain.chainFlags.enumValue);
             if (criticalFlags.hasFlags()) //critical flags --> 
             {
-                bool errorCont = false;
-                errorCont = CheckFlags(owner, criticalFlags, true);
-                if (!errorCont)
+                if (!CheckFlags(owner, criticalFlags, true))
                 {
                     return false;
                 }
