@@ -471,10 +471,10 @@ namespace Org.Melrotor.MisaTo.NortaRio
                 // The extension value is read back from its encoding as a sequence of access
                 // descriptions. Each is an access method OID followed by a location.
                 Stream aux = new MemoryStream(oi.GetEncoded());
-                Asn1InputStream t = new Asn1InputStream(aux);
-                Asn1Sequence obj = ((Asn1Sequence)t.ReadObject());
+                Asn1InputStream asn1Stream = new Asn1InputStream(aux);
+                Asn1Sequence accessDescriptions = ((Asn1Sequence)asn1Stream.ReadObject());
 
-                IEnumerator e = obj.GetEnumerator();
+                IEnumerator e = accessDescriptions.GetEnumerator();
                 while (e.MoveNext())
                 {
                     Asn1Sequence s = (Asn1Sequence)e.Current;
