@@ -471,16 +471,16 @@ namespace Org.Melrotor.MisaTo.NortaRio
                 // The extension value is read back from its encoding as a sequence of access
                 // descriptions. Each is an access method OID followed by a location.
                 Stream aux = new MemoryStream(oi.GetEncoded());
-                Asn1InputStream t = new Asn1InputStream(aux);
-                Asn1Sequence obj = ((Asn1Sequence)t.ReadObject());
+                Asn1InputStream asn1Stream = new Asn1InputStream(aux);
+                Asn1Sequence accessDescriptions = ((Asn1Sequence)asn1Stream.ReadObject());
 
-                IEnumerator e = obj.GetEnumerator();
+                IEnumerator e = accessDescriptions.GetEnumerator();
                 while (e.MoveNext())
                 {
                     Asn1Sequence s = (Asn1Sequence)e.Current;
                     DerObjectIdentifier oid = (DerObjectIdentifier)s[0];
                     // 1.3.6.1.5.5.7.48.1 is id-ad-ocsp. Other access methods are ignored.
-                    if (oid.Id.Equals("1.3.6.1.5.5.7.48.1"))
+                    if (oid.Id.Equals(AccessDescription.IdADOcsp.Id))
                     {
                         //hasta aquí ya es un objeto tagged (CONTEXT SPECIFIC)
                         Asn1TaggedObject content =(Asn1TaggedObject) s[1];

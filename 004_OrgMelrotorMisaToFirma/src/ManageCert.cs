@@ -159,7 +159,7 @@ namespace Org.Melrotor.MisaTo.Firma
             isTimeReferenceSet = false;
 
             System.Security.Cryptography.X509Certificates.X509Chain msChain = new System.Security.Cryptography.X509Certificates.X509Chain(false);
-            if ((object)certificate == null)
+            if (certificate == null)
                 throw new Exception("No se estableció el certificado de la cadena");
 
             msChain.ChainPolicy.VerificationFlags = System.Security.Cryptography.X509Certificates.X509VerificationFlags.AllFlags;
@@ -389,12 +389,12 @@ namespace Org.Melrotor.MisaTo.Firma
         /// </summary>
         internal int GetChainLength()
         {
-            int j = 0;
+            int len = 0;
             for (int i = 0; i < chain.Length; i++)
             {
-                j += chain[i].certificate.GetEncoded().Length;
+                len += chain[i].certificate.GetEncoded().Length;
             }
-            return j;
+            return len;
         }
 
         /// <summary>
@@ -418,20 +418,19 @@ namespace Org.Melrotor.MisaTo.Firma
                     new Org.BouncyCastle.Asn1.X509.AlgorithmIdentifier(new Org.BouncyCastle.Asn1.DerObjectIdentifier(CryptoUtils.getDigestOid("SHA-1"))),
                     new Org.BouncyCastle.Asn1.DerOctetString(digestHash.hash));
                 Org.BouncyCastle.Asn1.Esf.OtherHash otherHash = new Org.BouncyCastle.Asn1.Esf.OtherHash(otherHashAlg);
-                Org.BouncyCastle.Asn1.Esf.OtherCertID temp = new Org.BouncyCastle.Asn1.Esf.OtherCertID(otherHash);
+                Org.BouncyCastle.Asn1.Esf.OtherCertID certID = new Org.BouncyCastle.Asn1.Esf.OtherCertID(otherHash);
 
-                Org.Melrotor.MisaTo.Firma.Revocation.MelrotorRevValue encoded = new Org.Melrotor.MisaTo.Firma.Revocation.MelrotorRevValue(certChain[i]);
+                Org.Melrotor.MisaTo.Firma.Revocation.MelrotorRevValue revValue = new Org.Melrotor.MisaTo.Firma.Revocation.MelrotorRevValue(certChain[i]);
                 // All servers are added before encoding, so the value lists every revocation
                 // source of that certificate.
-                encoded.addAllServers();
+                revValue.addAllServers();
                 Asn1EncodableVector pair = new Asn1EncodableVector();
-                pair.Add(new Asn1Encodable[2] { temp, encoded });
+                pair.Add(new Asn1Encodable[2] { certID, revValue });
                 vect.Add(new Asn1Encodable[1] { new DerSequence(pair).ToAsn1Object() });
 
             }
             DerObjectIdentifier objectIdentifier = CryptoUtils.OID.getDOI("melrotorRevInfoSigned");
-            Attribute melrotorRevInfoSigned = new Attribute(objectIdentifier, new DerSet(new Asn1Encodable[1] { new DerSequence(vect) }));
-            return melrotorRevInfoSigned;
+            return new Attribute(objectIdentifier, new DerSet(new Asn1Encodable[1] { new DerSequence(vect) }));
         }
 
 
@@ -464,12 +463,10 @@ namespace Org.Melrotor.MisaTo.Firma
 
                     for (int i = 0; i < ocspVals.Count; ++i)
                     {
-                        OcspResp resp = (OcspResp)ocspVals[i];
+                        OcspResp resp = ocspVals[i];
                         // Each object is re-parsed from its own DER bytes so that the encoding it
                         // already carries is embedded unchanged.
-                        Asn1Object temp = Asn1Object.FromByteArray(resp.GetEncoded());
-                        Asn1Encodable encodedAsn1 = temp;
-                        derEncodables[i] = encodedAsn1;
+                        derEncodables[i] = Asn1Object.FromByteArray(resp.GetEncoded());
                     }
 
                     DerSequence seq = new DerSequence(derEncodables);
@@ -486,10 +483,8 @@ namespace Org.Melrotor.MisaTo.Firma
 
                     for (int i = 0; i < crlVals.Count; ++i)
                     {
-                        X509Crl crlVal = (X509Crl)crlVals[i];
-                        Asn1Object temp = Asn1Object.FromByteArray(crlVal.GetEncoded());
-                        Asn1Encodable encodedAsn1 = temp;
-                        derEncodables[i] = encodedAsn1;
+                        X509Crl crlVal = crlVals[i];
+                        derEncodables[i] = Asn1Object.FromByteArray(crlVal.GetEncoded());
                     }
 
                     DerSequence seq = new DerSequence(derEncodables);
@@ -506,10 +501,8 @@ namespace Org.Melrotor.MisaTo.Firma
 
                     for (int i = 0; i < otherVals.Count; ++i)
                     {
-                        Org.BouncyCastle.Asn1.Esf.OtherRevVals crlVal = (Org.BouncyCastle.Asn1.Esf.OtherRevVals)otherVals[i];
-                        Asn1Object temp = Asn1Object.FromByteArray(crlVal.GetEncoded());
-                        Asn1Encodable encodedAsn1 = temp;
-                        derEncodables[i] = encodedAsn1;
+                        Org.BouncyCastle.Asn1.Esf.OtherRevVals otherVal = otherVals[i];
+                        derEncodables[i] = Asn1Object.FromByteArray(otherVal.GetEncoded());
                     }
 
                     DerSequence seq = new DerSequence(derEncodables);
@@ -527,8 +520,7 @@ namespace Org.Melrotor.MisaTo.Firma
                     allSequences.Add(new Asn1Encodable[] { derObject4OthersVals });
 
                 DerSequence revocationInfo = new DerSequence(allSequences);
-                Attribute pdfAttr = new Attribute(CryptoUtils.OID.getDOI("revocationInfoArchival"), new DerSet(new Asn1Encodable[] { revocationInfo.ToAsn1Object() }));
-                return pdfAttr;
+                return new Attribute(CryptoUtils.OID.getDOI("revocationInfoArchival"), new DerSet(new Asn1Encodable[] { revocationInfo.ToAsn1Object() }));
             }
             catch (Exception e)
             {
@@ -663,10 +655,10 @@ namespace Org.Melrotor.MisaTo.Firma
                                 Org.BouncyCastle.Asn1.Esf.OcspIdentifier ocspIdentifier = new Org.BouncyCastle.Asn1.Esf.OcspIdentifier(basicOcspResp.ResponderId.ToAsn1Object(), basicOcspResp.ProducedAt);
                                 // The hash covers the BasicOcspResp encoding, not the whole
                                 // OcspResp wrapper.
-                                digest h = new digest(basicOcspResp.GetEncoded(), "SHA1");
-                                Org.BouncyCastle.Asn1.Esf.OtherHash hash = new Org.BouncyCastle.Asn1.Esf.OtherHash(h.hash);
+                                digest ocspDigest = new digest(basicOcspResp.GetEncoded(), "SHA1");
+                                Org.BouncyCastle.Asn1.Esf.OtherHash ocspHash = new Org.BouncyCastle.Asn1.Esf.OtherHash(ocspDigest.hash);
 
-                                Org.BouncyCastle.Asn1.Esf.OcspResponsesID ocspID = new Org.BouncyCastle.Asn1.Esf.OcspResponsesID(ocspIdentifier, hash);
+                                Org.BouncyCastle.Asn1.Esf.OcspResponsesID ocspID = new Org.BouncyCastle.Asn1.Esf.OcspResponsesID(ocspIdentifier, ocspHash);
                                 ocspListID = new Org.BouncyCastle.Asn1.Esf.OcspListID(ocspID);
                                 break;
 
@@ -676,10 +668,10 @@ namespace Org.Melrotor.MisaTo.Firma
                                 // number.
                                 Org.BouncyCastle.Asn1.Esf.CrlIdentifier crlIdentifier = new Org.BouncyCastle.Asn1.Esf.CrlIdentifier(certList.IssuerDN, certList.ThisUpdate);
 
-                                digest g = new digest(certList.GetEncoded(), "SHA1");
-                                Org.BouncyCastle.Asn1.Esf.OtherHash hash2 = new Org.BouncyCastle.Asn1.Esf.OtherHash(g.hash);
+                                digest crlDigest = new digest(certList.GetEncoded(), "SHA1");
+                                Org.BouncyCastle.Asn1.Esf.OtherHash crlHash = new Org.BouncyCastle.Asn1.Esf.OtherHash(crlDigest.hash);
 
-                                Org.BouncyCastle.Asn1.Esf.CrlValidatedID crlValID = new Org.BouncyCastle.Asn1.Esf.CrlValidatedID(hash2, crlIdentifier);
+                                Org.BouncyCastle.Asn1.Esf.CrlValidatedID crlValID = new Org.BouncyCastle.Asn1.Esf.CrlValidatedID(crlHash, crlIdentifier);
                                 crlListID = new Org.BouncyCastle.Asn1.Esf.CrlListID(crlValID);
                                 break;
                         }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.Ocsp;
+using Org.BouncyCastle.Asn1.Oiw;
 using Org.BouncyCastle.Asn1.Pkcs;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
@@ -63,7 +64,7 @@ namespace Org.Melrotor.MisaTo.NortaRio.Revocation
             {
                 // This OID is SHA-1; the same OID is put in the CertID, so the responder hashes
                 // with the algorithm used here.
-                doi = new DerObjectIdentifier("1.3.14.3.2.26");
+                doi = new DerObjectIdentifier(OiwObjectIdentifiers.IdSha1.Id);
             }
             if (doi == null)
             {
@@ -228,8 +229,6 @@ namespace Org.Melrotor.MisaTo.NortaRio.Revocation
         {
             ri.state = RevocationInfo._status.UNKNOWN;
 
-            bool sOK;
-
             switch (r.Status)
             {
                 case OcspRespStatus.Successful:
@@ -375,12 +374,12 @@ namespace Org.Melrotor.MisaTo.NortaRio.Revocation
                 TbsCertificateStructure tcs = TbsCertificateStructure.GetInstance(ais.ReadObject());
                 X509Name issName = tcs.Issuer;
                 string issNameBase64 = Convert.ToBase64String(issName.GetEncoded());
-                AsymmetricKeyParameter kk = cP.GetPublicKey();
-                SubjectPublicKeyInfo kkk = SubjectPublicKeyInfoFactory.CreateSubjectPublicKeyInfo(kk);
+                AsymmetricKeyParameter issKey = cP.GetPublicKey();
+                SubjectPublicKeyInfo issKeyInfo = SubjectPublicKeyInfoFactory.CreateSubjectPublicKeyInfo(issKey);
                 // The key hash covers only the public key bit string, without the algorithm
                 // header, so that it matches the value the responder computes.
-                byte[] kkkk = kkk.PublicKeyData.GetBytes();
-                string issKeyBase64 = Convert.ToBase64String(kkkk);
+                byte[] issKeyBits = issKeyInfo.PublicKeyData.GetBytes();
+                string issKeyBase64 = Convert.ToBase64String(issKeyBits);
 
                 CertID cId = manage.generateCertID("SHA1", issNameBase64, issKeyBase64,c.SerialNumber);
                 return cId;
