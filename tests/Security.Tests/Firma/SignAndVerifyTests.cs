@@ -97,7 +97,7 @@ namespace Security.Tests.Firma
                 Assert.Equal(Est.correcto, vr.fileResults[d.IO.fileIn].data[0].gradoIntegridad.estado);
         }
 
-        // Issue 13: in the UI culture the center sets, the sign panel (grid headers, menu), the
+        // In the UI culture the center sets, the sign panel (grid headers, menu), the
         // verify panel, a signing error, a verification summary and its report line are Spanish;
         // in English no Spanish header is left. English first: the output names stay "_signed".
         [Fact]
