@@ -245,8 +245,6 @@ namespace Security.Tests.Firma
             }
         }
 
-        // Pumps messages until done() holds (30 s at most); each window that opens meanwhile is
-        // noted by its type and answered by answer(), or closed.
         /// <summary>
         /// Signs f through the panel on a MyBackgroundWorker, as its Sign button does, answering
         /// the dialogs it opens with answer.
@@ -295,6 +293,8 @@ namespace Security.Tests.Firma
             Assert.IsType<IOException>(got);
         }
 
+        // Pumps messages until done() holds (30 s at most); each window that opens meanwhile is
+        // noted by its type and answered by answer(), or closed.
         private static List<string> pump(Func<bool> done, Action<Form> answer)
         {
             var opened = new List<string>();
