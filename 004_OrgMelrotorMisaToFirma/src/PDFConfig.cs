@@ -122,9 +122,9 @@ namespace Org.Melrotor.MisaTo.Firma
                 // Values below 16000 are raised to 16000; for example, a stored 8000 returns
                 // 16000.
                 int size = Properties.Settings.Default.csizeConf;
-                if (size < 16000)
+                if (size < Configurator.def_CSIZE_MIN)
                 {
-                    size = 16000;
+                    size = Configurator.def_CSIZE_MIN;
                 }
                 return size;
             }
