@@ -328,8 +328,7 @@ namespace Org.Melrotor.MisaTo.Firma
 
         public Rectangle getPdfPosition(int size_w, int size_h)
         {
-            Rectangle pos = new Rectangle(0,0,0,0);
-            return pos;
+            return new Rectangle(0,0,0,0);
         }
 
         public double pageW
