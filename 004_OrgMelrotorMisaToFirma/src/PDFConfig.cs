@@ -335,10 +335,10 @@ namespace Org.Melrotor.MisaTo.Firma
         {
             get
             {
-                double a = getValidSize(Properties.Settings.Default.PDF_sizew);
+                double width = getValidSize(Properties.Settings.Default.PDF_sizew);
                 // A size below 2 resets both dimensions to 210 by 297 and writes them into the
                 // settings, so reading a bad width also replaces the height.
-                if (a < 2)
+                if (width < 2)
                 {
                     Properties.Settings.Default.PDF_sizew = 210; //A4
                     Properties.Settings.Default.PDF_sizeh = 297;
@@ -355,8 +355,8 @@ namespace Org.Melrotor.MisaTo.Firma
         {
             get 
             {
-                double a = getValidSize(Properties.Settings.Default.PDF_sizeh);
-                if (a < 2)
+                double height = getValidSize(Properties.Settings.Default.PDF_sizeh);
+                if (height < 2)
                 {
                     Properties.Settings.Default.PDF_sizew = 210; //A4
                     Properties.Settings.Default.PDF_sizeh = 297;
