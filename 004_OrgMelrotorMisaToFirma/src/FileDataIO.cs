@@ -596,7 +596,7 @@ namespace Org.Melrotor.MisaTo.Firma
             }
             catch (Exception e)
             {
-                PluginConnect.Log(e.Message.ToString());
+                PluginConnect.Log(e.Message);
             }
         }
 
