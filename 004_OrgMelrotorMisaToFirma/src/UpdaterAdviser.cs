@@ -67,7 +67,7 @@ namespace Org.Melrotor.MisaTo.Firma
             if (!tOk.Enabled) return;
             // Each click on the panel shortens the tick to two thirds plus 1 ms and takes off one
             // pass. For example, 1000 becomes 668, then 446.
-            tOk.Interval = (int)Math.Round((((float)tOk.Interval / 3.0f) * 2.0f)) + 1;
+            tOk.Interval = (int)Math.Round(((tOk.Interval / 3.0f) * 2.0f)) + 1;
             pass--;            
             updateLabel();
         }
