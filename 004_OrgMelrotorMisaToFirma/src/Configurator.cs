@@ -1019,7 +1019,7 @@ namespace Org.Melrotor.MisaTo.Firma
             {
                 // The loaded image is not used; loading it is the check. Any failure, such as a
                 // missing file or an unreadable format, ends in the catch.
-                iTextSharp.text.Image Jpeg = iTextSharp.text.Image.GetInstance(path);
+                iTextSharp.text.Image.GetInstance(path);
             }
             catch (Exception e)
             {
