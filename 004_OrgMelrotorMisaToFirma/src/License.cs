@@ -11,8 +11,8 @@ namespace Org.Melrotor.MisaTo.Firma
             // The licence resource holds RTF bytes. They are decoded as ASCII and set through Rtf,
             // so the box renders them as formatted markup.
             byte[] binaryRtf = Properties.Resources.Licencia_MisaTo;
-            var uniEncoding = new System.Text.ASCIIEncoding();
-            licenseBox.Rtf = uniEncoding.GetString(binaryRtf);
+            var asciiEncoding = new System.Text.ASCIIEncoding();
+            licenseBox.Rtf = asciiEncoding.GetString(binaryRtf);
         }
 
         void button1_Click(object sender, EventArgs e)
