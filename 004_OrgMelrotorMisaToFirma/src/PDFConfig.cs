@@ -122,9 +122,9 @@ namespace Org.Melrotor.MisaTo.Firma
                 // Values below 16000 are raised to 16000; for example, a stored 8000 returns
                 // 16000.
                 int size = Properties.Settings.Default.csizeConf;
-                if (size < 16000)
+                if (size < Configurator.def_CSIZE_MIN)
                 {
-                    size = 16000;
+                    size = Configurator.def_CSIZE_MIN;
                 }
                 return size;
             }
@@ -328,18 +328,17 @@ namespace Org.Melrotor.MisaTo.Firma
 
         public Rectangle getPdfPosition(int size_w, int size_h)
         {
-            Rectangle pos = new Rectangle(0,0,0,0);
-            return pos;
+            return new Rectangle(0,0,0,0);
         }
 
         public double pageW
         {
             get
             {
-                double a = getValidSize(Properties.Settings.Default.PDF_sizew);
+                double width = getValidSize(Properties.Settings.Default.PDF_sizew);
                 // A size below 2 resets both dimensions to 210 by 297 and writes them into the
                 // settings, so reading a bad width also replaces the height.
-                if (a < 2)
+                if (width < 2)
                 {
                     Properties.Settings.Default.PDF_sizew = 210; //A4
                     Properties.Settings.Default.PDF_sizeh = 297;
@@ -356,8 +355,8 @@ namespace Org.Melrotor.MisaTo.Firma
         {
             get 
             {
-                double a = getValidSize(Properties.Settings.Default.PDF_sizeh);
-                if (a < 2)
+                double height = getValidSize(Properties.Settings.Default.PDF_sizeh);
+                if (height < 2)
                 {
                     Properties.Settings.Default.PDF_sizew = 210; //A4
                     Properties.Settings.Default.PDF_sizeh = 297;
