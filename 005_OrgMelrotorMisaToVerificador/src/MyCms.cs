@@ -69,7 +69,7 @@ namespace Org.Melrotor.MisaTo.Verificador
             }
         }
 
-        private delegate void checkFile(FileInfo[] splitNameFiles, int i, bool tryHard);
+        private delegate void checkFile(FileInfo[] candidates, int i, bool tryHard);
 
         public class PDF_data
         {
@@ -448,12 +448,12 @@ namespace Org.Melrotor.MisaTo.Verificador
                 if (originalCMS.SignedContent != null)
                 {
                     var PDFSigners = new Dictionary<string, HashFilter>();
-                    string thisString = OiwObjectIdentifiers.IdSha1.Id;
-                    PDFSigners.Add(thisString, new HashFilter(OiwObjectIdentifiers.IdSha1));
+                    string sha1Id = OiwObjectIdentifiers.IdSha1.Id;
+                    PDFSigners.Add(sha1Id, new HashFilter(OiwObjectIdentifiers.IdSha1));
                     processAllHashesPDF(PDFSigners);
-                    globalMatch = CompareArray(PDFSigners[thisString].value, (byte[])originalCMS.SignedContent.GetContent());
+                    globalMatch = CompareArray(PDFSigners[sha1Id].value, (byte[])originalCMS.SignedContent.GetContent());
                     GlobalDigest = new DigestInfo(new AlgorithmIdentifier(OiwObjectIdentifiers.IdSha1), (byte[])originalCMS.SignedContent.GetContent());
-                    GlobalDigestCMP = new DigestInfo(new AlgorithmIdentifier(OiwObjectIdentifiers.IdSha1), PDFSigners[thisString].value);
+                    GlobalDigestCMP = new DigestInfo(new AlgorithmIdentifier(OiwObjectIdentifiers.IdSha1), PDFSigners[sha1Id].value);
                 }
                 else
                 {
@@ -551,7 +551,7 @@ namespace Org.Melrotor.MisaTo.Verificador
             {
                 string dirname = Directory.GetParent(reference.filePath).Name; //Leemos el directorio actual
 
-                FileInfo[] path_01 = Directory.GetParent(reference.filePath).GetFiles(); //Lo listamos
+                FileInfo[] dirFiles = Directory.GetParent(reference.filePath).GetFiles(); //Lo listamos
                 FileInfo mainChecked = new FileInfo(reference.filePath);
 
                 bool foundOne = false;
@@ -559,13 +559,13 @@ namespace Org.Melrotor.MisaTo.Verificador
                 // Opens a candidate file and hashes it. Plain detached signatures are checked
                 // against the signers' digests, and direct timestamps against the message imprint.
                 // foundOne records the result for the search loops.
-                checkFile check = (splitName, i, tryHard) =>
+                checkFile check = (candidates, i, tryHard) =>
                 {
-                    FileInfo fi = splitName[i];
+                    FileInfo fi = candidates[i];
                     if (archivo.checkFileCoincidence(reference.filePath, fi.Name, tryHard))
                     {
-                        reference.streamSigned = new FileStream(splitName[i].FullName, FileMode.Open, FileAccess.Read);
-                        reference.fileSignedPath = splitName[i].FullName;
+                        reference.streamSigned = new FileStream(candidates[i].FullName, FileMode.Open, FileAccess.Read);
+                        reference.fileSignedPath = candidates[i].FullName;
                         if (isNormalSignDetach())
                         {
                             processAllHashes(reference.streamSigned);
@@ -590,14 +590,14 @@ namespace Org.Melrotor.MisaTo.Verificador
                 // first with strict name matching, then with the looser one.
                 if (checkSize >= 0)
                 {
-                    for (int i = 0; i < path_01.Length; i++)
+                    for (int i = 0; i < dirFiles.Length; i++)
                     {
                         //Se utilizan 2 algoritmos, como se va mejorando la búsqueda, hay veces que el primero
                         //falla, pero el segundo puede que salga bien.
-                        FileInfo fi = path_01[i];
+                        FileInfo fi = dirFiles[i];
                         if (fi.Length == checkSize)
                         {
-                            check(path_01, i, true);
+                            check(dirFiles, i, true);
 
                             if (foundOne && !Program.globalMatches.files.Contains(fi.FullName))
                             {
@@ -609,14 +609,14 @@ namespace Org.Melrotor.MisaTo.Verificador
                     //No hay coincidencia, procedemos con un desarrollo más debil, aceptamos archivos con mismo tamaño
                     if (!foundOne)
                     {
-                        for (int i = 0; i < path_01.Length; i++)
+                        for (int i = 0; i < dirFiles.Length; i++)
                         {
                             //Se utilizan 2 algoritmos, como se va mejorando la búsqueda, hay veces que el primero
                             //falla, pero el segundo puede que salga bien.
-                            FileInfo fi = path_01[i];
+                            FileInfo fi = dirFiles[i];
                             if (fi.Length == checkSize)
                             {
-                                check(path_01, i, false);
+                                check(dirFiles, i, false);
                                 if (foundOne)
                                     break;
                             }
@@ -627,17 +627,17 @@ namespace Org.Melrotor.MisaTo.Verificador
                 {
                     // Without a size, every file in the directory is checked, again strict names
                     // first and loose names second.
-                    for (int i = 0; i < path_01.Length; i++)
+                    for (int i = 0; i < dirFiles.Length; i++)
                     {
-                        check(path_01, i, true);
+                        check(dirFiles, i, true);
                         if (foundOne)
                             break;
                     }
                     if (!foundOne)
                     {
-                        for (int i = 0; i < path_01.Length; i++)
+                        for (int i = 0; i < dirFiles.Length; i++)
                         {
-                            check(path_01, i, false);
+                            check(dirFiles, i, false);
                             if (foundOne) break;
                         }
                     }
@@ -780,12 +780,12 @@ namespace Org.Melrotor.MisaTo.Verificador
                 raf.ReOpen();
                 byte[] buf = new byte[8192];
                 IList<PdfObject> ar = byteRanges.ArrayList;
-                // ByteRange is a flat list of (start, length) pairs; ++ink consumes the length.
+                // ByteRange is a flat list of (start, length) pairs; ++index consumes the length.
                 // For example, [0 840 960 240] hashes bytes 0–839, then 960–1199.
-                for (int ink = 0; ink < ar.Count; ++ink)
+                for (int index = 0; index < ar.Count; ++index)
                 {
-                    int start = ((PdfNumber)ar[ink]).IntValue;
-                    int length = ((PdfNumber)ar[++ink]).IntValue;
+                    int start = ((PdfNumber)ar[index]).IntValue;
+                    int length = ((PdfNumber)ar[++index]).IntValue;
                     raf.Seek(start);
                     while (length > 0)
                     {
