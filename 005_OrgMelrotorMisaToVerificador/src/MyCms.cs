@@ -240,7 +240,7 @@ namespace Org.Melrotor.MisaTo.Verificador
         private DigestInfo DigestDecode(byte[] encoding)
         {
             // 0x30 is the DER SEQUENCE tag that a DigestInfo must start with.
-            if (encoding[0] != (byte)0x30)
+            if (encoding[0] != 0x30)
                 throw new IOException("not a digest info object");
             DigestInfo result = DigestInfo.GetInstance(Asn1Object.FromByteArray(encoding));
             // Re-encoding must give exactly the input length. Trailing bytes after the DigestInfo
