@@ -255,7 +255,7 @@ namespace Org.Melrotor.MisaTo.Verificador
                 cba = null;
             }
 
-            CmsSignedData cms2 = gen.Generate(cba, false);
+            CmsSignedData signedData = gen.Generate(cba, false);
 
 
             try
@@ -267,7 +267,7 @@ namespace Org.Melrotor.MisaTo.Verificador
 
             }
             
-            myCms.Add(new MyCms(cms2,this)); 
+            myCms.Add(new MyCms(signedData,this)); 
         
         }
 
