@@ -85,14 +85,14 @@ namespace Org.Melrotor.MisaTo.Verificador
             // is restored.
             foreach (string fname in files)
             {
-                FileData2.status saveti = FileData2.status.procesando;
+                FileData2.status savedStatus = FileData2.status.procesando;
                 if (fileData4files[fname] != null)
                 {
-                    saveti = fileData4files[fname]._status;
+                    savedStatus = fileData4files[fname]._status;
                     fileData4files[fname].change_status(FileData2.status.procesando);
                 }
                 processHash4File(fname);
-                if (fileData4files[fname] != null) fileData4files[fname].change_status(saveti);
+                if (fileData4files[fname] != null) fileData4files[fname].change_status(savedStatus);
             }
             searchMatches();
         }
