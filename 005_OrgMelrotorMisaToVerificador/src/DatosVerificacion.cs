@@ -404,10 +404,10 @@ namespace Org.Melrotor.MisaTo.Verificador
             {
                 //Integridad
                 ValorCRIC temp = new ValorCRIC(Estado.incierto, Program.resmgr.GetString("NA"), Program.resmgr.GetString("NA"));
-                // Attached CMS signatures need only error 0 and matching signed attributes. Direct
+                // Attached CMS signatures need only error NONE and matching signed attributes. Direct
                 // timestamps and PDFs also need matchData, because their content digest covers
                 // external or document data.
-                if (elfirmante.match.error == 0 && elfirmante.match.matchAttributes && ((!isTimeStamp && !tipoFirma.Equals(tipoCMS.PDF)) || ((elfirmante.match.matchData))))
+                if (elfirmante.match.error == MyCms.Match.Error.NONE && elfirmante.match.matchAttributes && ((!isTimeStamp && !tipoFirma.Equals(tipoCMS.PDF)) || ((elfirmante.match.matchData))))
                 {
                     temp.estado = Estado.correcto;
                     temp.textShort = Program.resmgr.GetString("checkIntOK");
@@ -853,7 +853,7 @@ namespace Org.Melrotor.MisaTo.Verificador
                 todos.delete(ManageCert._ChainFlagsEnum.ERROR_VALID_MASK);
                 todos.intersec(firmanteExplicito.mgcert.chainFlags.enumValue);
 
-                if (todos.enumValue == 0)
+                if (todos.enumValue == ManageCert._ChainFlagsEnum.NONE)
                 {
                     v.estado = Estado.correcto;
                     v.textShort = Program.resmgr.GetString("checkRevOK");
