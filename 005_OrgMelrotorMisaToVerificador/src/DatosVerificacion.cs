@@ -272,11 +272,11 @@ namespace Org.Melrotor.MisaTo.Verificador
                 // origenTiempo reflects only the time sources found by the blocks below. Those
                 // blocks add Sello, Signer and PDF only when the matching time exists.
                 origenTiempo.set(origenTime.NONE);
-                MiTiempo temp2 = new MiTiempo(Program.resmgr.GetString("signingTimeVoid"), Program.resmgr.GetString("InfoTimeNoInc"), null, Estado.incierto);
+                MiTiempo temp = new MiTiempo(Program.resmgr.GetString("signingTimeVoid"), Program.resmgr.GetString("InfoTimeNoInc"), null, Estado.incierto);
                 // NONE is always put into dic_tiempo as the fallback entry. Its state is incierto
                 // and its time is null, so it is what a consumer gets when no time source is
                 // present.
-                dic_tiempo.Add(origenTime.NONE, temp2);
+                dic_tiempo.Add(origenTime.NONE, temp);
             }
             catch{}
 
