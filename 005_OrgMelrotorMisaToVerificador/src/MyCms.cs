@@ -149,8 +149,7 @@ namespace Org.Melrotor.MisaTo.Verificador
                         // If the encapsulated content parses as a TstInfo, this object is a
                         // timestamp token. Any parse failure simply leaves isTs false, so ordinary
                         // signed content goes through the same path.
-                        Asn1Object obj = Asn1Object.FromByteArray(data);
-                        TstInfo tinfo = TstInfo.GetInstance(obj);
+                        TstInfo tinfo = TstInfo.GetInstance(Asn1Object.FromByteArray(data));
                         isTs        = true;
                         this.tinfo  = tinfo;
                     }
@@ -177,8 +176,7 @@ namespace Org.Melrotor.MisaTo.Verificador
 
         private void CheckInternalMatch()
         {
-            SignerInformationStore signerInformationStore = originalCMS.GetSignerInfos();
-            CheckInternalMatch(signerInformationStore);
+            CheckInternalMatch(originalCMS.GetSignerInfos());
         }
 
         /// <summary>
