@@ -395,7 +395,7 @@ namespace Org.Melrotor.MisaTo.Verificador
     public FileStream openSourceFile()
     {
       Source = new SignStreamIn(pathIn);
-      return (FileStream)Source;
+      return Source;
     }
 
     private void createOutputFolder()
@@ -416,7 +416,7 @@ namespace Org.Melrotor.MisaTo.Verificador
       setupPathOut();
       createOutputFolder(pathOut);
       Sign = new SignStreamOut(pathOut);
-      return (FileStream)Sign;
+      return Sign;
     }
 
     public FileStream openCopyFile()
@@ -427,7 +427,7 @@ namespace Org.Melrotor.MisaTo.Verificador
       setupPathCopy();
       createOutputFolder(pathCopy);
       Copy = new SignStreamOut(pathCopy);
-      return (FileStream)Copy;
+      return Copy;
     }
 
     public void setFileIn(string path)
@@ -467,7 +467,7 @@ namespace Org.Melrotor.MisaTo.Verificador
       catch (Exception ex)
       {
         // Close errors are only logged, so abortFiles still goes on to delete the files.
-        LogReg.Log(ex.Message.ToString());
+        LogReg.Log(ex.Message);
       }
     }
     public void abortFiles()
