@@ -42,7 +42,7 @@ namespace Org.Melrotor.MisaTo.Verificador
             MyButton bar = new MyButton();
             // Compares the thread culture, not the language set through setLang; any culture other
             // than Spanish gets the English images.
-            if (System.Threading.Thread.CurrentThread.CurrentCulture.TwoLetterISOLanguageName.ToString().Equals("es"))
+            if (System.Threading.Thread.CurrentThread.CurrentCulture.TwoLetterISOLanguageName.Equals("es"))
             {
                 
                 bar.BackgroundImage = Properties.Resources.verificar3;
