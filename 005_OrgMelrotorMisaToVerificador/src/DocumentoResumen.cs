@@ -155,7 +155,7 @@ namespace Org.Melrotor.MisaTo.Verificador
         /// <summary>
         /// Returns true when the file's input path is a key in the given dictionary.
         /// </summary>
-        private bool IsF(FileData fd, Dictionary<string, FileData> filesDic)
+        private bool IsFileInDic(FileData fd, Dictionary<string, FileData> filesDic)
         {
             if (filesDic.ContainsKey(fd.IO.fileIn))
             {
