@@ -973,7 +973,6 @@ namespace Org.Melrotor.MisaTo.Verificador
                 if (dat.firma != null)
                 {
                     aux = dat.elfirmante;
-                    ICms icms = aux.getICms();
                     nombre = CryptoUtils.getSimpleName(aux.getSignerSubjectDN()) +
                         " : " + System.IO.Path.GetFileName(dat.filedata.filePath);
                     nombreUnico = nombre;
