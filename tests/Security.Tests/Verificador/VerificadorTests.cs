@@ -44,7 +44,7 @@ namespace Security.Tests.Verificador
             return f;
         }
 
-        // Issue 7, job 1: the standalone window is built with its work panel, menu and start action.
+        // The standalone window is built with its work panel, menu and start action.
         [Fact]
         public void StandaloneWindowHasPanelMenuAndStartAction()
         {
@@ -56,7 +56,7 @@ namespace Security.Tests.Verificador
             }
         }
 
-        // Issue 7, job 2: as the "verify" plug-in, the center gets the button, panel and menu.
+        // As the "verify" plug-in, the center gets the button, panel and menu.
         [Fact]
         public void PluginGivesButtonPanelAndMenu()
         {
@@ -71,8 +71,8 @@ namespace Security.Tests.Verificador
             Assert.NotNull(p.getProperty("upgradeConfig"));
         }
 
-        // Issue 7, job 3 and issue 8, jobs 2 and 4: a document with its detached signature is
-        // verified, each row gets its status and the summary view is built.
+        // A document with its detached signature is verified, each row gets its status and the
+        // summary view is built.
         [Fact]
         public void DocumentAndDetachedSignatureAreRatedAndSummarised()
         {
@@ -94,7 +94,7 @@ namespace Security.Tests.Verificador
             using (new DocumentoResumen(doc, vr, dic, Program.informesManager)) { }
         }
 
-        // Issue 8, job 2: the same signature against a changed document does not match.
+        // The same signature against a changed document does not match.
         [Fact]
         public void ChangedDocumentFails()
         {
@@ -107,7 +107,7 @@ namespace Security.Tests.Verificador
             Assert.Equal(Est.invalido, d.gradoGeneral.estado);
         }
 
-        // Issue 8, job 1: the format of each kind of signature file is told apart.
+        // The format of each kind of signature file is told apart.
         [Fact]
         public void FormatsAreDetected()
         {
@@ -174,7 +174,7 @@ namespace Security.Tests.Verificador
             Assert.Equal(new byte[] { 1 }, File.ReadAllBytes(Directory.GetFiles(FileDataIO.outputFolder).Single()));
         }
 
-        // Issue 8, job 2: a signed PDF and a changed copy of it are told apart.
+        // A signed PDF and a changed copy of it are told apart.
         [Fact]
         public void SignedPdfAndChangedCopy()
         {
@@ -192,8 +192,8 @@ namespace Security.Tests.Verificador
             Assert.Equal(Est.invalido, vr.fileResults[changed].data[0].gradoIntegridad.estado);
         }
 
-        // Issue 8, job 3: a detached signature finds its document in its folder by name and
-        // digest, and a time-stamp is paired with a selected document by digest.
+        // A detached signature finds its document in its folder by name and digest, and a
+        // time-stamp is paired with a selected document by digest.
         [Fact]
         public void DetachedSignatureAndTimeStampFindTheirDocument()
         {
@@ -215,7 +215,7 @@ namespace Security.Tests.Verificador
             Assert.Equal("Time-stamp", vr.fileResults[other].data[0].textFormat);
         }
 
-        // Issue 8, job 5: the detailed report and the PDF report of a file.
+        // The detailed report and the PDF report of a file.
         [Fact]
         public void ReportsAreWritten()
         {
@@ -235,8 +235,8 @@ namespace Security.Tests.Verificador
             Assert.Equal(1, new PdfReader(pdf).NumberOfPages);
         }
 
-        // Issue 12: "View File" opens the signed document, or the signed revision of a PDF updated
-        // after signing, and the PDF report is opened after "Yes", all through xdg-open.
+        // "View File" opens the signed document, or the signed revision of a PDF updated after
+        // signing, and the PDF report is opened after "Yes", all through xdg-open.
         [Fact]
         public void ViewFileAndReportAreOpenedWithXdgOpen()
         {
@@ -276,7 +276,7 @@ namespace Security.Tests.Verificador
             }
         }
 
-        // Issue 7, job 4: the licence dialog shows the licence text.
+        // The licence dialog shows the licence text.
         [Fact]
         public void LicenceDialogShowsText()
         {
