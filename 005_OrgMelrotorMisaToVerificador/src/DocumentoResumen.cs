@@ -155,7 +155,7 @@ namespace Org.Melrotor.MisaTo.Verificador
         /// <summary>
         /// Returns true when the file's input path is a key in the given dictionary.
         /// </summary>
-        private bool IsF(FileData fd, Dictionary<string, FileData> filesDic)
+        private bool IsFileInDic(FileData fd, Dictionary<string, FileData> filesDic)
         {
             if (filesDic.ContainsKey(fd.IO.fileIn))
             {
@@ -973,7 +973,6 @@ namespace Org.Melrotor.MisaTo.Verificador
                 if (dat.firma != null)
                 {
                     aux = dat.elfirmante;
-                    ICms icms = aux.getICms();
                     nombre = CryptoUtils.getSimpleName(aux.getSignerSubjectDN()) +
                         " : " + System.IO.Path.GetFileName(dat.filedata.filePath);
                     nombreUnico = nombre;
