@@ -640,7 +640,7 @@ namespace Org.Melrotor.MisaTo.ACenter
                     switch (cadena.ToLower())
                     {
                         case "false":
-                            return new Boolean();
+                            return false;
                         case "true":
                             return true;
                     }
