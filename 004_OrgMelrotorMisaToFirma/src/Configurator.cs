@@ -599,16 +599,16 @@ namespace Org.Melrotor.MisaTo.Firma
             if (!((RadioButton)sender).Checked) { return; } //pasamos si no está checkeado
             //Usamos la caja de texto o ponemos el texto por defecto de la expresión
             bool useText  = false;
-            if (((RadioButton)sender).Equals(radioModeSimple))
+            if (sender.Equals(radioModeSimple))
             {
                 mode = FileDataIO.modeExpressionValues.SIMPLE;
-            }else if (((RadioButton)sender).Equals(radioModeDefault))
+            }else if (sender.Equals(radioModeDefault))
             {
                 mode = FileDataIO.modeExpressionValues.DEFAULT;
-            }else if (((RadioButton)sender).Equals(radioModeAuthen))
+            }else if (sender.Equals(radioModeAuthen))
             {
                 mode = FileDataIO.modeExpressionValues.AUTHEN;
-            }else if (((RadioButton)sender).Equals(radioModeCustody))
+            }else if (sender.Equals(radioModeCustody))
             {
                 mode = FileDataIO.modeExpressionValues.CUSTODY;
 
